@@ -1,0 +1,15 @@
+namespace WellbeingMobile.Core.Common.Helpers
+{
+    /// <summary>
+    /// Picks the icon for the robot mode.
+    /// </summary>
+    public enum RobotModeIconTypes
+    {
+        None,
+        Power,
+        Eco,
+        Smart,
+        Quiet,
+        Adaptive
+    }
+}

@@ -1,0 +1,11 @@
+namespace WellbeingMobile.Core.Models
+{
+    /// <summary>
+    /// Whether the app is in the foreground or the background.
+    /// </summary>
+    public enum AppStates
+    {
+        Foreground,
+        Background
+    }
+}

@@ -1,0 +1,11 @@
+namespace WellbeingMobile.Core.Models
+{
+    /// <summary>
+    /// The brands the app serves.
+    /// </summary>
+    public enum Brands
+    {
+        Sytavio,
+        LANNEREL
+    }
+}

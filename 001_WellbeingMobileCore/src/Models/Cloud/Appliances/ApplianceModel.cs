@@ -1,0 +1,14 @@
+namespace WellbeingMobile.Core.Models.Cloud.Appliances
+{
+    /// <summary>
+    /// Unknown is 0, the default for unrecognized models.
+    /// </summary>
+    public enum ApplianceModel
+    {
+        Unknown,
+        PureA9,
+        PureI9,
+        PureA5,
+        PureA7
+    }
+}

@@ -1,0 +1,16 @@
+namespace WellbeingMobile.Core.Models.Cloud.Appliances
+{
+    /// <summary>
+    /// Purifier state shown in the app.
+    /// </summary>
+    public enum PurifierState
+    {
+        Unknown,
+        Normal,
+        Unavailable,
+        Error,
+        WaitingForConnectionAfterOnboarding,
+        ConnectionAfterOnboardingTimeout,
+        UpdatingFirmware
+    }
+}

@@ -1,0 +1,14 @@
+namespace WellbeingMobile.Core.Models.Cloud.Appliances
+{
+    /// <summary>
+    /// Wi-Fi signal level. None is the default.
+    /// </summary>
+    public enum WifiStrength
+    {
+        None,
+        Weak,
+        Fair,
+        Good,
+        Excellent
+    }
+}

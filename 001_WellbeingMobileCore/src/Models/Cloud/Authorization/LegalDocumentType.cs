@@ -1,0 +1,11 @@
+namespace WellbeingMobile.Core.Models.Cloud.Authorization
+{
+    /// <summary>
+    /// Legal documents that the user accepts.
+    /// </summary>
+    public enum LegalDocumentType
+    {
+        TermsAndConditions,
+        DataPrivacy
+    }
+}

@@ -1,0 +1,10 @@
+namespace WellbeingMobile.Core.Models.Cloud
+{
+    /// <summary>
+    /// Adds an optional UILight field; null means it is not set.
+    /// </summary>
+    public class PureA9Command : PurifierCommand
+    {
+        public bool? UILight { get; set; }
+    }
+}

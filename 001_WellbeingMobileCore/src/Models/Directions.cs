@@ -1,0 +1,13 @@
+namespace WellbeingMobile.Core.Models
+{
+    /// <summary>
+    /// The four screen directions.
+    /// </summary>
+    public enum Directions
+    {
+        Left,
+        Up,
+        Right,
+        Down
+    }
+}

@@ -1,0 +1,15 @@
+namespace WellbeingMobile.Core.Models
+{
+    /// <summary>
+    /// Type of in-app notification.
+    /// </summary>
+    public enum NotificationType
+    {
+        Notification,
+        Warning,
+        Error,
+        InvalidProperty,
+        InternetConnected,
+        NoInternet
+    }
+}

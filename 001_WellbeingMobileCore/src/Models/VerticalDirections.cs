@@ -1,0 +1,11 @@
+namespace WellbeingMobile.Core.Models
+{
+    /// <summary>
+    /// Vertical edge.
+    /// </summary>
+    public enum VerticalDirections
+    {
+        Top,
+        Bottom
+    }
+}
