@@ -45,12 +45,12 @@ namespace WellbeingMobile.Core.Common
 
         int? MinY { get; }
 
-        (float, float, float)? ObjectPosition { get; }
+        (float x, float y, float a)? ObjectPosition { get; }
 
         /// <summary>
         /// Each entry pairs two point lists.
         /// </summary>
-        List<(List<(float, float)>, List<(float, float)>)> IsoSets { get; }
+        List<(List<(float x, float y)> isoline, List<(float x, float y)> isoband)> IsoSets { get; }
 
         bool? HasRestApiData { get; set; }
 
@@ -66,6 +66,6 @@ namespace WellbeingMobile.Core.Common
 
         void SetIsoSets();
 
-        IEnumerable<(IEnumerable<(float, float)>, IEnumerable<(float, float)>)> GetIEnumerableIsoSets();
+        IEnumerable<(IEnumerable<(float x, float y)> isoline, IEnumerable<(float x, float y)> isoband)> GetIEnumerableIsoSets();
     }
 }

@@ -8,6 +8,7 @@ namespace WellbeingMobile.Core.Models
         Left,
         Up,
         Right,
-        Down
+        Down,
+        None
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq.Expressions;
 
-namespace WellbeingMobile.Core.Models
+namespace WellbeingMobile.Core.Common
 {
     /// <summary>
     /// Holds a value and revalidates it whenever it changes.

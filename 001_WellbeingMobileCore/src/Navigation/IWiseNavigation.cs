@@ -63,7 +63,7 @@ namespace WellbeingMobile.Core.Navigation
         /// <param name="panelType">the panel type to show</param>
         /// <param name="vm">The targeted viewmodel for which to show the panel, this can be null</param>
         /// <param name="payload">An optional payload which depends on the panel type to show, for instance: RobotCleanedArea, Zone, etc</param>
-        void ShowPanel(PanelTypes panelType, IWellbeingBaseViewModel vm, IPayload payload);
+        void ShowPanel(PanelTypes panelType, IWellbeingBaseViewModel vm, IPayload payload = null);
 
         /// <summary>
         /// Dismisses the panel in case it is shown

@@ -8,7 +8,6 @@ using WellbeingMobile.Core.Common.Helpers;
 using WellbeingMobile.Core.IoC;
 using WellbeingMobile.Core.Models;
 using WellbeingMobile.Core.Models.Account;
-using WellbeingMobile.Core.Models.Brands;
 using WellbeingMobile.Core.Models.Cloud;
 using WellbeingMobile.Core.Models.Cloud.Appliances;
 using WellbeingMobile.Core.Models.Cloud.Domains;
@@ -102,7 +101,7 @@ namespace WellbeingMobile.Core.Services
                 // Besides saving the flag, the setter switches the cloud to match and marks the
                 // first run as done. The storage write is started but not awaited.
                 _secureStorage.SetBoolAsync(UserIsInChinaStorageKey, value);
-                CurrentCloud = value ? CloudId.ProductionChina : CloudId.ProductionGlobal;
+                CurrentCloud = value ? CloudId.ProductionChina : CloudId.Production;
                 IsFirstRun = false;
             }
         }
@@ -301,6 +300,6 @@ namespace WellbeingMobile.Core.Services
         /// Alpha out of 255: 0x0c is 12 (about 5%) and 0x26 is 38 (about 15%). A null BootSettings
         /// gives 0x26.
         /// </summary>
-        public byte RobotAvoidZoneBackgroundAlpha => BootSettings?.Brand == Brand.Sytavio ? (byte)0x0c : (byte)0x26;
+        public byte RobotAvoidZoneBackgroundAlpha => BootSettings?.Brand == Brands.Sytavio ? (byte)0x0c : (byte)0x26;
     }
 }

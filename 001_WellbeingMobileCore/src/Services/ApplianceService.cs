@@ -674,6 +674,8 @@ namespace WellbeingMobile.Core.Services
                         case OBPMessageKind.SOFTWARE_DOWNLOAD_REQUEST:
                         case OBPMessageKind.SOFTWARE_VERSION_RESPONSE:
                         case OBPMessageKind.SET_LOCAL_ENGINEER_CERTIFICATE_REQUEST:
+                        case OBPMessageKind.NETWORKS_LIST:
+                        case OBPMessageKind.COOKIE_SIGN_RESPONSE:
 
                         // Expected requests:
                         case OBPMessageKind.INITIATE_SOFTWARE_UPDATE_REQUEST:
@@ -688,6 +690,7 @@ namespace WellbeingMobile.Core.Services
                         // Expected responses:
                         case OBPMessageKind.GET_SOFTWARE_VERSION_RESPONSE:
                         case OBPMessageKind.GET_ADDRESS_RESPONSE:
+                        case OBPMessageKind.FIRMWARE_VERSION_RESPONSE:
 
                         // Expected requests:
                         case OBPMessageKind.PROMOTE_OPERATOR_RESPONSE:

@@ -177,7 +177,7 @@ namespace WellbeingMobile.Core.Services
 
                     if (!silent)
                     {
-                        _ = _platformService.ShowAlert(StringKey.ErrorSomethingWentWrongTitle, StringKey.ErrorSomethingWentWrongBody, StringKey.OkButton, null);                        
+                        _platformService.ShowAlert(StringKey.ErrorSomethingWentWrongTitle, StringKey.ErrorSomethingWentWrongBody, StringKey.OkButton, null);                        
                     }
 
                     return false;
@@ -233,7 +233,7 @@ namespace WellbeingMobile.Core.Services
                 _loggerService.LogException(ex);
                 if (!silent)
                 {
-                    _ = _platformService.ShowAlert(StringKey.ErrorSomethingWentWrongTitle, StringKey.ErrorSomethingWentWrongBody, StringKey.OkButton, null);
+                    _platformService.ShowAlert(StringKey.ErrorSomethingWentWrongTitle, StringKey.ErrorSomethingWentWrongBody, StringKey.OkButton, null);
                 }
 
                 return false;

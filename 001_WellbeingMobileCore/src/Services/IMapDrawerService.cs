@@ -53,7 +53,7 @@ namespace WellbeingMobile.Core.Services
         /// This represents the user input in a tap, if a tap coordinates were found, the the X and Y will 
         /// be the values of that tap in px, otherwise it will be null. If it is null there is no need to tap focus.
         /// </summary>
-        (float, float)? TapFocus { get; set; }
+        (float X, float Y)? TapFocus { get; set; }
         /// <summary>
         /// This represents the tapped zone, if the point of tap is within the area of a zone, the tapped 
         /// zone will hold the that zone otherwise it will be null.
@@ -100,11 +100,11 @@ namespace WellbeingMobile.Core.Services
             float pxPerDp,
             SKColor backgroundColor,
             MarchingSquareMapBounds mapBoundsPt,
-            List<(List<(float, float)>, List<(float, float)>)> mapPersistentIsoSets,
+            List<(List<(float X, float Y)>, List<(float X, float Y)> Set)> mapPersistentIsoSets,
             SKPaint mapPersistentBodyPaint,
-            List<(List<(float, float)>, List<(float, float)>)> mapSessionIsoSets,
+            List<(List<(float X, float Y)>, List<(float X, float Y)> Set)> mapSessionIsoSets,
             SKPaint mapSessionBodyPaint,
-            (float, float, float)? objectPosition,
+            (float X, float Y, float radius)? objectPosition,
             SKPath objectPath,
             SKColor objectColor,
             bool centerX = true,

@@ -11,7 +11,7 @@ namespace WellbeingMobile.Core.Services
         /// <summary>
         /// Action may be null; nothing here checks it.
         /// </summary>
-        public static PopupDialogButton Create(PopupDialogButtonTypes type, StringKey title, Action action)
+        public static PopupDialogButton Create(PopupDialogButtonTypes type, StringKey title, Action action = null)
         {
             return new PopupDialogButton
             {

@@ -70,7 +70,7 @@ namespace WellbeingMobile.Core.Services
 
                 // An unknown type with a confirm flag goes straight to the alert; an unknown type
                 // without it still reaches ProcessMessage, whose default case also falls back.
-                if(message.Type == PushMessageTypes.Unknown && message.ShouldShowConfirm)
+                if(message.Type == PushMessageTypes.Other && message.ShouldShowConfirm)
                 {
                     FallBack(message);
                     return;
@@ -92,11 +92,11 @@ namespace WellbeingMobile.Core.Services
 
                 switch (message.Type)
                 {
-                    case PushMessageTypes.FilterPercentageChange:
+                    case PushMessageTypes.FilterLife:
                         ProcessFilterPercentageChangeMessage(message);
                         break;
 
-                    case PushMessageTypes.FilterWashingMachineUsage:
+                    case PushMessageTypes.FilterLifeAspen:
                         ProcessFilterWashingMachineUsageMessage(message);
                         break;
 

@@ -45,7 +45,7 @@ namespace WellbeingMobile.Core.Common.Helpers
 
         /// <summary>
         /// Each band is an upper limit that is not included. For EU PM2.5, 12 is Green and 13 is
-        /// Yellow. The final &gt;= arm covers everything above, so the discard arms can never be
+        /// Yellow. The final &gt;= arm covers everything above, so no arm after it can be
         /// reached for an int. Negative values land in the first band.
         /// </summary>
         public static PurifierPm25Colors MapValueToColor(int value, PurifierValueType valueType, PurifierModel himalayaModel)
@@ -63,7 +63,6 @@ namespace WellbeingMobile.Core.Common.Helpers
                         < 151 => PurifierPm25Colors.Red,
                         < 251 => PurifierPm25Colors.Purple,
                         >= 251 => PurifierPm25Colors.Maroon,
-                        _ => PurifierPm25Colors.None,
                     };
                 }
                 else if(valueType == PurifierValueType.PM10)
@@ -76,7 +75,6 @@ namespace WellbeingMobile.Core.Common.Helpers
                         < 241 => PurifierPm25Colors.Red,
                         < 401 => PurifierPm25Colors.Purple,
                         >= 401 => PurifierPm25Colors.Maroon,
-                        _ => PurifierPm25Colors.None,
                     };
                 }
                 else if(valueType == PurifierValueType.TVOC)
@@ -89,7 +87,6 @@ namespace WellbeingMobile.Core.Common.Helpers
                         < 1500 => PurifierPm25Colors.Orange,
                         < 5000 => PurifierPm25Colors.Red,
                         >= 5000 => PurifierPm25Colors.Purple,
-                        _ => PurifierPm25Colors.None,
                     };
                 }
                 else
@@ -108,7 +105,6 @@ namespace WellbeingMobile.Core.Common.Helpers
                         < 36 => PurifierPm25Colors.Green,
                         < 76 => PurifierPm25Colors.Orange,
                         >= 76 => PurifierPm25Colors.Red,
-                        _ => PurifierPm25Colors.None,
                     };
                 }
                 else if (valueType == PurifierValueType.PM10)
@@ -119,7 +115,6 @@ namespace WellbeingMobile.Core.Common.Helpers
                         < 56 => PurifierPm25Colors.Green,
                         < 121 => PurifierPm25Colors.Orange,
                         >= 121 => PurifierPm25Colors.Red,
-                        _ => PurifierPm25Colors.None,
                     };
                 }
                 else if (valueType == PurifierValueType.TVOC)
@@ -130,7 +125,6 @@ namespace WellbeingMobile.Core.Common.Helpers
                         < 500 => PurifierPm25Colors.Green,
                         < 1500 => PurifierPm25Colors.Orange,
                         >= 1500 => PurifierPm25Colors.Red,
-                        _ => PurifierPm25Colors.None
                     };
                 }
             }
@@ -146,7 +140,6 @@ namespace WellbeingMobile.Core.Common.Helpers
                         < 151 => PurifierPm25Colors.Red,
                         < 251 => PurifierPm25Colors.Purple,
                         >= 251 => PurifierPm25Colors.Maroon,
-                        _ => PurifierPm25Colors.None,
                     };
                 }
                 else if(valueType == PurifierValueType.PM10)
@@ -159,7 +152,6 @@ namespace WellbeingMobile.Core.Common.Helpers
                         < 355 => PurifierPm25Colors.Red,
                         < 425 => PurifierPm25Colors.Purple,
                         >= 425 => PurifierPm25Colors.Maroon,
-                        _ => PurifierPm25Colors.None,
                     };
                 }
                 else if(valueType == PurifierValueType.TVOC)
@@ -171,7 +163,6 @@ namespace WellbeingMobile.Core.Common.Helpers
                         < 1500 => PurifierPm25Colors.Orange,
                         < 5000 => PurifierPm25Colors.Red,
                         >= 5000 => PurifierPm25Colors.Purple,
-                        _ => PurifierPm25Colors.None,
                     };
                 }
             }
@@ -780,7 +771,6 @@ namespace WellbeingMobile.Core.Common.Helpers
                         < 151 => 150,
                         < 251 => 250,
                         >= 251 => aqi,
-                        _ => aqi,
                     };
                 }
                 else if (valueType == PurifierValueType.PM10)
@@ -793,7 +783,6 @@ namespace WellbeingMobile.Core.Common.Helpers
                         < 241 => 240,
                         < 401 => 400,
                         >= 401 => aqi,
-                        _ => aqi,
                     };
                 }
             }
@@ -807,7 +796,6 @@ namespace WellbeingMobile.Core.Common.Helpers
                         < 36 => 35,
                         < 76 => 75,
                         >= 76 => aqi,
-                        _ => aqi,
                     };
                 }
                 else if(valueType == PurifierValueType.PM10)
@@ -818,7 +806,6 @@ namespace WellbeingMobile.Core.Common.Helpers
                         < 56 => 55,
                         < 121 => 120,
                         >= 121 => aqi,
-                        _ => aqi,
                     };
                 }
             }
@@ -837,7 +824,6 @@ namespace WellbeingMobile.Core.Common.Helpers
                         < 151 => 149,
                         < 251 => 249,
                         >= 251 => aqi,
-                        _ => aqi,
                     };
                 }
                 else if(valueType == PurifierValueType.PM10)
@@ -850,7 +836,6 @@ namespace WellbeingMobile.Core.Common.Helpers
                         < 355 => 354,
                         < 425 => 424,
                         >= 425 => aqi,
-                        _ => aqi,
                     };
                 }
             }

@@ -9,6 +9,8 @@ namespace WellbeingMobile.Core.Common.Helpers
         Production,
         BackendDevs,
         TestRegression,
-        ProductionChina
+        ProductionChina,
+        AWSGamma,
+        ElcCommonCore
     }
 }

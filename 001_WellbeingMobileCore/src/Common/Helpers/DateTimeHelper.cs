@@ -16,7 +16,7 @@ namespace WellbeingMobile.Core.Common.Helpers
         /// </summary>
         public static string GetString(int hours, int minutes) => new DateTime(2000, 1, 1, hours, minutes, 0).ToTimeString();
 
-        public static int GetDayOfWeekSortIndex(DayOfWeek dayOfWeek)
+        public static int GetDayOfWeekSortIndex(this DayOfWeek dayOfWeek)
         {
             // Adding 7 before the modulo keeps the result in 0..6 when the day comes before the
             // first day of week; with a Monday start, Sunday gives (0 - 1 + 7) % 7 = 6.

@@ -89,7 +89,7 @@ public static class Helper
         }
     }
 
-    public static string GetApplianceFriendlyName(ApplianceModel applianceModel)
+    public static string GetApplianceFriendlyName(this ApplianceModel applianceModel)
     {
         return applianceModel switch
         {

@@ -21,20 +21,20 @@ namespace WellbeingMobile.Core.Common.StateMachine
         /// null, not left out.
         /// </summary>
         public void AddStateToConfig<State>(Type next = null, 
-                                            Type altNext = null, 
+                                            Type retry = null, 
                                             Type altRight = null, 
-                                            Type prev = null, 
+                                            Type back = null, 
                                             Type error = null,
-                                            Type exit = null) where State : IState
+                                            Type bottomNavModel = null) where State : IState
         {
             _stateConfig[typeof(State)] = new Dictionary<StateStatus, Type>
             {
                 [StateStatus.NextState] = next,
-                [StateStatus.AltNextState] = altNext,
+                [StateStatus.AltNextState] = retry,
                 [StateStatus.AltRightState] = altRight,
-                [StateStatus.PrevState] = prev,
+                [StateStatus.PrevState] = back,
                 [StateStatus.Error] = error,
-                [StateStatus.Exit] = exit,
+                [StateStatus.Exit] = bottomNavModel,
             };
         }
 

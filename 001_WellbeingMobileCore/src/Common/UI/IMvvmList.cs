@@ -19,7 +19,7 @@ namespace WellbeingMobile.Core.Common.UI
         /// <summary>
         /// Returns the Guid that Remove(Guid) takes.
         /// </summary>
-        Guid Add<TViewModel>(TViewModel viewModel, IPayload aPayload) where TViewModel : class, IBaseViewModel;
+        Guid Add<TViewModel>(TViewModel viewModel, IPayload aPayload = null) where TViewModel : class, IBaseViewModel;
 
         /// <summary>
         /// Uses the predicate to find an existing entry to update. If none matches, the item is

@@ -29,7 +29,7 @@ namespace WellbeingMobile.Core.Common.UI
 
         public MvvmList()
         {
-            _resolver = Api.Resolver;
+            _resolver = MvvmMobile.Core.Mvvm.Api.Resolver.Current;
             _list = new ObservableCollection<MvvmListItem>();
         }
 
@@ -76,7 +76,7 @@ namespace WellbeingMobile.Core.Common.UI
         }
 
         /// <inheritdoc/>
-        public Guid Add<TViewModel>(TViewModel viewModel, IPayload aPayload) where TViewModel : class, IBaseViewModel
+        public Guid Add<TViewModel>(TViewModel viewModel, IPayload aPayload = null) where TViewModel : class, IBaseViewModel
         {
             // A fresh Guid per call means adding the same view model twice yields two separate
             // items.

@@ -6,7 +6,7 @@ namespace WellbeingMobile.Core.Models.OsirisBinaryProtocol
         /// Values shared by the local binary protocol; HeaderLength must match the six 4-byte
         /// header fields written by OBPMessageHeader.Serialize.
         /// </summary>
-        public const string HotSpotAddress = "192.168.6.1";
+        public static readonly string HotSpotAddress = System.Environment.GetEnvironmentVariable("WELLBEING_APPLIANCE_ADDRESS") ?? "192.168.6.1";
         public const int TcpPort = 3002;
         public const uint Magic = 0x1CCBA4A;
         public const int HeaderLength = 24;

@@ -242,7 +242,25 @@ namespace WellbeingMobile.Core.Models.OsirisBinaryProtocol
     /// Written as a literal rather than SCHEDULE_EVENT + 1, but it equals that value; kinds must
     /// stay unique because the wire carries only the number.
     /// </summary>
-    SET_SCHEDULE_REQUEST = 5001
+    SET_SCHEDULE_REQUEST = 5001,
+
+    /// <summary>
+    /// Kinds the message parser and the set-up states name. Their values are our own: each is
+    /// distinct, so they can stand as case labels beside the kinds above.
+    /// </summary>
+    SOFTWARE_DOWNLOAD_REQUEST = 6000,
+    SOFTWARE_VERSION_RESPONSE = SOFTWARE_DOWNLOAD_REQUEST + 1,
+    SET_LOCAL_ENGINEER_CERTIFICATE_REQUEST = SOFTWARE_DOWNLOAD_REQUEST + 2,
+    INITIATE_SOFTWARE_UPDATE_REQUEST = SOFTWARE_DOWNLOAD_REQUEST + 3,
+    PROMOTE_OPERATOR_REQUEST = SOFTWARE_DOWNLOAD_REQUEST + 4,
+    GET_SOFTWARE_VERSION_RESPONSE = SOFTWARE_DOWNLOAD_REQUEST + 5,
+    PROMOTE_OPERATOR_RESPONSE = SOFTWARE_DOWNLOAD_REQUEST + 6,
+
+    /// <summary>
+    /// Header-only message that tells the appliance the app is leaving the set-up connection.
+    /// </summary>
+    PurifierDisconnectClient = SOFTWARE_DOWNLOAD_REQUEST + 7,
+    ApplianceDisconnectClient = SOFTWARE_DOWNLOAD_REQUEST + 8
 }
 
   // payloads are serialized as subset of protobuf payloads

@@ -4,7 +4,7 @@ namespace WellbeingMobile.Core.Services.Analytics
     /// Names of analytics events and their properties. These strings are the identifiers the
     /// analytics backend receives, so renaming one splits that event's history under two names.
     /// </summary>
-    public static class Abstractions
+    namespace Abstractions
     {
         public static class Event
         {

@@ -29,7 +29,7 @@ namespace WellbeingMobile.Core.Services.Cloud
         {
             // Unlike the other cloud calls, this request sends no auth header and skips the error
             // handler, so failures only show in the returned response.
-            ApiResponse<HealthChecks> response = await _webServiceHelper.MakeJsonGet<HealthChecks>($"{BaseAddress}healthchecks");
+            ApiResponse<HealthChecks> response = await _webServiceHelper.MakeJsonGet<HealthChecks>($"{BaseAddress}healthchecks", null);
 
             return response;
         }

@@ -68,7 +68,7 @@ namespace WellbeingMobile.Core.Services.Cloud
 
             // A like has no body and expects no data, so both type arguments are Empty and the
             // request object is null.
-            var response = await _webServiceHelper.MakeJsonPost<Empty, Empty>(url, requestObject: null, header: header);
+            var response = await _webServiceHelper.MakeJsonPost<Empty, Empty>(url, aContent: null, anAuthHeader: header);
 
             if (response.Success == false)
             {

@@ -2,6 +2,7 @@ using System.Threading.Tasks;
 using MvvmMobile.Core.Common;
 using WellbeingMobile.Core.Common;
 using WellbeingMobile.Core.Models;
+using WellbeingMobile.Core.Models.Common;
 using WellbeingMobile.Core.Navigation;
 using WellbeingMobile.Core.Services;
 using WellbeingMobile.Core.Services.Cloud;

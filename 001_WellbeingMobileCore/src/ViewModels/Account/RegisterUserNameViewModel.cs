@@ -6,6 +6,7 @@ using WellbeingMobile.Core.Common;
 using WellbeingMobile.Core.Extensions;
 using WellbeingMobile.Core.Models;
 using WellbeingMobile.Core.Models.Account;
+using WellbeingMobile.Core.Models.Common;
 using WellbeingMobile.Core.Models.Cloud;
 using WellbeingMobile.Core.Navigation;
 using WellbeingMobile.Core.Services;

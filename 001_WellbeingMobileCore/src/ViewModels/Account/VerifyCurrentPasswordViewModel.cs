@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using MvvmMobile.Core.Common;
 using WellbeingMobile.Core.Common;
+using WellbeingMobile.Core.Models.Common;
 using WellbeingMobile.Core.Navigation;
 using WellbeingMobile.Core.Services;
 using WellbeingMobile.Core.Services.Cloud;

@@ -48,9 +48,9 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
         RelayCommand ShowOptionControlCommand { get; }
 
         /// <summary>
-        /// The tuple picks the value to open and whether its info panel shows at once.
+        /// The tuple picks the value to open and whether opening it is tracked as an engagement.
         /// </summary>
-        RelayCommand<(PurifierValueType ValueType, bool ShowInfoOnStart)> ShowNerdViewCommand { get; }
+        RelayCommand<(PurifierValueType valueType, bool trackEngagement)> ShowNerdViewCommand { get; }
 
         int GetValue(PurifierValueType himalayaValueType);
 
@@ -59,6 +59,6 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
         /// </summary>
         bool HasLastHourChanged(List<Entry> entries);
 
-        (int MaximumValue, int MinimumValue) GetScalesForLineCharts(PurifierValueType valueType, List<Entry> entries);
+        (int MinScale, int MaxScale) GetScalesForLineCharts(PurifierValueType valueType, List<Entry> entries);
     }
 }

@@ -55,7 +55,7 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
         /// An absent carbon filter hides VOC features; see CarbonFilterType for how the type is
         /// read.
         /// </summary>
-        public override bool HasVocFilter => CarbonFilterType != PureA5CarbonFilterType.NoFilter;
+        public override bool HasVocFilter => CarbonFilterType != PureA5CarbonFilterType.NotSet;
         public override bool HasIonizer => false;
         public override bool IsTVOCCalibrating => IsCalibratingTVOC();
 
@@ -434,7 +434,7 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
         /// PM2.5 Too High counts as an error here, so HasErrors is true even when the appliance
         /// reports no fault.
         /// </summary>
-        public override bool HasErrors => Errors != AspenErrors.No_Error;
+        public override bool HasErrors => Errors != AspenErrors.None;
         public override bool HasPMTooHighError => HasErrors && Errors.HasFlag(AspenErrors.PM2_5_Too_High);
         public override bool HasFanError => HasErrors && Errors.HasFlag(AspenErrors.Err_ImpellerStuck);
         public override List<PurifierErrorMessage> ErrorMessages
@@ -444,11 +444,11 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
                 List<PurifierErrorMessage> errorMessages = new List<PurifierErrorMessage>();
 
                 // Each defined enum member is tested as a flag, so every active error yields one
-                // message, in enum order. No_Error is skipped because HasFlag of a zero value is
+                // message, in enum order. None is skipped because HasFlag of a zero value is
                 // always true.
                 foreach (AspenErrors error in Enum.GetValues(typeof(AspenErrors)))
                 {
-                    if (error == AspenErrors.No_Error) continue;
+                    if (error == AspenErrors.None) continue;
                     if (Errors.HasFlag(error))
                     {
                         errorMessages.Add(AspenHelper.GetErrorMessage(error));

@@ -53,7 +53,7 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
         /// This is derived from the last entry in Filters, so it only becomes meaningful after
         /// filter data has been parsed.
         /// </summary>
-        public override bool HasVocFilter => CarbonFilterType != PureA7CarbonFilterType.None;
+        public override bool HasVocFilter => CarbonFilterType != PureA7CarbonFilterType.NotSet;
 
         public override bool HasIonizer => true;
 

@@ -481,7 +481,7 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
         /// <summary>
         /// PM2.5_Too_High alone counts as an error here.
         /// </summary>
-        public override bool HasErrors => Errors != HimalayaErrors.NoError;
+        public override bool HasErrors => Errors != HimalayaErrors.None;
 
         public override bool HasPMTooHighError => HasErrors && Errors.HasFlag(HimalayaErrors.PM2_5_Too_High);
 
@@ -492,11 +492,11 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
             get
             {
                 var errorMessages = new List<PurifierErrorMessage>();
-                // One message per set flag, taken in enum declaration order. NoError is skipped
+                // One message per set flag, taken in enum declaration order. None is skipped
                 // because HasFlag on a zero value is always true.
                 foreach (HimalayaErrors errorFlag in (HimalayaErrors[])Enum.GetValues(typeof(HimalayaErrors)))
                 {
-                    if (errorFlag == HimalayaErrors.NoError)
+                    if (errorFlag == HimalayaErrors.None)
                     {
                         continue;
                     }

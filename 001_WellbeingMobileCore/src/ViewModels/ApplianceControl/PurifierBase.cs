@@ -1526,7 +1526,10 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
             EU,
             KRH,
             US,
-            ANZ
+            ANZ,
+            PureOneGIS,
+            PM2_5Plus,
+            PMPlus
         }
 
         public enum PurifierCommands

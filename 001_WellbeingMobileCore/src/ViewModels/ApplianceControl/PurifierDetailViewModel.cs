@@ -285,7 +285,7 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
             return resultHasLastHourChanged;
         }
 
-        public (int leftYAxeMin, int leftYAxeMax) GetScalesForLineCharts(PurifierValueType valueType, List<Entry> entries)
+        public (int MinScale, int MaxScale) GetScalesForLineCharts(PurifierValueType valueType, List<Entry> entries)
         {
             // While TVOC calibrates, (-1, -1) is returned in place of an axis range, and the
             // entries are not read.

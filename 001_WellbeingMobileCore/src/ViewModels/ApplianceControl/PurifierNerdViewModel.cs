@@ -291,7 +291,7 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
             if (payload == null) return;
 
             Appliance = _applianceStateService.GetPurifierAppliance(payload.ViewModelInterfaceType, payload.ApplianceID);
-            DeviceModel = Appliance?.ModelType ?? ApplianceModel.None;
+            DeviceModel = Appliance?.ModelType ?? ApplianceModel.Unknown;
             _purifierValueViewModel = _appliance?.GetByValueType(payload.ValueType);
 
             ValueType = payload.ValueType;

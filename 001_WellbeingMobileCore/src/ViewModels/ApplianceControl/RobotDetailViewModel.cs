@@ -271,8 +271,8 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
         public RobotCleanIconTypes CleanIcon => Appliance is null
                 ? RobotCleanIconTypes.None
                 : (Appliance?.IsZoneCleaning() ?? false)
-                    ? RobotCleanIconTypes.CleanZone
-                    : RobotCleanIconTypes.CleanEverywhere;
+                    ? RobotCleanIconTypes.Zones
+                    : RobotCleanIconTypes.Everywhere;
         public bool IsCleanOptionsEnabled
         {
             get => _isCleanOptionsEnabled;

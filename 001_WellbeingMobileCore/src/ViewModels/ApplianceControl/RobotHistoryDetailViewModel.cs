@@ -337,7 +337,7 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
         {
             return HistoryPayload?.CleanedArea?.CleaningSession?.StartTime == null || HistoryPayload.CleanedArea.CleaningSession.StartTime == null || HistoryPayload.CleanedArea.CleaningSession.StartTime == default
                 ? "-"
-                : HistoryPayload.CleanedArea.CleaningSession.StartTime.Value.ToShortTimeString();
+                : HistoryPayload.CleanedArea.CleaningSession.StartTime.ToShortTimeString();
         }
 
         private string GetTimeSpanText()
@@ -359,7 +359,7 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
             // the shown start and finish clock times. Example: 10:00:50 to 10:02:10 gives 2
             // minutes, where the raw span of 80 seconds would give 1. Only Hours and Minutes are
             // shown, so a run of 25 hours reads as 1 hour.
-            var time = TruncateToMinute(HistoryPayload.CleanedArea.CleaningSession.EventTime.Value) - TruncateToMinute(HistoryPayload.CleanedArea.CleaningSession.StartTime.Value);
+            var time = TruncateToMinute(HistoryPayload.CleanedArea.CleaningSession.EventTime) - TruncateToMinute(HistoryPayload.CleanedArea.CleaningSession.StartTime);
             return (_languageService.GetResourceString(StringKey.TimerHours, time.Hours) + " " + _languageService.GetResourceString(StringKey.TimerMinutes, time.Minutes)).Trim();
         }
 
@@ -367,7 +367,7 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
         {
             return HistoryPayload?.CleanedArea?.CleaningSession?.EventTime == null || HistoryPayload.CleanedArea.CleaningSession.EventTime == null || HistoryPayload.CleanedArea.CleaningSession.EventTime == default
                 ? "-"
-                : HistoryPayload.CleanedArea.CleaningSession.EventTime.Value.ToShortTimeString();
+                : HistoryPayload.CleanedArea.CleaningSession.EventTime.ToShortTimeString();
         }
 
         private string GetChargedText()

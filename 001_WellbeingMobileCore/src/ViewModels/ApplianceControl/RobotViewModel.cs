@@ -229,7 +229,7 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
                 {
                     state = RobotState.Unavailable;
                 }
-                else if (Status == Status.NA || ConnectionState == ConnectionState.Unknown)
+                else if (Status == Status.NotSet || ConnectionState == ConnectionState.Unknown)
                 {
                     state = RobotState.Unknown;
                 }
@@ -1433,7 +1433,7 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
             // Unnamed maps are numbered 1, 2, … in the order they come back. Named maps do not use
             // a number. Example: unnamed, "Kitchen", unnamed gives predefined names 1 and 2.
             int index = 1;
-            foreach (RobotInteractiveMaps.InteractiveMap map in response?.Data)
+            foreach (Models.Cloud.Appliances.RobotInteractiveMaps.InteractiveMap map in response?.Data)
             {
                 if (map?.Id == null)
                 {
@@ -1549,7 +1549,7 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
             }
         }
 
-        public async Task<(List<IMarchingSquareMapsHolder>, List<RobotCleanedArea> cleanedAreas)> GetHistoricalMaps(int numberOfItems = -1)
+        public async Task<(List<IMarchingSquareMapsHolder> mapHolders, List<RobotCleanedArea> cleanedAreas)> GetHistoricalMaps(int numberOfItems = -1)
         {
             var result = new List<IMarchingSquareMapsHolder>();
 
@@ -1869,7 +1869,7 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
                     _loggerService?.LogTrace($"We HAVE a new status: {robotReported.RobotStatus}");
                     await RefreshConnectionState().ConfigureAwait(true);
 
-                    if (robotReported.RobotStatus != Status.NA)
+                    if (robotReported.RobotStatus != Status.NotSet)
                     {
                         _loggerService?.LogTrace($"We SET a new status: {robotReported.RobotStatus}");
 
@@ -1968,7 +1968,7 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
                 }
                 else
                 {
-                    if (State != RobotState.NA && State != RobotState.Unavailable)
+                    if (State != RobotState.Unknown && State != RobotState.Unavailable)
                     {
                         ClearLiveMapData();
                     }
@@ -2139,7 +2139,7 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
             unitedErrors |= newRobotErrors == RobotErrors.NotDefined ? currentUnitedErrors : newRobotErrors;
 
             // Set dustbin errors
-            if (newDustbinState == Dustbin.Empty || (newDustbinState == Dustbin.NA && currentUnitedErrors.HasFlag(RobotErrors.DustbinOut)))
+            if (newDustbinState == Dustbin.Empty || (newDustbinState == Dustbin.NotSet && currentUnitedErrors.HasFlag(RobotErrors.DustbinOut)))
             {
                 unitedErrors |= RobotErrors.DustbinOut;
             }

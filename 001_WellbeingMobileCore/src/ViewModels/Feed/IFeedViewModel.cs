@@ -12,7 +12,7 @@ namespace WellbeingMobile.Core.ViewModels.Feed
         /// The int key identifies a feed section; each value pairs the section's title key with its
         /// items.
         /// </summary>
-        Dictionary<int, (StringKey sectionName, IMvvmList items)> Items { get; }
+        Dictionary<int, (StringKey sectionTitleKey, IMvvmList mvmmList)> Items { get; }
         RelayCommand<MvvmListItem> ViewItemCommand { get; }
     }
 }

@@ -433,7 +433,7 @@ namespace WellbeingMobile.Core.ViewModels.FloorPlanner
             analyticsService?.TrackEvent(Event.EngagementRvcRenameMap);
             if (Appliance == null || InteractiveMap == null) { return; }
 
-            var renameMapViewModel = Mvvm.Api.Resolver.Resolve<IRobotMappingCompletedViewModel>();
+            var renameMapViewModel = MvvmMobile.Core.Mvvm.Api.Resolver.Resolve<IRobotMappingCompletedViewModel>();
             renameMapViewModel.PanelType = PanelTypes.RobotMapRename;
 
             var payload = new RobotMappingCompletedPayload
@@ -445,7 +445,7 @@ namespace WellbeingMobile.Core.ViewModels.FloorPlanner
                 PersistentMapName = InteractiveMap.Name
             };
 
-            var payloads = Mvvm.Api.Resolver.Resolve<IPayloads>();
+            var payloads = MvvmMobile.Core.Mvvm.Api.Resolver.Resolve<IPayloads>();
             var payloadId = Guid.NewGuid();
             payloads.Add(payloadId, payload);
             renameMapViewModel.InitWithPayload(payloadId);
@@ -499,7 +499,7 @@ namespace WellbeingMobile.Core.ViewModels.FloorPlanner
             if (InteractiveMap == null) { return; }
             analyticsService?.TrackEvent(Event.EngagementRvcAddCleanZone);
 
-            this.zonePayload = Mvvm.Api.Resolver.Resolve<IMapZonePayload>();
+            this.zonePayload = MvvmMobile.Core.Mvvm.Api.Resolver.Resolve<IMapZonePayload>();
             this.zonePayload.Dispose();
             this.zonePayload.HasPowerModes = Appliance?.HasPowerLevels ?? false;
             this.zonePayload.InteractiveMap = InteractiveMap;
@@ -515,7 +515,7 @@ namespace WellbeingMobile.Core.ViewModels.FloorPlanner
                 SavingZone = false;
             });
 
-            var categoryVM = Mvvm.Api.Resolver.Resolve<IMapZoneCategoryViewModel>();
+            var categoryVM = MvvmMobile.Core.Mvvm.Api.Resolver.Resolve<IMapZoneCategoryViewModel>();
             this.Navigation.ShowPanel(PanelTypes.RobotMapZoneCategory, categoryVM);
         }
 
@@ -524,7 +524,7 @@ namespace WellbeingMobile.Core.ViewModels.FloorPlanner
             if (InteractiveMap == null) { return; }
             analyticsService?.TrackEvent(Event.EngagementRvcAddAvoidZone);
 
-            this.zonePayload = Mvvm.Api.Resolver.Resolve<IMapZonePayload>();
+            this.zonePayload = MvvmMobile.Core.Mvvm.Api.Resolver.Resolve<IMapZonePayload>();
             this.zonePayload.Dispose();
             this.zonePayload.HasPowerModes = Appliance?.HasPowerLevels ?? false;
             this.zonePayload.InteractiveMap = InteractiveMap;
@@ -537,14 +537,14 @@ namespace WellbeingMobile.Core.ViewModels.FloorPlanner
                 SavingZone = false;
             });
 
-            var nameVM = Mvvm.Api.Resolver.Resolve<IMapZoneNameViewModel>();
+            var nameVM = MvvmMobile.Core.Mvvm.Api.Resolver.Resolve<IMapZoneNameViewModel>();
             this.Navigation.ShowPanel(PanelTypes.RobotMapZoneName, nameVM);
         }
 
         private void ChangeZone()
         {
             if (InteractiveMap == null) { return; }
-            this.zonePayload = Mvvm.Api.Resolver.Resolve<IMapZonePayload>();
+            this.zonePayload = MvvmMobile.Core.Mvvm.Api.Resolver.Resolve<IMapZonePayload>();
             this.zonePayload.Dispose();
             this.zonePayload.HasPowerModes = Appliance?.HasPowerLevels ?? false;
             this.zonePayload.InteractiveMap = InteractiveMap;
@@ -590,7 +590,7 @@ namespace WellbeingMobile.Core.ViewModels.FloorPlanner
                 analyticsService.TrackEvent(Event.EngagementRvcClickCleanZone);
             }
 
-            zoneVM = Mvvm.Api.Resolver.Resolve<IMapZoneChangeViewModel>();
+            zoneVM = MvvmMobile.Core.Mvvm.Api.Resolver.Resolve<IMapZoneChangeViewModel>();
 
             this.Navigation.ShowPanel(PanelTypes.RobotMapZoneChange, zoneVM);
         }
@@ -730,7 +730,7 @@ namespace WellbeingMobile.Core.ViewModels.FloorPlanner
 
         /// <summary>
         /// Zone integer to enum. On robots with power levels the value is cast directly. Otherwise,
-        /// 2 maps to Power and every other value maps to Smart (for example, 0 or 1 gives Smart). A
+        /// 2 maps to Power and every other value maps to Regular (for example, 0 or 1 gives Regular). A
         /// null value is treated as 0.
         /// </summary>
         private RobotPowerModes TransformPowerMode(int? powerMode)
@@ -742,7 +742,7 @@ namespace WellbeingMobile.Core.ViewModels.FloorPlanner
             }
             else
             {
-                return normalPowerMode == 2 ? RobotPowerModes.Power : RobotPowerModes.Smart;
+                return normalPowerMode == 2 ? RobotPowerModes.Power : RobotPowerModes.Regular;
             }
         }
 

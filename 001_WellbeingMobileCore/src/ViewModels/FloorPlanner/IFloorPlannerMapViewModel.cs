@@ -74,7 +74,7 @@ namespace WellbeingMobile.Core.ViewModels.FloorPlanner
         /// Current pinch scale, applied around ScalingFocus.
         /// </summary>
         float Scaling { get; set; }
-        (float centerX, float centerY) ScalingFocus { get; set; }
+        (float x, float y) ScalingFocus { get; set; }
         bool NewScalingTouch { get; set; }
         bool ScalingBegan { get; set; }
 

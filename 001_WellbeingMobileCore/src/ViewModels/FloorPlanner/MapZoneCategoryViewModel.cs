@@ -90,7 +90,7 @@ namespace WellbeingMobile.Core.ViewModels.FloorPlanner
                     {
                         // Counts existing cleaning zones of the chosen type; a null map or zone
                         // list gives null, and null != 0 so the suggestion is still numbered.
-                        var categoryZonesCount = _payload.InteractiveMap?.Zones?.Count(z => (z.ZoneType == RobotZoneTypes.Cleaning) &&
+                        var categoryZonesCount = _payload.InteractiveMap?.Zones?.Count(z => (z.ZoneType == ZoneTypes.Clean) &&
                                                                                                 (z.RoomCategory == SelectedType.Value));
                         // With no zone of that type the name is the bare category title; with 2
                         // existing kitchens it becomes the kitchen title followed by 3.

@@ -318,7 +318,7 @@ namespace WellbeingMobile.Core.ViewModels.FloorPlanner
                     FloorPlannerMap.IsoSets, mapPersistentBodyPaint,
                     null, null, FloorPlannerMap.ObjectPosition,
                     appDataService.RobotIconPath, robotIconColor,
-                    true, true, requiredStrokeWidth: 1);
+                    true, true);
             }
         }
 

@@ -9,7 +9,7 @@ using WellbeingMobile.Core.Models.Common;
 using WellbeingMobile.Core.Navigation;
 using WellbeingMobile.Core.Services;
 using WellbeingMobile.Core.Services.Analytics.Abstractions;
-using WellbeingMobile.Core.Services.WebShopService;
+using static WellbeingMobile.Core.Services.WebShopService;
 using WellbeingMobile.Core.ViewModels.ApplianceControl;
 
 namespace WellbeingMobile.Core.ViewModels.MyAppliances

@@ -194,10 +194,10 @@ namespace WellbeingMobile.Core.ViewModels.MyAppliances
                 {
                     await UpdateMonitoringStationData().ConfigureAwait(true);
                     LocationCtaStringKey = StringKey.UpdateButton;
-                    // Ready needs both a reachable service and a resolved station address.
-                    // Otherwise the state is StationLocationUnknown, or ServiceUnavailable when
+                    // LocationsAreKnown needs both a reachable service and a resolved station address.
+                    // Otherwise the state is AirMonitoringStationLocationUnkown, or AirMonitoringStationServiceUnavailable when
                     // the cloud call failed.
-                    MyApplianceLocationViewModelState = isAirMonitoringServiceAvailable ? (isAirMonitoringStationLocationKnown ? MyApplianceLocationViewModelState.Ready : MyApplianceLocationViewModelState.StationLocationUnknown) : MyApplianceLocationViewModelState.ServiceUnavailable;
+                    MyApplianceLocationViewModelState = isAirMonitoringServiceAvailable ? (isAirMonitoringStationLocationKnown ? MyApplianceLocationViewModelState.LocationsAreKnown : MyApplianceLocationViewModelState.AirMonitoringStationLocationUnkown) : MyApplianceLocationViewModelState.AirMonitoringStationServiceUnavailable;
                     return;
                 }
             }
@@ -215,13 +215,13 @@ namespace WellbeingMobile.Core.ViewModels.MyAppliances
         {
             var locationRequestResult = await locationService.GetLocationAsync(
                                 timeout: TimeSpan.FromMinutes(1),
-                                locationNotSupportedErrorMessage: "Your device does not support location service. Please contact support.",
-                                locationServiceAccessDeniedErrorText: languageService.GetResourceString(StringKey.GoToSettingsHint),
-                                locationServiceAccessDeniedMessageTitle: languageService.GetResourceString(StringKey.SettingsHeader),
-                                locationServiceAccessDeniedMessageAction: () => platformService.OpenLocationSettings(),
-                                locationPermissionAccessDeniedErrorText: languageService.GetResourceString(StringKey.GoToSettingsLocationService),
-                                locationPermissionAccessDeniedMessageTitle: languageService.GetResourceString(StringKey.SettingsHeader),
-                                locationPermissionAccessDeniedMessageAction: () => platformService.OpenAppSettings()
+                                featureNotSupportedMessage: "Your device does not support location service. Please contact support.",
+                                featureNotEnabledMessage: languageService.GetResourceString(StringKey.GoToSettingsHint),
+                                featureNotEnabledActionText: languageService.GetResourceString(StringKey.SettingsHeader),
+                                featureNotEnabledAction: () => platformService.OpenLocationSettings(),
+                                permissionDeniedMessage: languageService.GetResourceString(StringKey.GoToSettingsLocationService),
+                                permissionDeniedActionText: languageService.GetResourceString(StringKey.SettingsHeader),
+                                permissionDeniedAction: () => platformService.OpenAppSettings()
                                 ).ConfigureAwait(true);
 
             // A result with no Accuracy is dropped without writing anything, because Accuracy is

@@ -6,7 +6,7 @@ using WellbeingMobile.Core.Models.Cloud.Appliances;
 using WellbeingMobile.Core.Navigation;
 using WellbeingMobile.Core.Services;
 using WellbeingMobile.Core.Services.Cloud;
-using WellbeingMobile.Core.Services.WebShopService;
+using static WellbeingMobile.Core.Services.WebShopService;
 using WellbeingMobile.Core.ViewModels.ApplianceControl;
 
 namespace WellbeingMobile.Core.ViewModels.MyAppliances

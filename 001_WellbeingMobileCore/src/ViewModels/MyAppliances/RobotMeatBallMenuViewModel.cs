@@ -278,7 +278,7 @@ namespace WellbeingMobile.Core.ViewModels.MyAppliances
                         // Reloads the appliance list before going home, so the home screen no
                         // longer lists the removed device. Loading and error UI are suppressed
                         // because the delete already succeeded.
-                        await _applianceStateService.FetchAppliances(showLoading: false, appendErrorMessage: false);
+                        await _applianceStateService.FetchAppliances(silent: true);
                         // If _navigation is null, awaiting the null task throws
                         // NullReferenceException.
                         await _navigation?.NavigateBackToHome();

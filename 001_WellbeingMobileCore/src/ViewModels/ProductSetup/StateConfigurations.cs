@@ -2,6 +2,7 @@ using System;
 using System.Net;
 using WellbeingMobile.Core.Common.StateMachine;
 using WellbeingMobile.Core.Models.Cloud.Appliances;
+using WellbeingMobile.Core.Models.OsirisBinaryProtocol;
 using WellbeingMobile.Core.ViewModels.ProductSetup.States;
 
 namespace WellbeingMobile.Core.ViewModels.ProductSetup
@@ -14,7 +15,7 @@ namespace WellbeingMobile.Core.ViewModels.ProductSetup
 
             // Every flow seeds the same fixed appliance address, used while the phone is joined to
             // the appliance's own network. Changing it here changes it for this flow only.
-            newConfig.SetData(StateDataKey.IPAddress, IPAddress.Parse("192.168.6.1"));
+            newConfig.SetData(StateDataKey.IPAddress, IPAddress.Parse(OBPConstants.HotSpotAddress));
             // The model seeded here is what separates this flow's data from the Aspen flow, whose
             // states are largely the same.
             newConfig.SetData(StateDataKey.ApplianceModel, ApplianceModel.PureA9);
@@ -310,7 +311,7 @@ namespace WellbeingMobile.Core.ViewModels.ProductSetup
         {
             var newConfig = new StateMachineConfiguration();
 
-            newConfig.SetData(StateDataKey.IPAddress, IPAddress.Parse("192.168.6.1"));
+            newConfig.SetData(StateDataKey.IPAddress, IPAddress.Parse(OBPConstants.HotSpotAddress));
             newConfig.SetData(StateDataKey.ApplianceModel, ApplianceModel.PureI9);
             newConfig.SetData(StateDataKey.ApplianceName, null);
             newConfig.SetData(StateDataKey.Location, new Xamarin.Essentials.Location());
@@ -565,7 +566,7 @@ namespace WellbeingMobile.Core.ViewModels.ProductSetup
         {
             var newConfig = new StateMachineConfiguration();
 
-            newConfig.SetData(StateDataKey.IPAddress, IPAddress.Parse("192.168.6.1"));
+            newConfig.SetData(StateDataKey.IPAddress, IPAddress.Parse(OBPConstants.HotSpotAddress));
             newConfig.SetData(StateDataKey.ApplianceModel, ApplianceModel.PureA5);
             newConfig.SetData(StateDataKey.ApplianceName, null);
             newConfig.SetData(StateDataKey.Location, new Xamarin.Essentials.Location());

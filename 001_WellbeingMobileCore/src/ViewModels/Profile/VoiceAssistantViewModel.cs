@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using MvvmMobile.Core.Common;
 using MvvmMobile.Core.Navigation;
+using WellbeingMobile.Core.Models;
 using WellbeingMobile.Core.Models.Cloud.Appliances;
 using WellbeingMobile.Core.Models.Common;
 using WellbeingMobile.Core.Models.Common.Interfaces;

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using MvvmMobile.Core.Common;
 using MvvmMobile.Core.ViewModel;
 using WellbeingMobile.Core.Models.Legal;
+using License = WellbeingMobile.Core.Models.Legal.License;
 
 namespace WellbeingMobile.Core.ViewModels.Settings
 {

@@ -534,7 +534,7 @@ namespace WellbeingMobile.Core.ViewModels.Tasks
                     Time = StartTimeString,
                     Properties = new PurifierTaskProperties
                     {
-                        Workmode = ScheduleMode == PurifierScheduleMode.Smart ? PurifierWorkMode.Smart : PurifierWorkMode.Manual,
+                        Workmode = ScheduleMode == PurifierScheduleMode.Smart ? PurifierWorkMode.Auto : PurifierWorkMode.Manual,
                         FanSpeed = FanSpeed,
                         UILight = ScheduleMode == PurifierScheduleMode.Smart ? true : ShowAirQualityLight,
                     },
@@ -587,7 +587,7 @@ namespace WellbeingMobile.Core.ViewModels.Tasks
             // them is not sent back.
             _task.Start.Properties = new  PurifierTaskProperties
             {
-                Workmode = ScheduleMode == PurifierScheduleMode.Smart ? PurifierWorkMode.Smart : PurifierWorkMode.Manual,
+                Workmode = ScheduleMode == PurifierScheduleMode.Smart ? PurifierWorkMode.Auto : PurifierWorkMode.Manual,
                 FanSpeed = FanSpeed,
                 UILight = ScheduleMode == PurifierScheduleMode.Smart ? true : ShowAirQualityLight,
             };

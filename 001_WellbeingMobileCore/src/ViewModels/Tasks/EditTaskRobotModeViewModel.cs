@@ -7,6 +7,7 @@ using WellbeingMobile.Core.Common.Helpers;
 using WellbeingMobile.Core.Helpers;
 using WellbeingMobile.Core.Models;
 using WellbeingMobile.Core.Models.Appliances;
+using WellbeingMobile.Core.Models.Common;
 using WellbeingMobile.Core.Models.Cloud.Appliances;
 using WellbeingMobile.Core.Navigation;
 using WellbeingMobile.Core.Services;

@@ -255,7 +255,7 @@ namespace WellbeingMobile.Core.ViewModels.Tasks
 
             if (useProgressIndication)
             {
-                ProgressIndication = hasFails ? ViewModelProgressIndication.ErrorShow : ViewModelProgressIndication.Hide;
+                ProgressIndication = hasFails ? ViewModelProgressIndication.Failed : ViewModelProgressIndication.Hide;
             }
 
             EditTaskCommandEnabled = true;

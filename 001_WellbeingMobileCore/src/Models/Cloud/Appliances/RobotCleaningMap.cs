@@ -76,7 +76,7 @@ namespace WellbeingMobile.Core.Models.Cloud.Appliances
     {
         public string UUID { get; set; }
         public int SequenceNo { get; set; }
-        public List<Zone> Zones { get; set; }
+        public List<MapMatchZone> Zones { get; set; }
     }
 
     /// <summary>
@@ -89,7 +89,7 @@ namespace WellbeingMobile.Core.Models.Cloud.Appliances
         public int Status { get; set; }
     }
     
-    public class Zone
+    public class MapMatchZone
     {
         public string UUID { get; set; }
         public int Type { get; set; }

@@ -2,7 +2,6 @@ using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using WellbeingMobile.Core.Models.Cloud.Appliances;
-using WellbeingMobile.Core.Models.Cloud.Socket.RobotReported;
 using System.ComponentModel;
 
 namespace WellbeingMobile.Core.Models.Cloud.Socket 

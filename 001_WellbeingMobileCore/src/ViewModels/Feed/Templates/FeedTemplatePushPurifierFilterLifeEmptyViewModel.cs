@@ -6,7 +6,7 @@ using WellbeingMobile.Core.Models;
 using WellbeingMobile.Core.Models.Cloud.Feed;
 using WellbeingMobile.Core.Navigation;
 using WellbeingMobile.Core.Services;
-using WellbeingMobile.Core.Services.WebShopService;
+using static WellbeingMobile.Core.Services.WebShopService;
 
 namespace WellbeingMobile.Core.ViewModels.Feed.Templates
 {

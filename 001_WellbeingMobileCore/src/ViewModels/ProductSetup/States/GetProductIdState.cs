@@ -154,7 +154,7 @@ namespace WellbeingMobile.Core.ViewModels.ProductSetup.States
             else
             {
                 // An invalid ID leaves the state at NoChange and shows the validation error.
-                this.NotifiyPropertyNotValid<string>(ApplianceIdValidatableProperty);
+                this.NotifiyPropertyNotValid<string>(ApplianceIdValidatableProperty, null);
             }
 
             IsLoading = false;

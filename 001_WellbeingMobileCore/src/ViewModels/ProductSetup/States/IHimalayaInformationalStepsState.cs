@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using WellbeingMobile.Core.Common.StateMachine;
 using WellbeingMobile.Core.Models.Cloud.Appliances;
-using WellbeingMobile.Core.ViewModels.ApplianceControl.PurifierBase;
+using static WellbeingMobile.Core.ViewModels.ApplianceControl.PurifierBase;
 
 namespace WellbeingMobile.Core.ViewModels.ProductSetup.States
 {

@@ -21,6 +21,8 @@ namespace WellbeingMobile.Core.Models.Cloud.Appliances.RobotInteractiveMaps
         /// <summary>
         /// The fallback category.
         /// </summary>
-        Other
+        Other,
+        __Undefined,
+        TenCategories
     }
 }

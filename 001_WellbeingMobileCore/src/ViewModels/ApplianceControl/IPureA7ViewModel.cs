@@ -1,0 +1,9 @@
+namespace WellbeingMobile.Core.ViewModels.ApplianceControl
+{
+    /// <summary>
+    /// Pure A7 purifier.
+    /// </summary>
+    public interface IPureA7ViewModel : IPurifierBase
+    {
+    }
+}
