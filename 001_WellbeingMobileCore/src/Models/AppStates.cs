@@ -6,6 +6,8 @@ namespace WellbeingMobile.Core.Models
     public enum AppStates
     {
         Foreground,
-        Background
+        Background,
+        Resuming,
+        Terminated
     }
 }

@@ -7,6 +7,8 @@ namespace WellbeingMobile.Core.Models
     {
         Production,
         Test,
-        Dev
+        Dev,
+        Auto,
+        DevelopmentForAWS
     }
 }

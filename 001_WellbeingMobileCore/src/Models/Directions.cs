@@ -9,6 +9,8 @@ namespace WellbeingMobile.Core.Models
         Up,
         Right,
         Down,
-        None
+        None,
+        Back,
+        Cancel
     }
 }

@@ -10,6 +10,7 @@ namespace WellbeingMobile.Core.Models
         Error,
         InvalidProperty,
         InternetConnected,
-        NoInternet
+        NoInternet,
+        ErrorExternal
     }
 }

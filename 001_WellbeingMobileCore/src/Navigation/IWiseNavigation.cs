@@ -104,6 +104,7 @@ namespace WellbeingMobile.Core.Navigation
         RobotMapZoneCategory,
         RobotMapZoneName,
         RobotMapZoneMode,
-        RobotMapZoneChange
+        RobotMapZoneChange,
+        RobotHistoryHelp
     }
 }

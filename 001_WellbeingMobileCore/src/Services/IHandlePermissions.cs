@@ -8,7 +8,8 @@ namespace WellbeingMobile.Core.Services
 	public enum CameraPermissionStatusTypes
 	{
 		Authorized,
-		Unauthorized
+		Unauthorized,
+		NotDetermined
 	}
 
 	/// <summary>

@@ -61,6 +61,7 @@ namespace WellbeingMobile.Core.Services
         Neutral,
         Negative,
         Positive,
-        Destructive
+        Destructive,
+        NegativeMaroon
     }
 }

@@ -8,6 +8,7 @@ namespace WellbeingMobile.Core.ViewModels
         Home,
         Tasks,
         Feed,
-        Profile
+        Profile,
+        FAQFragment
     }
 }

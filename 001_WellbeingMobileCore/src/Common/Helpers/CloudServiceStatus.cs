@@ -11,6 +11,7 @@ namespace WellbeingMobile.Core.Common.Helpers
         /// Separates a cloud outage from a lost internet connection.
         /// </summary>
         UnavailableWithInternet,
-        UnavailableWithNoInternet
+        UnavailableWithNoInternet,
+        Degraded
     }
 }

@@ -7,6 +7,8 @@ namespace WellbeingMobile.Core.Common.Helpers
     {
         None,
         Everywhere,
-        Zones
+        Zones,
+        Zone1PremiumIcon,
+        Zone2ClosedPremiumIcon
     }
 }

@@ -30,7 +30,7 @@ namespace WellbeingMobile.Core.Common.Helpers
         /// <param name="powerMode"></param>
         /// <param name="hasPowerLevels"></param>
         /// <returns></returns>
-        public static StringKey PowerModeText(WellbeingRobotPowerModes powerMode, bool hasPowerLevels)
+        public static StringKey PowerModeText(this WellbeingRobotPowerModes powerMode, bool hasPowerLevels)
         {
             if (hasPowerLevels)
             {

@@ -10,6 +10,11 @@ namespace WellbeingMobile.Core.Common.Helpers
         Eco,
         Smart,
         Quiet,
-        Adaptive
+        Adaptive,
+        Mode1Icon,
+        Mode2Icon,
+        Mode3Icon,
+        Mode4Icon,
+        ModeTimerIcon
     }
 }

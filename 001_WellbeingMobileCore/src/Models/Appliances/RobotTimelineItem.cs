@@ -52,7 +52,11 @@ namespace WellbeingMobile.Core.Models.Appliances
             Current,
             Done,
             Aborted,
-            Error
+            Error,
+            Active,
+            DoneClickable,
+            DoneWithErrors,
+            DoneClickableWithErrors
         }
 
         #region Overrides

@@ -13,7 +13,8 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
     {
         Hour,
         Day,
-        Month
+        Month,
+        Year
     }
 
     /// <summary>
@@ -27,7 +28,9 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
         TVOC,
         ECO2,
         Humidity,
-        Temp
+        Temp,
+        Dual,
+        OAQ
     }
 
     /// <summary>

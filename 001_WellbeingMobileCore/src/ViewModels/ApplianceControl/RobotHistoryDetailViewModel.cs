@@ -159,7 +159,8 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
             public enum RefererTypes
             {
                 History,
-                HistoryNerd
+                HistoryNerd,
+                HistoryMaps
             }
         }
 

@@ -9,6 +9,23 @@ namespace WellbeingMobile.Core.Models.Cloud.Appliances
         PureA9,
         PureI9,
         PureA5,
-        PureA7
+        PureA7,
+        Purifier,
+        PurifierLarge,
+        PurifierWaterDispenser,
+        Classic,
+        Essential,
+        Birch,
+        SnapAE,
+        AirviteProdA,
+        AirviteProdC,
+        AirviteProdD,
+        PM2552,
+        END5,
+        PEND51,
+        Condor9010,
+        Pamir5010,
+        UltimateHome950,
+        Vindstyrka9010
     }
 }

@@ -14,6 +14,8 @@ namespace WellbeingMobile.Core.Models.Cloud.Appliances
         Low,
         Medium,
         Normal,
-        High
+        High,
+        BatteryChanging,
+        ShipAssembly
     }
 }

@@ -12,6 +12,16 @@ namespace WellbeingMobile.Core.Models.Cloud.Appliances
         Red,
         Purple,
         Maroon,
-        Blue
+        Blue,
+        Excellent,
+        VeryGood,
+        Good,
+        Average,
+        Poor,
+        VeryPoor,
+        High,
+        Off,
+        Gray,
+        Unknown
     }
 }

@@ -11,6 +11,24 @@ namespace WellbeingMobile.Core.Models.Cloud.Appliances
         Error,
         WaitingForConnectionAfterOnboarding,
         ConnectionAfterOnboardingTimeout,
-        UpdatingFirmware
+        UpdatingFirmware,
+        On,
+        Off,
+        Standby,
+        TurningOn,
+        Loading,
+        Disconnected,
+        Unreachable,
+        NoSignal,
+        Failure,
+        Fault,
+        PmTooHigh,
+        APFOnLifeRemained,
+        ErrorAPF,
+        ErrorConnectivity,
+        ErrorOther,
+        ErrorPmTooHigh,
+        ErrorRestricted,
+        ErrorUnknown
     }
 }

@@ -9,6 +9,7 @@ namespace WellbeingMobile.Core.Models.Cloud.Appliances
         PowerOff = 0,
         Auto = 2,
         Manual = 3,
-        NotSet = 4
+        NotSet = 4,
+        Sleep = 5
     }
 }

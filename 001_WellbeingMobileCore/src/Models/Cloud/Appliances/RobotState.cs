@@ -24,6 +24,23 @@ namespace WellbeingMobile.Core.Models.Cloud.Appliances
         Unavailable,
         Error,
         WaitingForConnectionAfterOnboarding,
-        ConnectionAfterOnboardingTimeout
+        ConnectionAfterOnboardingTimeout,
+        Idle,
+        Running,
+        Pause,
+        Dry,
+        Washing,
+        WashingFinished,
+        TankEmpty,
+        WaterEmpty,
+        ChargingError,
+        ConnectionNeeded,
+        AssociationReq,
+        ErrorMotor,
+        ErrorWifi,
+        FatalError,
+        WheelsBlocked,
+        WatchWizard,
+        WizardPort
     }
 }

@@ -9,6 +9,10 @@ namespace WellbeingMobile.Core.Models.Cloud.Appliances
         Weak,
         Fair,
         Good,
-        Excellent
+        Excellent,
+        Low,
+        Medium,
+        High,
+        Strong
     }
 }
