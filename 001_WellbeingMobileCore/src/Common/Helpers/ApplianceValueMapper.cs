@@ -813,16 +813,13 @@ namespace WellbeingMobile.Core.Common.Helpers
             {
                 if(valueType == PurifierValueType.PM2_5 || valueType == PurifierValueType.PM1)
                 {
-                    // The US and ANZ maximums are one below each band limit, unlike EU and KRH.
-                    // For example, a reading of 12 gives 11, which is lower than the reading
-                    // itself.
                     return aqi switch
                     {
-                        < 13 => 11,
-                        < 36 => 34,
-                        < 56 => 54,
-                        < 151 => 149,
-                        < 251 => 249,
+                        < 13 => 12,
+                        < 36 => 35,
+                        < 56 => 55,
+                        < 151 => 150,
+                        < 251 => 250,
                         >= 251 => aqi,
                     };
                 }
