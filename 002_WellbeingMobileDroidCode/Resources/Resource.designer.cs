@@ -976,6 +976,28 @@ namespace WellbeingMobile.Droid
             public const int wifiRecyclerView = 0x7f060314;
             public const int zoneCheck = 0x7f060315;
             public const int zoneName = 0x7f060316;
+            public const int measurementUnitsView = 0x7f060317;
+            public const int dataPrivacyView = 0x7f060318;
+            public const int openSourceLicensesView = 0x7f060319;
+            public const int legalView = 0x7f06031a;
+            public const int lblAppVersion = 0x7f06031b;
+            public const int lblPrivacyHeader = 0x7f06031c;
+            public const int lblPrivacyBody = 0x7f06031d;
+            public const int privacyPolicyView = 0x7f06031e;
+            public const int lblFilterLife = 0x7f06031f;
+            public const int img_filter = 0x7f060320;
+            public const int btn_webshop = 0x7f060321;
+            public const int btn_cancel = 0x7f060322;
+            public const int txtDescriptionTitle = 0x7f060323;
+            public const int btnSaveMap = 0x7f060324;
+            public const int btnKeepLearning = 0x7f060325;
+            public const int layoutNoMaps = 0x7f060326;
+            public const int lblNoMapsHeader = 0x7f060327;
+            public const int lblNoMapsBody = 0x7f060328;
+            public const int rclMaps = 0x7f060329;
+            public const int viewCherry = 0x7f06032a;
+            public const int imgLocked = 0x7f06032b;
+            public const int mapListMapView = 0x7f06032c;
         }
 
         public partial class Layout
@@ -1124,6 +1146,14 @@ namespace WellbeingMobile.Droid
             public const int viewholder_history_robot_map_nerd = 0x7f07008d;
             public const int wifi_explanation = 0x7f07008e;
             public const int wifi_item = 0x7f07008f;
+            public const int fragment_settings = 0x7f070090;
+            public const int fragment_data_privacy = 0x7f070091;
+            public const int fragment_open_source_licenses = 0x7f070092;
+            public const int frag_purifier_filter_life_low = 0x7f070093;
+            public const int activity_filter_life_push_message = 0x7f070094;
+            public const int fragment_robot_mapping_completed = 0x7f070095;
+            public const int fragment_map_list = 0x7f070096;
+            public const int map_list_row = 0x7f070097;
         }
 
         public partial class Menu

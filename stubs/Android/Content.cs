@@ -1,4 +1,4 @@
-// Stands in for Android.Content, Android.Content.PM and Android.Content.Res of the Mono.Android API.
+// Stands in for Android.Content and Android.Content.PM of the Mono.Android API (Context, Intent, preferences, clipboard, package info).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -232,6 +232,8 @@ namespace Android.Content.PM
         Mcc = 1, Mnc = 2, Locale = 4, Touchscreen = 8, Keyboard = 16, KeyboardHidden = 32, Navigation = 64, Orientation = 128,
         ScreenLayout = 256, UiMode = 512, ScreenSize = 1024, SmallestScreenSize = 2048, Density = 4096, LayoutDirection = 8192
     }
+
+    public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
 
     public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1, User = 2, Behind = 3, Sensor = 4, Nosensor = 5, FullSensor = 10, Locked = 14 }
 

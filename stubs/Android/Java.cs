@@ -92,6 +92,21 @@ namespace Java.Lang
         public override bool Equals(object obj) => obj is String s && s._value == _value || obj is string t && t == _value;
         public override int GetHashCode() => _value.GetHashCode();
         public override object ToNetObject() => _value;
+        // Java format strings (%s, %d, %1$s, %%) as Android's getString(id, args) formats them.
+        public static string Format(string format, params Object[] args)
+        {
+            var next = 0;
+            return System.Text.RegularExpressions.Regex.Replace(format ?? "", @"%(?:(\d+)\$)?([-#+ 0,(]*)(\d+)?(?:\.(\d+))?([a-zA-Z%])", m =>
+            {
+                var conv = m.Groups[5].Value;
+                if (conv == "%") return "%";
+                if (conv == "n") return "\n";
+                var index = m.Groups[1].Success ? int.Parse(m.Groups[1].Value) - 1 : next++;
+                var arg = args != null && index < args.Length ? args[index]?.ToNetObject() : null;
+                if ((conv == "f" || conv == "F") && arg is System.IConvertible c) return c.ToDouble(System.Globalization.CultureInfo.InvariantCulture).ToString("F" + (m.Groups[4].Success ? m.Groups[4].Value : "6"), System.Globalization.CultureInfo.InvariantCulture);
+                return System.Convert.ToString(arg, System.Globalization.CultureInfo.InvariantCulture) ?? "null";
+            });
+        }
     }
 
     public static class CharSequence
@@ -208,6 +223,24 @@ namespace Java.Lang
         public IllegalStateException(string message) : base(message) { }
     }
 
+    public class IndexOutOfBoundsException : RuntimeException
+    {
+        public IndexOutOfBoundsException() { }
+        public IndexOutOfBoundsException(string message) : base(message) { }
+    }
+
+    public class UnsupportedOperationException : RuntimeException
+    {
+        public UnsupportedOperationException() { }
+        public UnsupportedOperationException(string message) : base(message) { }
+    }
+
+    public class NumberFormatException : IllegalArgumentException
+    {
+        public NumberFormatException() { }
+        public NumberFormatException(string message) : base(message) { }
+    }
+
     public class IllegalArgumentException : RuntimeException
     {
         public IllegalArgumentException() { }
@@ -255,4 +288,19 @@ namespace Java.Util
 namespace Java.Util.Jar
 {
     public class Attributes : Java.Lang.Object { }
+}
+
+namespace Java.IO
+{
+    public class IOException : Java.Lang.Exception
+    {
+        public IOException() { }
+        public IOException(string message) : base(message) { }
+    }
+
+    public class FileNotFoundException : IOException
+    {
+        public FileNotFoundException() { }
+        public FileNotFoundException(string message) : base(message) { }
+    }
 }

@@ -7,6 +7,8 @@ namespace Android.OS
 {
     public interface IParcelable : Java.Lang.IJavaObject { }
 
+    public interface IBinder : Java.Lang.IJavaObject { }
+
     public class Bundle : Java.Lang.Object, IParcelable
     {
         readonly Dictionary<string, object> _values = new Dictionary<string, object>();

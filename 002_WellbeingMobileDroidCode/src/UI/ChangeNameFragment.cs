@@ -12,6 +12,7 @@ using WellbeingMobile.Core.ViewModels;
 using WellbeingMobile.Core.ViewModels.Account;
 using WellbeingMobile.Droid.Code.Common.Helpers;
 using WellbeingMobile.Droid.Code.Common.UI;
+using WellbeingMobile.Droid.Code.Common.UI.Controls;
 
 namespace WellbeingMobile.Droid.Code.UI
 {

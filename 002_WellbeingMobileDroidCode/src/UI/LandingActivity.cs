@@ -39,8 +39,8 @@ namespace WellbeingMobile.Droid.Code.UI
             if (Intent.Extras != null)
             {
                 // Push payloads that arrive while the app is closed reach this launcher intent's
-                // extras; the handler result is deliberately not awaited.
-                _ = WellbeingPushHandler.HandleIncomingMessage(Intent.Extras, false, false, ApplicationContext);
+                // extras.
+                WellbeingPushHandler.HandleIncomingMessage(Intent.Extras, false, false, ApplicationContext);
             }
 
             InitCommonUIElements();

@@ -68,7 +68,7 @@ namespace WellbeingMobile.Droid.Code.UI
                 {
                     _imgConfirm.Visibility = ViewStates.Visible;
                     // The 250 ms pause keeps the confirmation tick visible before navigating away.
-                    await Task.Delay(250);
+                    await System.Threading.Tasks.Task.Delay(250);
                     ViewModel.NavigateToChangePasswordCommand.Execute();
                     // Cleared after navigation so the entered password is not left in the field on
                     // return.

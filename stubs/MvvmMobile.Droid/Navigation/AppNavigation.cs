@@ -1,7 +1,6 @@
 // Stands in for MvvmMobile's Android navigation: view models to activities and fragments.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
@@ -326,7 +325,7 @@ namespace MvvmMobile.Droid.Navigation
         {
             if (Bootstrapper.TraceNavigation)
             {
-                Debug.WriteLine("AppNavigation: " + message);
+                System.Diagnostics.Debug.WriteLine("AppNavigation: " + message);
             }
         }
     }

@@ -14,7 +14,7 @@ namespace WellbeingMobile.Droid.Code.Common.Helpers
         /// </summary>
         public static int GetPurifierImageResourceForPmColor(PurifierPm25Colors color, ApplianceInfo applianceInfo, ApplianceModel model)
         {
-            if (model == ApplianceModel.Aspen || model == ApplianceModel.Aspen2)
+            if (model == ApplianceModel.PureA5 || model == ApplianceModel.PureA7)
             {
                 return GetAspenImageNameForPmColor(color, applianceInfo);
             }
@@ -29,7 +29,7 @@ namespace WellbeingMobile.Droid.Code.Common.Helpers
         /// </summary>
         public static int GetPurifierImageResourceForPmTooHighError(ApplianceInfo applianceInfo, ApplianceModel model)
         {
-            if (model == ApplianceModel.Aspen || model == ApplianceModel.Aspen2)
+            if (model == ApplianceModel.PureA5 || model == ApplianceModel.PureA7)
             {
                 return GetAspenImageNameForPmColor(PurifierPm25Colors.High, applianceInfo);
             }
@@ -43,7 +43,7 @@ namespace WellbeingMobile.Droid.Code.Common.Helpers
         /// </summary>
         public static int GetPurifierThumbnailResource(ApplianceInfo applianceInfo, ApplianceModel model)
         {
-            if (model == ApplianceModel.Aspen || model == ApplianceModel.Aspen2)
+            if (model == ApplianceModel.PureA5 || model == ApplianceModel.PureA7)
             {
                 if (applianceInfo?.Colour?.ToUpper() == "LIGHTGREY")
                 {
@@ -69,7 +69,7 @@ namespace WellbeingMobile.Droid.Code.Common.Helpers
         {
             var colors = MvvmMobile.Core.Mvvm.Api.Resolver.Resolve<Core.Models.IColors>();
             
-            if (model == ApplianceModel.Aspen || model == ApplianceModel.Aspen2)
+            if (model == ApplianceModel.PureA5 || model == ApplianceModel.PureA7)
             {
                 var color = applianceInfo?.Colour?.ToUpper() switch
                 {

@@ -94,16 +94,16 @@ namespace WellbeingMobile.Droid.Code.Common.Helpers
         }
 
         /// <summary>
-        /// Only Auto has a separate icon for robots with power levels; unlisted modes share the
-        /// Quiet icon.
+        /// Only Adaptive has a separate icon for robots with power levels; unlisted modes share the
+        /// Eco icon.
         /// </summary>
         public static int GetPowerModeIcon(Core.Models.Appliances.WellbeingRobotPowerModes mode, bool hasPowerLevels)
         {
             var imageResource = mode switch
             {
-                Core.Models.Appliances.WellbeingRobotPowerModes.Auto => hasPowerLevels ? 2131165541 : 2131165528,
-                Core.Models.Appliances.WellbeingRobotPowerModes.Max => 2131165545,
-                Core.Models.Appliances.WellbeingRobotPowerModes.Quiet => 2131165540,
+                Core.Models.Appliances.WellbeingRobotPowerModes.Adaptive => hasPowerLevels ? 2131165541 : 2131165528,
+                Core.Models.Appliances.WellbeingRobotPowerModes.Power => 2131165545,
+                Core.Models.Appliances.WellbeingRobotPowerModes.Eco => 2131165540,
                 _ => 2131165540
             };
 

@@ -73,10 +73,10 @@ namespace WellbeingMobile.Droid.Code.Common.Navigation
             _appNavigation.NavigateTo(viewModelType, parameter, callback, clearHistory, animated, transition);
         }
 
-        public void NavigateTo<T>(IPayload parameter = null, Action<Guid> callback = null, bool clearHistory = false, bool animated = true, bool transition = true)
+        public void NavigateTo<T>(IPayload parameter = null, Action<Guid> callback = null, bool clearHistory = false, bool animated = true, bool transition = true, bool addToBackStack = false, bool hideMenu = false)
             where T : IBaseViewModel
         {
-            _appNavigation.NavigateTo<T>(parameter, callback, clearHistory, animated, transition);
+            _appNavigation.NavigateTo<T>(parameter, callback, clearHistory, animated, transition, addToBackStack, hideMenu);
         }
 
         public void NavigateToSubView(Type viewModelType, IPayload parameter = null, Action<Guid> callback = null, bool clearHistory = false)
@@ -162,7 +162,7 @@ namespace WellbeingMobile.Droid.Code.Common.Navigation
             var robot = appliance as IRobotViewModel;
             switch (remoteType)
             {
-                case RemoteTypes.PurifierMode:
+                case RemoteTypes.HimalayaModes:
                     if (purifier == null) return;
 
                     // Unlike ShowPanel, this does not dismiss the previous panel first. _panel is
@@ -172,19 +172,19 @@ namespace WellbeingMobile.Droid.Code.Common.Navigation
                     ShowFragmentSafe(_panel);
                     break;
 
-                case RemoteTypes.PurifierSettings:
+                case RemoteTypes.HimalayaOptions:
                     if (purifier == null) return;
                     _panel = new PurifierSettingsBottomSheet().NewInstance(purifier);
                     ShowFragmentSafe(_panel);
                     break;
 
-                case RemoteTypes.RobotMode:
+                case RemoteTypes.RobotModes:
                     if (robot == null) return;
                     _panel = new RobotModesBottomSheet().NewInstance(robot);
                     ShowFragmentSafe(_panel);
                     break;
 
-                case RemoteTypes.RobotPlaySequence:
+                case RemoteTypes.RobotZones:
                     if (robot == null) return;
                     _panel = new RobotZonesBottomSheet().NewInstance(robot);
                     ShowFragmentSafe(_panel);
@@ -203,17 +203,17 @@ namespace WellbeingMobile.Droid.Code.Common.Navigation
             switch (panelType)
             {
                 case PanelTypes.RobotMapName:
-                case PanelTypes.RobotMapName2:
+                case PanelTypes.RobotMapRename:
                     if (vm is not IRobotMappingCompletedViewModel robotVM) return;
                     _panel = new RobotMapNameBottomSheet().NewInstance(robotVM);
                     ShowFragmentSafe(_panel);
                     break;
-                case PanelTypes.FloorPlannerMeatballs:
+                case PanelTypes.RobotMapMeatball:
                     if (vm is not IFloorPlannerMapViewModel floorPlannerMapVM) return;
                     _panel = new RobotMapMeatballBottomSheet().NewInstance(floorPlannerMapVM);
                     ShowFragmentSafe(_panel);
                     break;
-                case PanelTypes.MapZoneCategory:
+                case PanelTypes.RobotMapZoneCategory:
                     if (vm is not IMapZoneCategoryViewModel mapZoneCategoryVM) return;
                     // These map-zone view models are called with OnLoaded and then OnActivated
                     // before their sheet is built, so they have their state ready when the sheet
@@ -223,28 +223,28 @@ namespace WellbeingMobile.Droid.Code.Common.Navigation
                     _panel = new MapZoneCategoryBottomSheet().NewInstance(mapZoneCategoryVM);
                     ShowFragmentSafe(_panel);
                     break;
-                case PanelTypes.MapZoneName:
+                case PanelTypes.RobotMapZoneName:
                     if (vm is not IMapZoneNameViewModel mapZoneNameVM) return;
                     mapZoneNameVM.OnLoaded();
                     mapZoneNameVM.OnActivated();
                     _panel = new MapZoneNameBottomSheet().NewInstance(mapZoneNameVM);
                     ShowFragmentSafe(_panel);
                     break;
-                case PanelTypes.MapZoneMode:
+                case PanelTypes.RobotMapZoneMode:
                     if (vm is not IMapZoneModeViewModel mapZoneModeVM) return;
                     mapZoneModeVM.OnLoaded();
                     mapZoneModeVM.OnActivated();
                     _panel = new MapZoneModeBottomSheet().NewInstance(mapZoneModeVM);
                     ShowFragmentSafe(_panel);
                     break;
-                case PanelTypes.MapZoneModeColor:
+                case PanelTypes.RobotMapZoneChange:
                     if (vm is not IMapZoneChangeViewModel mapZoneChangeVM) return;
                     mapZoneChangeVM.OnLoaded();
                     mapZoneChangeVM.OnActivated();
                     _panel = new MapZoneChangeBottomSheet().NewInstance(mapZoneChangeVM);
                     ShowFragmentSafe(_panel);
                     break;
-                case PanelTypes.RobotHistoryDetail:
+                case PanelTypes.RobotHistoryDetails:
                     if (vm is not RobotDetailViewModel s_vm) return;
                     // If the payload is not a RobotHistoryDetailViewModel.Payload, the "as" cast
                     // passes null to the sheet.

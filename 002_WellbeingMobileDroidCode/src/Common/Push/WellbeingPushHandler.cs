@@ -129,9 +129,9 @@ namespace WellbeingMobile.Droid.Code.Common.Push
             {
                 var title = data["title"];
                 var body = data["body"];
-                var type = PushMessageTypes.Default;
+                var type = PushMessageTypes.Other;
 
-                // Matching ignores case. A null or unknown category stays Default.
+                // Matching ignores case. A null or unknown category stays Other.
                 switch (data["categoryId"]?.ToLower())
                 {
                     case "filterlife":

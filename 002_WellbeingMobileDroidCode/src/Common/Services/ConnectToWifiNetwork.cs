@@ -51,7 +51,7 @@ namespace WellbeingMobile.Droid.Code.Common.Services
 			connectivityManager = (Android.Net.ConnectivityManager)Android.App.Application.Context.GetSystemService(Context.ConnectivityService);
 		}
 
-		public async Task<(bool? hasNoValidInternetConnection, bool? connectionActive, bool isWifiDisabled)> ConnectToUnprotectedWifi(string ssid, int initialDelay = 0, CancellationToken ct = default)
+		public async Task<(bool? requestRoutedOverWifi, bool? connectedToWifi, bool connectedToWifiWithInternet)> ConnectToUnprotectedWifi(string ssid, int initialDelay = 0, CancellationToken ct = default)
 		{
 			var result = await TryConnectToWifiAsync(ssid, null, ct).ConfigureAwait(true);
 			return result;
@@ -72,7 +72,7 @@ namespace WellbeingMobile.Droid.Code.Common.Services
 			{
 				var connectivity = await _connectivityWrapper.GetCloudServiceStatus().ConfigureAwait(true);
 
-				if (connectivity == CloudServiceStatus.Online || connectivity == CloudServiceStatus.Degraded)
+				if (connectivity == CloudServiceStatus.Available || connectivity == CloudServiceStatus.Degraded)
 				{
 					// Extra 3 seconds after a positive status before reporting the connection
 					// usable.

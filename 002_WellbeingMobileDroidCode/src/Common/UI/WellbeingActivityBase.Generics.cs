@@ -22,6 +22,7 @@ using AndroidX.Core.View;
 using Plugin.Permissions;
 using Android.Runtime;
 using RelativeLayout = Android.Widget.RelativeLayout;
+using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 using Resolver = MvvmMobile.Core.Mvvm.Api.Resolver;
 using WellbeingMobile.Core;
 using WellbeingMobile.Core.Services;
@@ -146,7 +147,7 @@ namespace WellbeingMobile.Droid.Code.Common.UI
                     case ViewModelProgressIndication.Hide:
                         StopProgress();
                         break;
-                    case ViewModelProgressIndication.Fail:
+                    case ViewModelProgressIndication.Failed:
                         FailProgress();
                         break;
                 }

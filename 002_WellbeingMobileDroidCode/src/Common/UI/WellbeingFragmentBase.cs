@@ -93,10 +93,10 @@ namespace WellbeingMobile.Droid.Code.Common.UI
             {
                 switch (ViewModel.ProgressIndication)
                 {
-                    case ViewModelProgressIndication.Indeterminant:
+                    case ViewModelProgressIndication.Show:
                         StartProgress();
                         break;
-                    case ViewModelProgressIndication.None:
+                    case ViewModelProgressIndication.Hide:
                         StopProgress();
                         break;
                     case ViewModelProgressIndication.Failed:

@@ -138,7 +138,7 @@ namespace WellbeingMobile.Droid.Code.UI.Account
         private void SetUpUI()
         {
             var title = LanguageService.GetResourceString(StringKey.AccountManagementCountry);
-            InitCommonUIElements(titleTextResource: null, titleText: title);
+            InitCommonUIElements(title: title);
 
             FindViewById<TextView>(Resource.Id.txtChinaExplanationHeader).Text = ViewModel?.ChinaExplanationHeader;
             FindViewById<TextView>(Resource.Id.txtChinaExplanationBody).Text = ViewModel?.ChinaExplanationBody;

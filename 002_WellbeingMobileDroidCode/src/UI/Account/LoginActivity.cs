@@ -21,6 +21,7 @@ using WellbeingMobile.Core.Models;
 using WellbeingMobile.Core.ViewModels.Account;
 using WellbeingMobile.Droid.Code.Common.Helpers;
 using WellbeingMobile.Droid.Code.Common.UI;
+using WellbeingMobile.Droid.Code.Common.UI.Controls;
 using WellbeingMobile.Droid.Code.Utilities;
 using MvvmMobile.Core.Common;
 
@@ -159,7 +160,7 @@ namespace WellbeingMobile.Droid.Code.UI.Account
 
         protected override void ViewModel_NotificationToUser(object aSender, NotificationToUser aNote)
         {
-            if (aNote.Type == NotificationType.ValidationError)
+            if (aNote.Type == NotificationType.InvalidProperty)
             {
                 // The sender is matched by reference against the field objects to decide which
                 // layout shows the validation error; a notice from any other sender shows nothing

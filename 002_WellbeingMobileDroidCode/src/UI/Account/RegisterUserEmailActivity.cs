@@ -8,6 +8,7 @@ using Google.Android.Material.TextField;
 using WellbeingMobile.Core.Models;
 using WellbeingMobile.Core.ViewModels.Account;
 using WellbeingMobile.Droid.Code.Common.UI;
+using WellbeingMobile.Droid.Code.Common.UI.Controls;
 using WellbeingMobile.Droid.Code.Utilities;
 
 

@@ -10,6 +10,7 @@ using Google.Android.Material.TextField;
 using WellbeingMobile.Core.Models;
 using WellbeingMobile.Core.ViewModels.Account;
 using WellbeingMobile.Droid.Code.Common.UI;
+using WellbeingMobile.Droid.Code.Common.UI.Controls;
 using WellbeingMobile.Droid.Code.Utilities;
 using WellbeingMobile.Droid.Code.Common.Helpers;
 

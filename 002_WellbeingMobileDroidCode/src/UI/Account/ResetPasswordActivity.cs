@@ -11,6 +11,7 @@ using Google.Android.Material.TextField;
 using WellbeingMobile.Core.Models;
 using WellbeingMobile.Core.ViewModels.Account;
 using WellbeingMobile.Droid.Code.Common.UI;
+using WellbeingMobile.Droid.Code.Common.UI.Controls;
 using WellbeingMobile.Droid.Code.Utilities;
 using WellbeingMobile.Core.Services;
 using WellbeingMobile.Droid.Code.Common.Helpers;

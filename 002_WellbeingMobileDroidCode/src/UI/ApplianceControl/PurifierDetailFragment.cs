@@ -26,9 +26,12 @@ using WellbeingMobile.Core.Services;
 using WellbeingMobile.Core.ViewModels;
 using WellbeingMobile.Core.ViewModels.ApplianceControl;
 using WellbeingMobile.Droid.Code.Common.Helpers;
+using WellbeingMobile.Droid.Code.Common.UI;
 using WellbeingMobile.Droid.Code.Common.UI.Controls;
 using static Android.Views.View;
 using Colors = WellbeingMobile.Core.Models.Colors;
+using Color = Android.Graphics.Color;
+using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 using Resource = WellbeingMobile.Droid.Resource;
 using TimerSystem = System.Timers.Timer;
 
@@ -123,15 +126,15 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                 if (e.PropertyName == nameof(ViewModel.Appliance.Pm25))
                 {
                     SetOverviewIndoorValue();
-                    _chartsAdapter?.RefreshItem(PurifierValueType.Pm25);
+                    _chartsAdapter?.RefreshItem(PurifierValueType.PM2_5);
                 }
                 else if (e.PropertyName == nameof(ViewModel.Appliance.Pm1))
                 {
-                    _chartsAdapter?.RefreshItem(PurifierValueType.Pm1);
+                    _chartsAdapter?.RefreshItem(PurifierValueType.PM1);
                 }
                 else if (e.PropertyName == nameof(ViewModel.Appliance.Pm10))
                 {
-                    _chartsAdapter?.RefreshItem(PurifierValueType.Pm10);
+                    _chartsAdapter?.RefreshItem(PurifierValueType.PM10);
                 }
                 else if (e.PropertyName == nameof(ViewModel.Appliance.TVOC))
                 {
@@ -147,7 +150,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                 }
                 else if (e.PropertyName == nameof(ViewModel.Appliance.Temperature))
                 {
-                    _chartsAdapter?.RefreshItem(PurifierValueType.Temperature);
+                    _chartsAdapter?.RefreshItem(PurifierValueType.Temp);
                 }
                 else if (e.PropertyName == nameof(ViewModel.Appliance.Ionizer))
                 {
@@ -198,9 +201,9 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
         private void UpdatePMChartsAndIndoorValue()
         {
             SetOverviewIndoorValue();
-            _chartsAdapter?.RefreshItem(PurifierValueType.Pm25);
-            _chartsAdapter?.RefreshItem(PurifierValueType.Pm1);
-            _chartsAdapter?.RefreshItem(PurifierValueType.Pm10);
+            _chartsAdapter?.RefreshItem(PurifierValueType.PM2_5);
+            _chartsAdapter?.RefreshItem(PurifierValueType.PM1);
+            _chartsAdapter?.RefreshItem(PurifierValueType.PM10);
         }
 
         public override void OnResume()
@@ -271,7 +274,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
             {
                 // Tapping the overview opens the detail view for PM2.5 with the flag set to true.
                 // Chart rows open it through NavigationToNerdView with the flag set to false.
-                ViewModel?.ShowNerdViewCommand?.Execute((PurifierValueType.Pm25, true));
+                ViewModel?.ShowNerdViewCommand?.Execute((PurifierValueType.PM2_5, true));
             };
 
             _chartsRepeaterView = View.FindViewById<RepeaterView>(Resource.Id.repeater_charts);
@@ -310,7 +313,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                     _btnTurnOnOff?.ShowSpinner();
                     // The button switches between Off and Auto. Any mode other than Off counts as
                     // on and turns the device off.
-                    if (ViewModel.Appliance.WorkMode == PurifierWorkMode.Off)
+                    if (ViewModel.Appliance.WorkMode == PurifierWorkMode.PowerOff)
                     {
                         ViewModel.Appliance.SetWorkModeCommand?.Execute(PurifierWorkMode.Auto);
                         // The label text changes right away, before the device confirms the new
@@ -321,7 +324,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                     }
                     else
                     {
-                        ViewModel.Appliance.SetWorkModeCommand?.Execute(PurifierWorkMode.Off);
+                        ViewModel.Appliance.SetWorkModeCommand?.Execute(PurifierWorkMode.PowerOff);
                         _btnTurnOnOff.Text = LanguageService.GetResourceString(StringKey.RemoteTurnOn);
                         _lblFanSpeed.Text = LanguageService.GetResourceString(StringKey.AirDimensionApplianceOff);
                     }
@@ -337,7 +340,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
         {
             Activity?.RunOnUiThread(async () =>
             {
-                await _chartsAdapter?.RefreshItemIfValuesUpdated(PurifierValueType.Pm25);
+                await _chartsAdapter?.RefreshItemIfValuesUpdated(PurifierValueType.PM2_5);
                 await RefreshOutdoorAirQualityData().ConfigureAwait(true);
             });
         }
@@ -441,7 +444,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
         {
             switch (ViewModel.Appliance.WorkMode)
             {
-                case PurifierWorkMode.Off:
+                case PurifierWorkMode.PowerOff:
                     _txtMode.Text = "-";
                     _imgMode.Visibility = ViewStates.Invisible;
                     break;
@@ -472,7 +475,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
             // The power button stays disabled while the device is Disconnected, but its text still
             // follows WorkMode.
             _btnTurnOnOff.Enabled = ViewModel.Appliance.State != PurifierState.Disconnected;
-            if (ViewModel.Appliance.WorkMode == PurifierWorkMode.Off)
+            if (ViewModel.Appliance.WorkMode == PurifierWorkMode.PowerOff)
             {
                 _btnTurnOnOff.Text = LanguageService.GetResourceString(StringKey.RemoteTurnOn);
             }
@@ -559,7 +562,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
 
         private void SetOverviewIndoorValue()
         {
-            var viewModel = ViewModel?.Appliance?.GetByValueType(PurifierValueType.Pm25);
+            var viewModel = ViewModel?.Appliance?.GetByValueType(PurifierValueType.PM2_5);
             if (viewModel == null || _lblOverviewIndoorValue == null)
             {
                 return;
@@ -584,7 +587,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
             }
         }
 
-        private async Task RefreshOutdoorAirQualityData()
+        private async System.Threading.Tasks.Task RefreshOutdoorAirQualityData()
         {
             if (ViewModel?.Appliance is not null)
             {
@@ -592,7 +595,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
             }
         }
 
-        private async Task InitAll()
+        private async System.Threading.Tasks.Task InitAll()
         {
             try
             {
@@ -672,7 +675,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                 NotifyItemChanged(_content?.FindIndex(i => i.ValueType == valueType) ?? -1);
             }
 
-            public async Task RefreshItemIfValuesUpdated(PurifierValueType valueType)
+            public async System.Threading.Tasks.Task RefreshItemIfValuesUpdated(PurifierValueType valueType)
             {
                 var newData = await _vm?.Appliance?.GetHistoricalValues(valueType);
                 if (newData is not null && newData.Any())
@@ -719,7 +722,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                 };
             }
 
-            public async Task Update(PurifierValueViewModel item, IPurifierDetailViewModel vm, Action<PurifierValueType?> itemSelectedListener)
+            public async System.Threading.Tasks.Task Update(PurifierValueViewModel item, IPurifierDetailViewModel vm, Action<PurifierValueType?> itemSelectedListener)
             {
                 _item = item;
                 _vm = vm;
@@ -766,7 +769,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                 var type = _item.ValueType;
                 // Only the PM2.5 row shows the thick separator. Every other row shows the thin
                 // one, so exactly one of the two is visible.
-                _seperatorThick.Visibility = type == PurifierValueType.Pm25 ? ViewStates.Visible : ViewStates.Gone;
+                _seperatorThick.Visibility = type == PurifierValueType.PM2_5 ? ViewStates.Visible : ViewStates.Gone;
                 _seperatorThin.Visibility = _seperatorThick.Visibility == ViewStates.Gone ? ViewStates.Visible : ViewStates.Gone;
 
                 var viewModel = _vm.Appliance.GetByValueType(type);
@@ -777,7 +780,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                 var lblUnitLayoutParams = _lblUnit.LayoutParameters as RelativeLayout.LayoutParams;
                 switch (type)
                 {
-                    case PurifierValueType.Pm25:
+                    case PurifierValueType.PM2_5:
                         _lblTitle.Text = languageService.GetResourceString(StringKey.PM25).ToUpper();
                         _lblUnit.Text = languageService.GetResourceString(StringKey.AirDimensionPMUnit);
                         lblUnitLayoutParams.TopMargin = Util.DpToPx(12);
@@ -787,7 +790,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                         _lblValue.Text = viewModel.ValueText;
                         _lblValue.SetTextColor(Color.ParseColor(viewModel.Color));
                         break;
-                    case PurifierValueType.Pm1:
+                    case PurifierValueType.PM1:
                         _lblTitle.Text = languageService.GetResourceString(StringKey.PM1).ToUpper();
                         _lblUnit.Text = languageService.GetResourceString(StringKey.AirDimensionPMUnit);
                         lblUnitLayoutParams.TopMargin = Util.DpToPx(12);
@@ -797,7 +800,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                         _lblValue.Text = viewModel.ValueText;
                         _lblValue.SetTextColor(Color.ParseColor(viewModel.Color));
                         break;
-                    case PurifierValueType.Pm10:
+                    case PurifierValueType.PM10:
                         _lblTitle.Text = languageService.GetResourceString(StringKey.PM10).ToUpper();
                         _lblUnit.Text = languageService.GetResourceString(StringKey.AirDimensionPMUnit);
                         lblUnitLayoutParams.TopMargin = Util.DpToPx(12);
@@ -850,7 +853,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                         _lblValue.Text = viewModel.ValueText;
                         _lblValue.SetTextColor(Util.GetColor(Android.App.Application.Context, Resource.Color.gray_dark));
                         break;
-                    case PurifierValueType.Temperature:
+                    case PurifierValueType.Temp:
                         _lblTitle.Text = languageService.GetResourceString(StringKey.Temperature).ToUpper();
                         _lblUnit.Text = languageService.GetResourceString(_vm?.TemperatureUnit);
                         // Temperature uses a 4 dp top margin for its unit where every other row

@@ -224,7 +224,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                         break;
                     case Resource.Id.rdoSmart:
                         _radioManual.Checked = false;
-                        ViewModel?.SetWorkModeCommand?.Execute(PurifierWorkMode.Smart);
+                        ViewModel?.SetWorkModeCommand?.Execute(PurifierWorkMode.Auto);
                         break;
                 }
             }
@@ -238,14 +238,14 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                 SetFanSpeedLayoutVisibility(ViewModel.WorkMode == PurifierWorkMode.Manual);
                 switch (ViewModel.WorkMode)
                 {
-                    case (PurifierWorkMode.Off):
+                    case (PurifierWorkMode.PowerOff):
 
                         // Mode changes are not offered while the purifier is off, so the sheet
                         // closes itself. The state-loss variant allows dismissal even after state
                         // has been saved.
                         this.DismissAllowingStateLoss();
                         return;
-                    case PurifierWorkMode.Smart:
+                    case PurifierWorkMode.Auto:
 
                         // When a property change checks a radio here, CheckedChange also runs and
                         // sends SetWorkModeCommand with the same mode again.

@@ -285,10 +285,10 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
 
                     // Only the line charts color the value by its entry color; the bar charts keep
                     // the label's own color.
-                    if (_valueType == PurifierValueType.PM1p0 ||
-                        _valueType == PurifierValueType.PM2p5 ||
+                    if (_valueType == PurifierValueType.PM1 ||
+                        _valueType == PurifierValueType.PM2_5 ||
                         _valueType == PurifierValueType.Dual ||
-                        (_valueType == PurifierValueType.VOC && _hasVocFilter))
+                        (_valueType == PurifierValueType.TVOC && _hasVocFilter))
                         textView.SetTextColor(Android.Graphics.Color.ParseColor(valueIndoor.Color.ToString()));
 
                     SetIndoorLegendColor(valueIndoor.Color.ToString());
@@ -418,8 +418,8 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
             var unit = StringKey.PlaceholderKey;
             switch (valueType)
             {
-                case PurifierValueType.PM1p0:
-                case PurifierValueType.PM2p5:
+                case PurifierValueType.PM1:
+                case PurifierValueType.PM2_5:
                     unit = StringKey.AirDimensionPMUnit;
                     break;
 
@@ -427,11 +427,11 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                     unit = StringKey.AirDimensionHumUnit;
                     break;
 
-                case PurifierValueType.VOC:
+                case PurifierValueType.TVOC:
                     unit = StringKey.AirDimensionPPB;
                     break;
 
-                case PurifierValueType.CO2:
+                case PurifierValueType.ECO2:
                     unit = StringKey.AirDimensionPpm;
                     break;
 
@@ -443,7 +443,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
             }
 
             var currentUnit = "";
-            if (valueType == PurifierValueType.TEMP)
+            if (valueType == PurifierValueType.Temp)
                 currentUnit = _temperatureUnit;
             else
                 currentUnit = LanguageService.GetResourceString(unit);
@@ -508,12 +508,12 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
         #region Chart Types
         private PointChart CreateChart(PurifierValueType valueType, List<Entry> entries, List<Entry> entriesOutdoor, List<int> horizontalScales, bool hasVocFilter)
         {
-            if (valueType == PurifierValueType.PM1p0 ||
+            if (valueType == PurifierValueType.PM1 ||
                 valueType == PurifierValueType.Dual ||
-                valueType == PurifierValueType.PM2p5)
+                valueType == PurifierValueType.PM2_5)
                 return CreateLineChartDual(entries, entriesOutdoor, horizontalScales);
 
-            if (valueType == PurifierValueType.VOC && hasVocFilter)
+            if (valueType == PurifierValueType.TVOC && hasVocFilter)
                 return CreateLineChartDual(entries, entriesOutdoor, horizontalScales);
 
             return CreateScrollableBarChart(entries, horizontalScales);

@@ -17,6 +17,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
 using WellbeingMobile.Core.Models;
+using Color = Android.Graphics.Color;
 using WellbeingMobile.Core.ViewModels;
 using WellbeingMobile.Core.ViewModels.ApplianceControl;
 using WellbeingMobile.Core.ViewModels.MyAppliances;

@@ -6,6 +6,7 @@ using System.ComponentModel;
 using WellbeingMobile.Core.Models;
 using Android.Widget;
 using WellbeingMobile.Droid.Code.Common.UI;
+using WellbeingMobile.Droid.Code.Common.UI.Controls;
 using AndroidX.AppCompat.App;
 using WellbeingMobile.Droid.Code.Common.Services;
 using AndroidX.AppCompat.Widget;
@@ -109,15 +110,15 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                 // The icon and label are flipped before the command runs, from the state read
                 // here, so the button answers at once; SetWorkModeControls later repaints them
                 // from the appliance's confirmed state.
-                SetRemote(ViewModel.WorkMode == PurifierWorkMode.Off);
+                SetRemote(ViewModel.WorkMode == PurifierWorkMode.PowerOff);
                 // Powering on always goes to smart mode, never back to the last manual setting.
-                if(ViewModel.WorkMode == PurifierWorkMode.Off)
+                if(ViewModel.WorkMode == PurifierWorkMode.PowerOff)
                 {
-                    ViewModel.SetWorkModeCommand.Execute(PurifierWorkMode.SmartMode);
+                    ViewModel.SetWorkModeCommand.Execute(PurifierWorkMode.Auto);
                 }
                 else
                 {
-                    ViewModel.SetWorkModeCommand.Execute(PurifierWorkMode.Off);
+                    ViewModel.SetWorkModeCommand.Execute(PurifierWorkMode.PowerOff);
                 }
             };
 
@@ -127,13 +128,13 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
             // From Off, this switch requests smart mode.
             _toggleWorkMode.Click += (sender, e) =>
             {
-                if (ViewModel.WorkMode == PurifierWorkMode.SmartMode)
+                if (ViewModel.WorkMode == PurifierWorkMode.Auto)
                 {
-                    ViewModel.SetWorkModeCommand.Execute(PurifierWorkMode.ManualMode);
+                    ViewModel.SetWorkModeCommand.Execute(PurifierWorkMode.Manual);
                 }
                 else
                 {
-                    ViewModel.SetWorkModeCommand.Execute(PurifierWorkMode.SmartMode);
+                    ViewModel.SetWorkModeCommand.Execute(PurifierWorkMode.Auto);
                 }
             };
 
@@ -208,14 +209,14 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
         {
             switch (ViewModel.WorkMode)
             {
-                case PurifierWorkMode.Off:
+                case PurifierWorkMode.PowerOff:
                     _slider.Thumb = null;
                     _slider.Enabled = false;
                     SetRemote(false);
                     _txtWorkMode.Text = LanguageService.GetResourceString(StringKey.AirDimensionApplianceOff);
                     _toggleWorkMode.Checked = false;
                     return;
-                case PurifierWorkMode.SmartMode:
+                case PurifierWorkMode.Auto:
                     _slider.Thumb = null;
                     _slider.Enabled = false;
                     SetRemote(true);
@@ -224,7 +225,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                     _txtWorkMode.Text = LanguageService.GetResourceString(StringKey.AirDimensionSmartModeFanSpeed, ViewModel.FanSpeed);
                     _toggleWorkMode.Checked = true;
                     return;
-                case PurifierWorkMode.ManualMode:
+                case PurifierWorkMode.Manual:
                     _slider.SetThumbResourceId(WellbeingMobile.Droid.Resource.Drawable.slider_thumb);
                     _slider.Enabled = true;
                     SetRemote(true);

@@ -4,6 +4,7 @@ using Android.Widget;
 using AndroidX.AppCompat.App;
 using MvvmMobile.Core.Mvvm.Api;
 using WellbeingMobile.Core.Models;
+using WellbeingMobile.Core.Models.Cloud.Appliances;
 using WellbeingMobile.Core.ViewModels.ApplianceControl;
 using WellbeingMobile.Droid.Code.Common.Services;
 using WellbeingMobile.Droid.Code.Common.UI;
@@ -105,7 +106,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
             // The switch can be used only when the ionizer is known not to be always on and the
             // purifier is not off. A null view model leaves it disabled. This is evaluated once,
             // so later changes to WorkMode or IsIonizerAlwaysOn do not update it.
-            _toggleIonizer.Enabled = ViewModel?.IsIonizerAlwaysOn == false && ViewModel?.WorkMode != PurifierWorkMode.Off;  
+            _toggleIonizer.Enabled = ViewModel?.IsIonizerAlwaysOn == false && ViewModel?.WorkMode != PurifierWorkMode.PowerOff;  
             _toggleIonizer.Checked = ViewModel?.Ionizer ?? false;
             _toggleChildLock.Checked = ViewModel?.SafetyLock ?? false;
         }

@@ -40,6 +40,7 @@ using WellbeingMobile.Droid.Code.Common.UI.Navigation;
 using WellbeingMobile.Droid.Code.UI.ApplianceControl.RobotHistoricalMaps;
 using WellbeingMobile.Droid.Code.UI.ApplianceControl.RobotHistoryNerd;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
+using Color = Android.Graphics.Color;
 
 namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
 {
@@ -354,7 +355,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
         }
 
         /// <summary>
-        /// DisabledAll and the default both set all four buttons. CancelDisabled only turns Cancel
+        /// NotValid and the default both set all four buttons. NoCancel only turns Cancel
         /// off and leaves the others as they were.
         /// </summary>
         private void SetDisabledButtons()
@@ -363,11 +364,11 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
             {
                 switch (ViewModel.DisabledButtons)
                 {
-                    case RobotDetailButtonTypes.DisabledAll:
+                    case RobotDetailButtonTypes.NotValid:
                         _btnStart.Enabled = _btnResume.Enabled = _btnPause.Enabled= _btnCancel.Enabled = false;
                         break;
 
-                    case RobotDetailButtonTypes.CancelDisabled:
+                    case RobotDetailButtonTypes.NoCancel:
                         _btnCancel.Enabled = false;
                         break;
 
@@ -378,12 +379,12 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
             }
         }
 
-        private async Task SetRemoteControlButtons()
+        private async System.Threading.Tasks.Task SetRemoteControlButtons()
         {
             // This short delay lets a pending layout pass, and the pre-draw listener that fills in
             // the button widths, run first. A call made straight after view creation would
             // otherwise find a width of 0 and skip.
-            await Task.Delay(10);
+            await System.Threading.Tasks.Task.Delay(10);
             if(_btnStart != null && _btnPause != null && _btnResume != null && _btnCancel != null && _wideButtonWidth > 0)
             {
                 var visibleButtons = ViewModel.VisibleButtons;
@@ -394,13 +395,13 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
 
                 // The order of adding matters. The first entry becomes the left button in
                 // ShowTwoButtons, so Cancel always sits on the left when it is one of the pair.
-                if (visibleButtons.HasFlag(RobotDetailButtonTypes.CancelVisible))
+                if (visibleButtons.HasFlag(RobotDetailButtonTypes.Cancel))
                     finalButtonsToShow.Add(_btnCancel);
-                if (visibleButtons.HasFlag(RobotDetailButtonTypes.StartVisible))
+                if (visibleButtons.HasFlag(RobotDetailButtonTypes.Start))
                     finalButtonsToShow.Add(_btnStart);
-                if (visibleButtons.HasFlag(RobotDetailButtonTypes.ResumeVisible))
+                if (visibleButtons.HasFlag(RobotDetailButtonTypes.Resume))
                     finalButtonsToShow.Add(_btnResume);
-                if (visibleButtons.HasFlag(RobotDetailButtonTypes.PauseVisible))
+                if (visibleButtons.HasFlag(RobotDetailButtonTypes.Pause))
                     finalButtonsToShow.Add(_btnPause);
 
                 // Only one or two target buttons are handled. Zero buttons, or three or more flags
@@ -458,14 +459,14 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                 // of the wide width, minus the spacing, so both together stay within the row.
                 _remoteButtonAnimator = ValueAnimator.OfInt(_smallButtonWidth, _wideButtonWidth);
                 _remoteButtonAnimator.SetDuration(AnimationDuration);
-                _remoteButtonAnimator.AddListener(new AnimatorListener(null, preStartAction: () =>
+                _remoteButtonAnimator.AddListener(new AnimatorListener(animationStartListener: () =>
                 {
                     leftButtonToHide.ShowText();
                     HideAllButtons();
                     showButton.Visibility = ViewStates.Visible;
                     showButton.SetLayoutWidth(_wideButtonWidth);
                 },
-                null, postEndAction: () =>
+                animationEndListener: () =>
                 {
                     rightButtonToHide.Visibility = ViewStates.Gone;
                     showButton.SetLayoutWidth(_smallButtonWidth);
@@ -548,7 +549,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                 // width. The width it gives up goes to leftButton, minus the gap.
                 _remoteButtonAnimator = ValueAnimator.OfInt(_wideButtonWidth, _smallButtonWidth);
                 _remoteButtonAnimator.SetDuration(AnimationDuration);
-                _remoteButtonAnimator.AddListener(new AnimatorListener(null, preStartAction: () =>
+                _remoteButtonAnimator.AddListener(new AnimatorListener(animationStartListener: () =>
                     {
                         rightButton.Visibility = ViewStates.Visible;
                         rightButton.SetLayoutWidth(_smallButtonWidth);
@@ -556,7 +557,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                         leftButton.ShowText();
                         hideButton.Visibility = ViewStates.Gone;
                     },
-                    null, postEndAction: () =>
+                    animationEndListener: () =>
                     {
                         hideButton.SetLayoutWidth(_wideButtonWidth);
                         rightButton.Visibility = ViewStates.Gone;
@@ -751,7 +752,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                 // Button widths are only known after layout, so they are read just before the
                 // first draw. Until then _wideButtonWidth stays 0 and SetRemoteControlButtons does
                 // nothing.
-                layoutMain.ViewTreeObserver.AddOnPreDrawListener(new PreDrawListener(observedView: layoutMain, preDrawAction: () =>
+                layoutMain.ViewTreeObserver.AddOnPreDrawListener(new PreDrawListener(view: layoutMain, mapReadyListener: () =>
                 {
                     _wideButtonWidth = _btnStart.Width;
                     // Both widths come from the measured Start button, whose XML width is
@@ -943,7 +944,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
             var mapSnapHelper = new PagerSnapHelper();
             mapSnapHelper.AttachToRecyclerView(_rclHistoricalMaps);
 
-            _historicalMapsAdapter = new RobotHistoricalMapsAdapter(drawMap: DrawMap, itemClickAction: ShowHistoryDetails);
+            _historicalMapsAdapter = new RobotHistoricalMapsAdapter(drawMapFunc: DrawMap, rowSelectedListener: ShowHistoryDetails);
             _rclHistoricalMaps?.SetAdapter(_historicalMapsAdapter);
         }
 
@@ -1017,7 +1018,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
         /// This is a guard against re-entry. A HistoricalMap change that arrives while a load is in
         /// progress is dropped, not queued.
         /// </summary>
-        private async Task InitHistoricalMap()
+        private async System.Threading.Tasks.Task InitHistoricalMap()
         {
             if(!initHistoricalMapRunning)
             {
@@ -1097,7 +1098,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
         /// reset when an exception occurs so that the next OnResume or Appliance change tries
         /// again.
         /// </summary>
-        private async Task InitAll()
+        private async System.Threading.Tasks.Task InitAll()
         {
             try
             {

@@ -100,12 +100,12 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                 // unchanged.
                 switch (_vm?.VisibleLiveMapView)
                 {
-                    case VisibleLiveMapView.NotCleaning:
+                    case VisibleLiveMapView.NoLiveMap:
                         _layoutNoLiveMap.Visibility = ViewStates.Visible;
                         _progressLiveMap.Visibility = ViewStates.Gone;
                         _liveMapCanvas.Visibility = ViewStates.Gone;
                         break;
-                    case VisibleLiveMapView.Progress:
+                    case VisibleLiveMapView.LoadingLiveMap:
                         _layoutNoLiveMap.Visibility = ViewStates.Gone;
                         _progressLiveMap.Visibility = ViewStates.Visible;
                         _liveMapCanvas.Visibility = ViewStates.Gone;

@@ -134,7 +134,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                 {
                     // The first row has no connector above it, so it is shorter and hides the
                     // separator and the in-between icon.
-                    if (item.Type == RobotTimelineItem.Types.FirstItem)
+                    if (item.Type == RobotTimelineItem.Types.Start)
                     {
                         if (_vwTimelineCircle.LayoutParameters is ConstraintLayout.LayoutParams layoutParams)
                         {

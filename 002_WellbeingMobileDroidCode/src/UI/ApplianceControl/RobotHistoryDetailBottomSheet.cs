@@ -41,7 +41,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
         /// </summary>
         public RobotHistoryDetailBottomSheet NewInstance(IRobotDetailViewModel robotDetailViewModel, RobotHistoryDetailViewModel.Payload payload)
         {
-            IRobotHistoryDetailViewModel viewModel = Api.Resolver.Resolve<IRobotHistoryDetailViewModel>();
+            IRobotHistoryDetailViewModel viewModel = MvvmMobile.Core.Mvvm.Api.Resolver.Resolve<IRobotHistoryDetailViewModel>();
             viewModel.OnLoaded();
             viewModel.OnActivated();
 
@@ -192,7 +192,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
 
             // Static header texts are set once from the language service. Only the value labels
             // follow the view model.
-            ILanguageService languageService = Api.Resolver.Resolve<ILanguageService>();
+            ILanguageService languageService = MvvmMobile.Core.Mvvm.Api.Resolver.Resolve<ILanguageService>();
             View.FindViewById<TextView>(Resource.Id.lblAreaCleaned).Text = languageService.GetResourceString(StringKey.SurfaceAreaCleaned);
             View.FindViewById<TextView>(Resource.Id.lblStart).Text = languageService.GetResourceString(StringKey.RVCStartHeader);
             View.FindViewById<TextView>(Resource.Id.lblMode).Text = languageService.GetResourceString(StringKey.RemoteModeTitle);
@@ -228,7 +228,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                 return;
             }
 
-            IColors colors = Api.Resolver.Resolve<IColors>();
+            IColors colors = MvvmMobile.Core.Mvvm.Api.Resolver.Resolve<IColors>();
 
             // The line width is one density-independent pixel converted to pixels for this screen.
             // For example, at a density of 3.0 this gives 3 px.

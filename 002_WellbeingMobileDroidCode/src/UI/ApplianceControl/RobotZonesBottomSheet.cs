@@ -58,9 +58,9 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
         public override void OnViewCreated(View view, Bundle savedInstanceState)
         {
             base.OnViewCreated(view, savedInstanceState);
-            // Keeps only maps with at least one zone of type Cleaning. Null maps or null zone
+            // Keeps only maps with at least one zone of type Clean. Null maps or null zone
             // lists are dropped because the comparison with true fails on null.
-            _mapsWithCleanZones = ViewModel?.Maps?.Where(m => m?.InteractiveMap?.Zones?.Any(z => z.ZoneType == WellbeingMobile.Core.Models.Cloud.Appliances.RobotInteractiveMaps.ZoneTypes.Cleaning) == true);
+            _mapsWithCleanZones = ViewModel?.Maps?.Where(m => m?.InteractiveMap?.Zones?.Any(z => z.ZoneType == WellbeingMobile.Core.Models.Cloud.Appliances.RobotInteractiveMaps.ZoneTypes.Clean) == true);
 
             SetupUI();
             // Runs after SetupUI, because SetZones reads the radio buttons, layout, recycler and
@@ -246,7 +246,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                 }
 
                 
-                foreach (var zone in map?.InteractiveMap?.Zones?.Where(z => z.ZoneType == ZoneTypes.Cleaning))
+                foreach (var zone in map?.InteractiveMap?.Zones?.Where(z => z.ZoneType == ZoneTypes.Clean))
                 {
                     zones.Add(new ReorderableZone() 
                     {
@@ -274,7 +274,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
             // used.
             _zoneAdapter = new ReorderableZonesAdapter(zones, _mapsWithCleanZones.ToList(), (args) =>
             {
-                ToggleZone(args.on, args.mapId, args.zone, args.index);
+                ToggleZone(args.Item1, args.Item2, args.Item3, args.Item4);
             }, (zoneIdsInOrder, mapId) =>
             {
                 ViewModel.UpdateZoneOrders(zoneIdsInOrder);

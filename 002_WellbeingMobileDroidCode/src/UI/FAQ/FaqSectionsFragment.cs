@@ -58,7 +58,7 @@ namespace WellbeingMobile.Droid.Code.UI.FAQ
             // Tag carries the item back to the click handler. If the tag is not a FaqType, the
             // command receives null.
             _recyclerView?.CreateMenu(Activity,
-                ViewModel.Items.Select(i => new RecyclerViewAdapter.MenuItem
+                ViewModel.Items.Select(i => new Common.UI.RecyclerViewAdapter.MenuItem
                 {
                     Tag = i,
                     Title = i.Name,

@@ -48,7 +48,7 @@ namespace WellbeingMobile.Droid.Code.UI.Feed
         /// <summary>
         /// Selecting this row does nothing.
         /// </summary>
-        public async Task SetSelected()
+        public async System.Threading.Tasks.Task SetSelected()
         {
         }
 

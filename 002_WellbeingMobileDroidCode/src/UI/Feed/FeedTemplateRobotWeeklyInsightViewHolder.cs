@@ -35,7 +35,7 @@ namespace WellbeingMobile.Droid.Code.UI.Feed
             }
         }
 
-        public async Task SetSelected()
+        public async System.Threading.Tasks.Task SetSelected()
         {
         }
 
@@ -82,7 +82,7 @@ namespace WellbeingMobile.Droid.Code.UI.Feed
                 case ApplianceModel.PEND51:
                     _imgAppliance.SetImageResource(PurifierHelper.GetPurifierThumbnailResource(appliance.Information, appliance.ModelType));
                     break;
-                case ApplianceModel.PUREI9:
+                case ApplianceModel.PureI9:
                     _imgAppliance.SetImageResource(RobotHelper.GetRobotThumbnailResource(appliance.Information));
                     break;
                 default:

@@ -10,6 +10,7 @@ using System.ComponentModel;
 using System.Collections.Generic;
 using System.IO;
 using WellbeingMobile.Core.Models;
+using Color = Android.Graphics.Color;
 using WellbeingMobile.Core.ViewModels;
 using WellbeingMobile.Core.ViewModels.FloorPlanner;
 using WellbeingMobile.Droid.Code.Common.Helpers;
@@ -338,7 +339,7 @@ namespace WellbeingMobile.Droid.Code.UI.FloorPlanner
                     {
                         switch (ViewModel.FloorPlannerMode)
                         {
-                            case FloorPlannerMode.None:
+                            case FloorPlannerMode.Map:
                                 {
                                     // Leaving zone modes brings the options button back only when
                                     // zones are enabled, and hides the toolbar with Save disabled
@@ -353,8 +354,8 @@ namespace WellbeingMobile.Droid.Code.UI.FloorPlanner
                                     toolbar.SetButtonEnabled(saveButtonToolbarId, false);
                                     break;
                                 }
-                            case FloorPlannerMode.CleanZone:
-                            case FloorPlannerMode.DirtyZone:
+                            case FloorPlannerMode.AddCleanZone:
+                            case FloorPlannerMode.AddAvoidZone:
                                 {
                                     fabOptions.Visibility = ViewStates.Invisible;
                                     rightMenuItem?.SetVisible(false);
@@ -365,7 +366,7 @@ namespace WellbeingMobile.Droid.Code.UI.FloorPlanner
                                     break;
                                 }
                             case FloorPlannerMode.EditCleanZone:
-                            case FloorPlannerMode.EditDirtyZone:
+                            case FloorPlannerMode.EditAvoidZone:
                                 {
                                     fabOptions.Visibility = ViewStates.Invisible;
                                     rightMenuItem?.SetVisible(false);
@@ -491,7 +492,7 @@ namespace WellbeingMobile.Droid.Code.UI.FloorPlanner
                         // FloorPlannerMode case above.
                         fabOptions.Visibility = ViewStates.Invisible;
 
-                        ViewModel.FloorPlannerMode = FloorPlannerMode.DirtyZone;
+                        ViewModel.FloorPlannerMode = FloorPlannerMode.AddAvoidZone;
                         mapView.Invalidate();
                     }
                 },
@@ -503,7 +504,7 @@ namespace WellbeingMobile.Droid.Code.UI.FloorPlanner
                     {
                         fabOptions.Visibility = ViewStates.Invisible;
 
-                        ViewModel.FloorPlannerMode = FloorPlannerMode.CleanZone;
+                        ViewModel.FloorPlannerMode = FloorPlannerMode.AddCleanZone;
                         mapView.Invalidate();
                     }
                 }
@@ -523,11 +524,11 @@ namespace WellbeingMobile.Droid.Code.UI.FloorPlanner
                     return;
 
                 // Taps in any other mode do nothing.
-                if (ViewModel?.FloorPlannerMode == FloorPlannerMode.CleanZone)
+                if (ViewModel?.FloorPlannerMode == FloorPlannerMode.AddCleanZone)
                 {
                     ViewModel?.AddCleanZoneCommand?.Execute();
                 }
-                else if (ViewModel?.FloorPlannerMode == FloorPlannerMode.DirtyZone)
+                else if (ViewModel?.FloorPlannerMode == FloorPlannerMode.AddAvoidZone)
                 {
                     ViewModel?.AddAvoidZoneCommand?.Execute();
                 }

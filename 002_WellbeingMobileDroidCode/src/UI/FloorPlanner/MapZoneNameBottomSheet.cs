@@ -10,6 +10,7 @@ using WellbeingMobile.Core.Models;
 using WellbeingMobile.Core.Services;
 using WellbeingMobile.Core.ViewModels.FloorPlanner;
 using WellbeingMobile.Droid.Code.Common.UI;
+using WellbeingMobile.Droid.Code.Common.UI.Controls;
 
 namespace WellbeingMobile.Droid.Code.UI.FloorPlanner
 {

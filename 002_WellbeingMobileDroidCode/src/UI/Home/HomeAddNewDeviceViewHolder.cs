@@ -36,7 +36,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
             }
         }
 
-        public async Task SetSelected()
+        public async System.Threading.Tasks.Task SetSelected()
         {
         }
 

@@ -90,7 +90,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
             }
         }
 
-        public async Task SetSelected()
+        public async System.Threading.Tasks.Task SetSelected()
         {
             HapticFeedbackHelper.PlaySelect(ItemView);
 
@@ -241,7 +241,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
         /// </summary>
         private void DisplayAll()
         {
-            _cardView.SetCardBackgroundColor(PurifierHelper.GetPurifierColor(HimalayaViewModel.Information, ApplianceModel.Pureairp9));
+            _cardView.SetCardBackgroundColor(PurifierHelper.GetPurifierColor(HimalayaViewModel.Information, ApplianceModel.PureA9));
 
             SetUIElementsVisibility();
             
@@ -336,7 +336,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
                     = ViewStates.Gone;
             }
             else if (state == PurifierState.On
-                && workMode == PurifierWorkMode.Off)
+                && workMode == PurifierWorkMode.PowerOff)
             {
                 _layoutOffState.Visibility = ViewStates.Visible;
                 _layoutNormalState.Visibility
@@ -392,16 +392,16 @@ namespace WellbeingMobile.Droid.Code.UI.Home
         /// </summary>
         private void SetPurifierImage()
         {
-            if (HimalayaViewModel.State == PurifierState.On && HimalayaViewModel.WorkMode != PurifierWorkMode.Off
+            if (HimalayaViewModel.State == PurifierState.On && HimalayaViewModel.WorkMode != PurifierWorkMode.PowerOff
                 || HimalayaViewModel.State == PurifierState.PmTooHigh && HimalayaViewModel.HasPMTooHighError)
             {
                 _imgHimalaya.SetImageResource(PurifierHelper
-                    .GetPurifierImageResourceForPmColor(HimalayaViewModel.Pm25Color, HimalayaViewModel.Information, ApplianceModel.Pureairp9));
+                    .GetPurifierImageResourceForPmColor(HimalayaViewModel.Pm25Color, HimalayaViewModel.Information, ApplianceModel.PureA9));
             }
             else
             {
                 _imgHimalaya.SetImageResource(PurifierHelper
-                    .GetPurifierImageResourceForPmColor(PurifierPm25Colors.Gray, HimalayaViewModel.Information, ApplianceModel.Pureairp9));
+                    .GetPurifierImageResourceForPmColor(PurifierPm25Colors.Gray, HimalayaViewModel.Information, ApplianceModel.PureA9));
             }
         }
 

@@ -149,7 +149,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
             // model or command.
             _btnStartRemote.Click += (sender, e) =>
             {
-                PureA5ViewModel?.SetWorkModeCommand?.Execute(PurifierWorkMode.Automatic);
+                PureA5ViewModel?.SetWorkModeCommand?.Execute(PurifierWorkMode.Auto);
             };
 
             _lblApplianceNameErrorState = itemView.FindViewById<TextView>(Resource.Id.lblApplianceNameErrorState);
@@ -241,7 +241,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
         /// </summary>
         private void DisplayAll()
         {
-            _cardView.SetCardBackgroundColor(PurifierHelper.GetPurifierColor(PureA5ViewModel.Information, ApplianceModel.A5));
+            _cardView.SetCardBackgroundColor(PurifierHelper.GetPurifierColor(PureA5ViewModel.Information, ApplianceModel.PureA5));
             SetUIElementsVisibility();
             string name;
             _lblApplianceName.Text = name = _lblApplianceNameOffState.Text = _lblApplianceNameErrorState.Text = ((IApplianceBase)PureA5ViewModel).ApplianceName;
@@ -325,7 +325,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
                     break;
                 case PurifierState.Standby:
                     //OFF
-                    if (workMode == PurifierWorkMode.Off)
+                    if (workMode == PurifierWorkMode.PowerOff)
                     {
                         _layoutOffState.Visibility = ViewStates.Visible;
                         _layoutNormalState.Visibility = _layoutErrorState.Visibility = ViewStates.Gone;
@@ -373,13 +373,13 @@ namespace WellbeingMobile.Droid.Code.UI.Home
         {
             // The picture is tinted with the PM2.5 colour only in Standby while not Off, or when
             // the PM-too-high error is actually flagged. Every other case uses the Blue picture.
-            if ((PureA5ViewModel.State == PurifierState.Standby && PureA5ViewModel.WorkMode != PurifierWorkMode.Off) || (PureA5ViewModel.State == PurifierState.ErrorPmTooHigh && PureA5ViewModel.HasPMTooHighError))
+            if ((PureA5ViewModel.State == PurifierState.Standby && PureA5ViewModel.WorkMode != PurifierWorkMode.PowerOff) || (PureA5ViewModel.State == PurifierState.ErrorPmTooHigh && PureA5ViewModel.HasPMTooHighError))
             {
-                _imgHimalaya.SetImageResource(PurifierHelper.GetPurifierImageResourceForPmColor(PureA5ViewModel.Pm25Color, PureA5ViewModel.Information, ApplianceModel.A5));
+                _imgHimalaya.SetImageResource(PurifierHelper.GetPurifierImageResourceForPmColor(PureA5ViewModel.Pm25Color, PureA5ViewModel.Information, ApplianceModel.PureA5));
             }
             else
             {
-                _imgHimalaya.SetImageResource(PurifierHelper.GetPurifierImageResourceForPmColor(PurifierPm25Colors.Blue, PureA5ViewModel.Information, ApplianceModel.A5));
+                _imgHimalaya.SetImageResource(PurifierHelper.GetPurifierImageResourceForPmColor(PurifierPm25Colors.Blue, PureA5ViewModel.Information, ApplianceModel.PureA5));
             }
         }
 

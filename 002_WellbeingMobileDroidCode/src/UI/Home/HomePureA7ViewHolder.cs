@@ -87,7 +87,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
             }
         }
 
-        public async Task SetSelected()
+        public async System.Threading.Tasks.Task SetSelected()
         {
             HapticFeedbackHelper.PlaySelect(ItemView);
             await ShowSelectionAnimation();
@@ -161,7 +161,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
             {
                 // Null checks let a tap arriving before a view model is bound do nothing instead
                 // of throwing.
-                PureA7ViewModel?.SetWorkModeCommand?.Execute(PurifierWorkMode.On);
+                PureA7ViewModel?.SetWorkModeCommand?.Execute(PurifierWorkMode.Auto);
             };
 
             _lblApplianceNameErrorState = itemView.FindViewById<TextView>(Resource.Id.lblApplianceNameErrorState);
@@ -325,7 +325,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
                 case PurifierState.On:
                     // A purifier that is reachable but with work mode Off gets the off layout,
                     // which offers the turn-on button.
-                    if (workMode == PurifierWorkMode.Off)
+                    if (workMode == PurifierWorkMode.PowerOff)
                     {
                         _layoutOffState.Visibility = ViewStates.Visible;
                         _layoutNormalState.Visibility = _layoutErrorState.Visibility = ViewStates.Gone;
@@ -375,7 +375,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
         {
             // The coloured image appears only while actively running, or in an APF error caused by
             // a too-high fine-dust reading; otherwise the Off colour image is used.
-            if ((PureA7ViewModel.State == PurifierState.On && PureA7ViewModel.WorkMode != PurifierWorkMode.Off) ||
+            if ((PureA7ViewModel.State == PurifierState.On && PureA7ViewModel.WorkMode != PurifierWorkMode.PowerOff) ||
                 (PureA7ViewModel.State == PurifierState.ErrorAPF && PureA7ViewModel.HasPMTooHighError))
             {
                 _imgHimalaya.SetImageResource(PurifierHelper.GetPurifierImageResourceForPmColor(PureA7ViewModel.Pm25Color, PureA7ViewModel.Information, ApplianceModel.PureA7));

@@ -100,7 +100,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
             }
         }
 
-        public async Task SetSelected()
+        public async System.Threading.Tasks.Task SetSelected()
         {
             HapticFeedbackHelper.PlaySelect(this.ItemView);
             await ShowSelectionAnimation();

@@ -107,7 +107,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
             });
         }
 
-        public async Task SetSelected()
+        public async System.Threading.Tasks.Task SetSelected()
         {
             HapticFeedbackHelper.PlaySelect(ItemView);
             await ShowSelectionAnimation();

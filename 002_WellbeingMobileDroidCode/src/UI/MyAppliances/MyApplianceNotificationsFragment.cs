@@ -8,7 +8,6 @@ using WellbeingMobile.Core.Models;
 using WellbeingMobile.Core.ViewModels;
 using WellbeingMobile.Core.ViewModels.MyAppliances;
 using WellbeingMobile.Droid.Code.Common.UI;
-using WellbeingMobile.Droid.Code.UI.Common.Appliances;
 using ViewExtensions = WellbeingMobile.Droid.Code.Common.Helpers.ViewExtensions;
 using Android.Content;
 

@@ -15,6 +15,7 @@ using WellbeingMobile.Core.ViewModels;
 using WellbeingMobile.Core.ViewModels.MyAppliances;
 using WellbeingMobile.Droid.Code.Common.Helpers;
 using WellbeingMobile.Droid.Code.Common.UI;
+using WellbeingMobile.Droid.Code.Common.UI.Controls;
 using WellbeingMobile.Droid.Code.Fragments;
 using Google.Android.Material.TextField;
 using WellbeingMobile.Core.AnalyticsSender;

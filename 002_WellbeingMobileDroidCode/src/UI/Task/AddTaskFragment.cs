@@ -53,7 +53,7 @@ namespace WellbeingMobile.Droid.Code.UI.Task
         #region Private Methods
         private void SetUpUI()
         {
-            InitCommonUIElements(LanguageService.GetResourceString(StringKey.AddTaskTitle), AppSessionInformation.eCurrentViewNavigation.eTask);
+            InitCommonUIElements(LanguageService.GetResourceString(StringKey.AddTaskTitle));
 
             TextView lblInstructionText = View.FindViewById<TextView>(Resource.Id.lblInstructionText);
             lblInstructionText.Text = LanguageService.GetResourceString(StringKey.TasksSelectAppliance);

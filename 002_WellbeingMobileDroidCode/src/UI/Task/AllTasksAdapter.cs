@@ -157,14 +157,14 @@ namespace WellbeingMobile.Droid.Code.UI.Task
                     // type gives null here and the Workmode read throws.
                     var properties = _task.TaskProperties as Core.Models.Cloud.Task.PurifierTaskProperties;
 
-                    // Work modes other than Smart and CustomSpeed leave the option text and icon
+                    // Work modes other than Auto and Manual leave the option text and icon
                     // from the previous binding.
-                    if (properties.Workmode == Core.Models.Cloud.Appliances.PurifierWorkMode.Smart)
+                    if (properties.Workmode == Core.Models.Cloud.Appliances.PurifierWorkMode.Auto)
                     {
                         _options.Text = languageService.GetResourceString(StringKey.RemoteSmartMode);
                         _imageOptions.SetImageResource(Resource.Drawable.taskAuto);
                     }
-                    else if (properties.Workmode == Core.Models.Cloud.Appliances.PurifierWorkMode.CustomSpeed)
+                    else if (properties.Workmode == Core.Models.Cloud.Appliances.PurifierWorkMode.Manual)
                     {
                         _options.Text = languageService.GetResourceString(StringKey.RemoteFanSpeed, properties.FanSpeed);
                         _imageOptions.SetImageResource(Resource.Drawable.taskCustom);

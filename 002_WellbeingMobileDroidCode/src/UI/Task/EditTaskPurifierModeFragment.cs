@@ -146,15 +146,15 @@ namespace WellbeingMobile.Droid.Code.UI.Task
 
         void SetRadioButtonSelection()
         {
-            // The fan speed slider is only shown in manual (Custom) mode.
-            SetFanSpeedLayoutVisibility(ViewModel.ScheduleMode == PurifierScheduleMode.Custom);
+            // The fan speed slider is only shown in manual mode.
+            SetFanSpeedLayoutVisibility(ViewModel.ScheduleMode == PurifierScheduleMode.Manual);
 
             switch (ViewModel.ScheduleMode)
             {
-                case PurifierScheduleMode.Custom:
+                case PurifierScheduleMode.Manual:
                     _radioManual.Checked = true;
                     break;
-                case PurifierScheduleMode.Auto:
+                case PurifierScheduleMode.Smart:
                     _radioSmart.Checked = true;
                     break;
             }
@@ -171,13 +171,13 @@ namespace WellbeingMobile.Droid.Code.UI.Task
                 {
                     case Resource.Id.radioManual:
                         {
-                            ViewModel.ScheduleMode = PurifierScheduleMode.Custom;
+                            ViewModel.ScheduleMode = PurifierScheduleMode.Manual;
                             _radioSmart.Checked = false;
                             break;
                         }
                     case Resource.Id.radioSmart:
                         {
-                            ViewModel.ScheduleMode = PurifierScheduleMode.Auto;
+                            ViewModel.ScheduleMode = PurifierScheduleMode.Smart;
                             _radioManual.Checked = false;
                             break;
                         }
@@ -212,7 +212,7 @@ namespace WellbeingMobile.Droid.Code.UI.Task
         {
             // Property changes may arrive off the UI thread, so all widget updates are posted to
             // the current activity's UI thread.
-            MvvmMobile.Droid.Navigation.AppNavigation appNavigation = Api.Resolver.Resolve<MvvmMobile.Core.Navigation.INavigation>() as MvvmMobile.Droid.Navigation.AppNavigation;
+            MvvmMobile.Droid.Navigation.AppNavigation appNavigation = MvvmMobile.Core.Mvvm.Api.Resolver.Resolve<MvvmMobile.Core.Navigation.INavigation>() as MvvmMobile.Droid.Navigation.AppNavigation;
             AndroidX.AppCompat.App.AppCompatActivity l = appNavigation.GetContext() as AndroidX.AppCompat.App.AppCompatActivity;
             l.RunOnUiThread(() =>
             {

@@ -17,6 +17,7 @@ using AndroidX.RecyclerView.Widget;
 
 using WellbeingMobile.Core;
 using WellbeingMobile.Core.Models;
+using Color = Android.Graphics.Color;
 using WellbeingMobile.Core.Models.Cloud;
 using WellbeingMobile.Core.Models.Cloud.Appliances;
 using WellbeingMobile.Core.ViewModels;
@@ -38,7 +39,7 @@ namespace WellbeingMobile.Droid.Code.UI.Task
     {
         #region Properties
         /// <summary>
-        /// Only maps that have at least one zone of type Cleaning. Null until the Maps property
+        /// Only maps that have at least one zone of type Clean. Null until the Maps property
         /// changes, and it is a deferred query, so it re-evaluates against the current Maps each
         /// time it is enumerated.
         /// </summary>
@@ -79,7 +80,7 @@ namespace WellbeingMobile.Droid.Code.UI.Task
                 // A map with null InteractiveMap or null Zones is dropped, because the comparison
                 // with true fails for null.
                 _mapsWithCleanZones = ViewModel?.Maps?.Where(m => 
-                    m?.InteractiveMap?.Zones?.Any(z => z.ZoneType == ZoneTypes.Cleaning) == true);
+                    m?.InteractiveMap?.Zones?.Any(z => z.ZoneType == ZoneTypes.Clean) == true);
 
                 // SetUpUI must run before SetZones because SetZones uses the radio buttons, layout
                 // and recycler found there. A later Maps change runs SetUpUI again, which adds
@@ -241,7 +242,7 @@ namespace WellbeingMobile.Droid.Code.UI.Task
                     });
                 }
                 
-                foreach (var zone in map?.InteractiveMap?.Zones?.Where(z => z.ZoneType == ZoneTypes.Cleaning))
+                foreach (var zone in map?.InteractiveMap?.Zones?.Where(z => z.ZoneType == ZoneTypes.Clean))
                 {
                     zones.Add(new ReorderableZone()
                     {
@@ -262,7 +263,7 @@ namespace WellbeingMobile.Droid.Code.UI.Task
         private void SetZoneRecyclerView(List<ReorderableZone> zones)
         {
             _zoneAdapter = new ReorderableZonesAdapter(zones, _mapsWithCleanZones.ToList(),
-                args => ToggleZone(args.selected, args.mapId, args.zone, args.index),
+                args => ToggleZone(args.Item1, args.Item2, args.Item3, args.Item4),
                 (zoneIdsInOrder, mapId) =>
                 {
                     ViewModel.UpdateZoneOrders(zoneIdsInOrder);

@@ -9,6 +9,7 @@ using WellbeingMobile.Core.Models;
 using WellbeingMobile.Core.ViewModels;
 using WellbeingMobile.Core.ViewModels.Tasks;
 using WellbeingMobile.Droid.Code.Common.UI;
+using WellbeingMobile.Droid.Code.Common.UI.Controls;
 
 namespace WellbeingMobile.Droid.Code.UI.Task
 {

@@ -75,7 +75,7 @@ namespace WellbeingMobile.Droid
             switch (AppDataService.EnvironmentSettings.Environment)
             {
                 case BuildEnvironment.Auto:
-                    CloudConstants.SetDefaultCloud(CloudId.Global, AppDataService.IsUserInChina);
+                    CloudConstants.SetDefaultCloud(CloudId.Production, AppDataService.IsUserInChina);
                     break;
                 case BuildEnvironment.DevelopmentForAWS:
                     CloudConstants.SetDefaultCloud(CloudId.AWSGamma, false);

@@ -8,6 +8,7 @@ using MvvmMobile.Droid.Navigation;
 using WellbeingMobile.Core.ViewModels.ProductSetup;
 using WellbeingMobile.Core.ViewModels.ProductSetup.States;
 using WellbeingMobile.Droid.Code.Common.UI;
+using WellbeingMobile.Droid.Code.Common.UI.Controls;
 using Xamarin.Essentials;
 using AndroidX.AppCompat.App;
 using MvvmMobile.Droid;
@@ -76,7 +77,7 @@ namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
             // Invisible rather than Gone keeps its space in the layout.
             _btnPrev.Visibility = ViewStates.Invisible;
             _btnExit = view.FindViewById<ImageButton>(Resource.Id.btn_exit);
-            _btnExit.Click += (o, arg) => ParentViewModel.ExecuteState(exitSetup: true);
+            _btnExit.Click += (o, arg) => ParentViewModel.ExecuteState(exitStateMachine: true);
 
             _applianceNameLayout = view.FindViewById<TextInputLayout>(Resource.Id.appliance_setup_appliance_name);
             _applianceNameLayout.Hint = ViewModel.ApplianceNamePlaceholder;

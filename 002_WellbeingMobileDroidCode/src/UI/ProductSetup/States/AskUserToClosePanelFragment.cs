@@ -71,7 +71,7 @@ namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
             };
 
             _btnExit = view.FindViewById<ImageButton>(Resource.Id.btn_exit);
-            _btnExit.Click += (o, arg) => ParentViewModel.ExecuteState(exitSetup: true);
+            _btnExit.Click += (o, arg) => ParentViewModel.ExecuteState(exitStateMachine: true);
         }
 
         protected override void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)

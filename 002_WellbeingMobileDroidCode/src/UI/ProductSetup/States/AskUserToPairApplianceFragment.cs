@@ -73,7 +73,7 @@ namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
             _btnExit = view.FindViewById<ImageButton>(Resource.Id.btnExit);
             _btnExit.Click += (o, arg) =>
             {
-                ParentViewModel.ExecuteState(exit: true);
+                ParentViewModel.ExecuteState(exitStateMachine: true);
             };
 
             // Heading
@@ -94,7 +94,7 @@ namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
             _lblInstructionStep3 = view.FindViewById<TextView>(Resource.Id.lblInstructionStep3);
 
             // Show image / text for each instruction if NOT Aspen
-            if (ViewModel.ApplianceModel != ApplianceModel.Aspen)
+            if (ViewModel.ApplianceModel != ApplianceModel.PureA5)
             {
                 _imgInstructionStep1.Visibility = ViewStates.Visible;
                 _lblInstructionStep1.Visibility = ViewStates.Visible;
@@ -148,7 +148,7 @@ namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
             _btnTryAgain = view.FindViewById<Button>(Resource.Id.btnTryAgain);
 
             // Show/hide confirmation button and animations depending on Aspen
-            if (ViewModel.ApplianceModel != ApplianceModel.Aspen)
+            if (ViewModel.ApplianceModel != ApplianceModel.PureA5)
             {
                 // Hide Robot animation if NOT Aspen
                 _animRobot.Visibility = ViewStates.Gone;

@@ -2,7 +2,7 @@ using Android.App;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using Airbnb.Lottie;
+using Com.Airbnb.Lottie;
 using WellbeingMobile.Core;
 using WellbeingMobile.Core.Models;
 using WellbeingMobile.Core.ViewModels.ProductSetup;

@@ -74,7 +74,7 @@ namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
             _btnExit = view.FindViewById<ImageButton>(Resource.Id.btnExit);
             _btnExit.Click += (o, arg) =>
             {
-                ParentViewModel.ExecuteState(exit: true);
+                ParentViewModel.ExecuteState(exitStateMachine: true);
             };
         }
 

@@ -69,7 +69,7 @@ namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
                     case ApplianceModel.Essential:
                         lottieAnimationView.SetAnimation("onboarding_blinking_wifi.json");
                         break;
-                    case ApplianceModel.Aspen:
+                    case ApplianceModel.PureA5:
                     case ApplianceModel.Birch:
                         lottieAnimationView.SetAnimation("onboarding_blinking_wifi_aspen.json");
                         break;

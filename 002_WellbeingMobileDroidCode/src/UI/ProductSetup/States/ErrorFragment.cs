@@ -6,7 +6,6 @@ using AndroidX.Core.Content;
 using WellbeingMobile.Core.ViewModels.ProductSetup;
 using WellbeingMobile.Core.ViewModels.ProductSetup.States;
 using WellbeingMobile.Droid.Code.Common.UI;
-using WellbeingMobile.Droid.Code.Resources;
 
 namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
 {

@@ -9,6 +9,7 @@ using WellbeingMobile.Core.Models;
 using WellbeingMobile.Core.ViewModels.ProductSetup;
 using WellbeingMobile.Core.ViewModels.ProductSetup.States;
 using WellbeingMobile.Droid.Code.Common.UI;
+using WellbeingMobile.Droid.Code.Common.UI.Controls;
 
 namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
 {
@@ -75,7 +76,7 @@ namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
             _btnExit = view.FindViewById<ImageButton>(Resource.Id.btnExit);
             _btnExit.Click += (o, arg) =>
             {
-                ParentViewModel.ExecuteState(exit: true);
+                ParentViewModel.ExecuteState(exitStateMachine: true);
             };
 
             _btnScan = view.FindViewById<Button>(Resource.Id.btnScan);

@@ -64,7 +64,7 @@ namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
             _btnPermissions.Click +=  async (s, e) =>
             {
                 var checkCameraPermission = await ViewModel.HandlePermissions.CameraPermissionGranted();
-                if (checkCameraPermission == Core.Services.CameraPermissionStatusTypes.Granted)
+                if (checkCameraPermission == Core.Services.CameraPermissionStatusTypes.Authorized)
                 {
                     // The flag must be set before ExecuteState, because the state machine reads it
                     // to choose where to go.

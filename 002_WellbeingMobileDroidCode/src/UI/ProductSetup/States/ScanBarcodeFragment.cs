@@ -95,7 +95,7 @@ namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
             };
 
             _btnExit = view.FindViewById<ImageButton>(Resource.Id.btn_exit);
-            _btnExit.Click += (o, arg) => ParentViewModel.ExecuteState(exitSetup: true);
+            _btnExit.Click += (o, arg) => ParentViewModel.ExecuteState(exitStateMachine: true);
 
             _btnProductId = view.FindViewById<Button>(Resource.Id.btn_product_id);
             _btnProductId.Text = LanguageService.GetResourceString(StringKey.ProductSetupEnterIDManuallyButton);
@@ -108,7 +108,7 @@ namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
             // When camera permission is denied the flow branches to another state and returns, so
             // the torch button and the scanner are never set up.
             var permissionStatus = await ViewModel.HandlePermissions.CameraPermissionGranted();
-            if (permissionStatus == CameraPermissionStatusTypes.Denied)
+            if (permissionStatus == CameraPermissionStatusTypes.Unauthorized)
             {
                 ViewModel.GoToAltRightState = true;
                 await ParentViewModel.ExecuteState();
@@ -128,7 +128,7 @@ namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
             };
 
             // Short pause before the scanner fragment is created and attached.
-            await Task.Delay(100);
+            await System.Threading.Tasks.Task.Delay(100);
             _scanFragment = new CustomScannerFragment { ScanResultHandler = HandleScanResultAsync, UseCustomOverlayView = true };
             var scanner_container = view.FindViewById<View>(Resource.Id.scanner_container);
             if (!IsAdded)
@@ -162,7 +162,7 @@ namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
                     // Analysis is paused while one code is validated so a second decode cannot
                     // start a parallel check.
                     _scanFragment?.PauseAnalysis();
-                    SetScanBarcodeProgressIndication(ScanBarcodeProgressIndication.InProgress);
+                    SetScanBarcodeProgressIndication(ScanBarcodeProgressIndication.Show);
 
                     ViewModel.ApplianceIdStr = result.Text;
                     bool isValidID = ViewModel.IsValidID;
@@ -188,7 +188,7 @@ namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
                     {
                         // On a failed check the covers are restored and scanning resumes for
                         // another attempt.
-                        SetScanBarcodeProgressIndication(ScanBarcodeProgressIndication.NoProgress);
+                        SetScanBarcodeProgressIndication(ScanBarcodeProgressIndication.Hide);
                         _scanFragment?.ResumeAnalysis();
                     }
 
@@ -198,7 +198,7 @@ namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
         }
 
         /// <summary>
-        /// Only InProgress and NoProgress change views at once; Succeeded is only stored and acted
+        /// Only Show and Hide change views at once; Succeeded is only stored and acted
         /// on when the looping progress animation next completes.
         /// </summary>
         public void SetScanBarcodeProgressIndication(ScanBarcodeProgressIndication indication,
@@ -211,7 +211,7 @@ namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
             // its callback.
             _succeededProgressDoneListener = succeededProgressDoneListener;
 
-            if (indication == ScanBarcodeProgressIndication.InProgress)
+            if (indication == ScanBarcodeProgressIndication.Show)
             {
                 // Start progress animation (loops)
                 _animation.CancelAnimation();
@@ -226,7 +226,7 @@ namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
                 _animation.AddAnimatorListener(new AnimatorListener(null, ProgressAnimationCompleted));
                 _animation.PlayAndShow();
             }
-            else if (indication == ScanBarcodeProgressIndication.NoProgress)
+            else if (indication == ScanBarcodeProgressIndication.Hide)
             {
                 // Stop and hide animation
                 _animation.RemoveAllAnimatorListeners();
@@ -247,7 +247,7 @@ namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
             if (_animation == null)
                 return;
 
-            if (_currentProgressIndication == ScanBarcodeProgressIndication.NoProgress)
+            if (_currentProgressIndication == ScanBarcodeProgressIndication.Hide)
             {
                 _animation.RemoveAllAnimatorListeners();
                 _upperScannerCover.Visibility = ViewStates.Visible;
@@ -270,7 +270,7 @@ namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
             }
             else
             {
-                // Still InProgress, so the progress animation plays again, giving the loop.
+                // Still Show, so the progress animation plays again, giving the loop.
                 _upperScannerCover.Visibility = ViewStates.Gone;
                 _bottomScannerCover.Visibility = ViewStates.Gone;
                 _successScannerCover.Visibility = ViewStates.Gone;
@@ -290,7 +290,7 @@ namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
 
             _animation.RemoveAllAnimatorListeners();
             _animation.StopAndHide();
-            _currentProgressIndication = ScanBarcodeProgressIndication.NoProgress;
+            _currentProgressIndication = ScanBarcodeProgressIndication.Hide;
 
             _succeededProgressDoneListener?.Invoke();
         }

@@ -14,6 +14,7 @@ using WellbeingMobile.Core.Common.StateMachine;
 using Binding = MvvmMobile.Droid.Binding;
 using WellbeingMobile.Droid.Code.Common.Helpers;
 using WellbeingMobile.Core.Models;
+using Color = Android.Graphics.Color;
 using Com.Airbnb.Lottie;
 
 namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States

@@ -95,7 +95,7 @@ namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
             _btnExit = View.FindViewById<ImageButton>(Resource.Id.btnExit);
             _btnExit.Click += (o, arg) =>
             {
-                ParentViewModel.ExecuteState(exit: true);
+                ParentViewModel.ExecuteState(exitStateMachine: true);
             };
 
 

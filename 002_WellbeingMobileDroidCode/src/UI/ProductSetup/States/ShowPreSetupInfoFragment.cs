@@ -60,7 +60,7 @@ namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
             _btnExit = view.FindViewById<ImageButton>(Resource.Id.btnExit);
             _btnExit.Click += (o, arg) =>
             {
-                ParentViewModel.ExecuteState(exit: true);
+                ParentViewModel.ExecuteState(exitStateMachine: true);
             };
 
             // Heading
@@ -91,7 +91,7 @@ namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
                     _imgAppliance.SetImageResource(Resource.Drawable.icon_pairing_top_aspen);
                 }
             }
-            else if (ViewModel.ApplianceModel == ApplianceModel.Aspen)
+            else if (ViewModel.ApplianceModel == ApplianceModel.PureA5)
             {
                 _animTurn = view.FindViewById<LottieAnimationView>(Resource.Id.animTurn);
                 _animTurn.Visibility = ViewStates.Visible;

@@ -195,9 +195,9 @@ namespace WellbeingMobile.Droid.Code.UI.Task.RobotReorderableZones
                 return null;
             }
 
-            // Only standard zones are listed and reorderable; other zone types keep their place in
+            // Only clean zones are listed and reorderable; other zone types keep their place in
             // map.Zones.
-            var zones = map.Zones.Where(z => z.ZoneType == ZoneTypes.Standard);
+            var zones = map.Zones.Where(z => z.ZoneType == ZoneTypes.Clean);
 
             return zones?.ToList();
         }
@@ -209,9 +209,9 @@ namespace WellbeingMobile.Droid.Code.UI.Task.RobotReorderableZones
 
         private int GetZoneIndex(ReorderableZone zone)
         {
-            // Position among the map's standard zones, not in the full Zones list; for example,
-            // with Zones [standard A, other B, standard C], C gives 1.
-            int? cleanZoneIndex = GetMap(zone.InteractiveMapId)?.InteractiveMap?.Zones?.Where(z => z.ZoneType == ZoneTypes.Standard)?.ToList()?.FindIndex(z => z.Id == zone.ZoneId);
+            // Position among the map's clean zones, not in the full Zones list; for example,
+            // with Zones [clean A, other B, clean C], C gives 1.
+            int? cleanZoneIndex = GetMap(zone.InteractiveMapId)?.InteractiveMap?.Zones?.Where(z => z.ZoneType == ZoneTypes.Clean)?.ToList()?.FindIndex(z => z.Id == zone.ZoneId);
 
             return cleanZoneIndex ?? -1;
         }

@@ -8,7 +8,7 @@ using MvvmMobile.Core.Mvvm.Api;
 using WellbeingMobile.Droid.Code.Common.Services;
 using WellbeingMobile.Core.Models;
 using WellbeingMobile.Core.Services;
-using WellbeingMobile.Core.ViewModels.ApplianceControl.PurifierBase;
+using static WellbeingMobile.Core.ViewModels.ApplianceControl.PurifierBase;
 using WellbeingMobile.Core.ViewModels.ProductSetup;
 
 namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States.HimalayaInformationalSteps

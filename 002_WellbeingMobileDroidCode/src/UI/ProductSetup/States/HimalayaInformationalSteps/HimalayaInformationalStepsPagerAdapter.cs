@@ -4,7 +4,7 @@ using Android.Views;
 using Android.Widget;
 using Java.Lang;
 using WellbeingMobile.Droid.Code.Common.UI;
-using WellbeingMobile.Core.ViewModels.ApplianceControl.PurifierBase;
+using static WellbeingMobile.Core.ViewModels.ApplianceControl.PurifierBase;
 using WellbeingMobile.Core.ViewModels.ProductSetup;
 using WellbeingMobile.Core.Models.Cloud.Appliances;
 
