@@ -71,7 +71,7 @@ namespace WellbeingMobile.Droid.Code.Common.UI
         {
             // Snackbars attach to the drawer root. This stays null when the layout has no drawer.
             SnackbarParent = View.FindViewById(Resource.Id.drawer_user_profile);
-            var toolbar = View.FindViewById<Toolbar>(Resource.Id.toolbar);
+            var toolbar = View.FindViewById(Resource.Id.toolbar) as Toolbar;
             if (toolbar != null)
             {
                 SetupToolbar(toolbar, title, colorResourceId);
