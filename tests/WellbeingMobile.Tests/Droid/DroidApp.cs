@@ -1,0 +1,109 @@
+using System;
+using System.IO;
+using System.Linq;
+using Android.App;
+using Android.Widget;
+using AndroidX.Fragment.App;
+using WellbeingMobile.Core.Services;
+using WellbeingMobile.Droid;
+using WellbeingMobile.Tests.Cloud;
+using Xunit;
+using MvvmResolver = MvvmMobile.Core.Mvvm.Api.Resolver;
+
+namespace WellbeingMobile.Tests.Droid
+{
+    [CollectionDefinition(Name, DisableParallelization = true)]
+    public class DroidCollection : ICollectionFixture<CloudStandIn>
+    {
+        // Not run beside other tests: the phone stand-in (AndroidHost) and MvvmMobile's Resolver are static.
+        public const string Name = "Droid app";
+    }
+
+    /// <summary>
+    /// The app started as the phone starts it (AndroidHost.Start with the Droid assembly and its
+    /// output folder), from an empty store; stopped, with its sockets, at the end of the test.
+    /// The host's main loop runs on the test's thread, so tests using this are synchronous.
+    /// </summary>
+    public sealed class DroidApp : IDisposable
+    {
+        private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(20);
+
+        public DroidApp()
+        {
+            // Preferences and SecureStorage (stubs/Libraries) keep their files here: a first run.
+            var store = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "wellbeing-stand-in");
+            if (Directory.Exists(store)) Directory.Delete(store, true);
+
+            foreach (var copied in new[] { "AndroidManifest.xml", "Resources/layout", "Assets/settings.json" })
+            {
+                var path = Path.Combine(AppContext.BaseDirectory, copied);
+                Assert.True(File.Exists(path) || Directory.Exists(path), $"The Droid project's {copied} is not in the test output.");
+            }
+            AndroidHost.Start(typeof(WellbeingApplication).Assembly, AppContext.BaseDirectory);
+        }
+
+        public static T Resolve<T>() where T : class => MvvmResolver.Resolve<T>();
+
+        public void Dispose()
+        {
+            if (AndroidHost.Application != null) (Resolve<IApplianceStateService>() as IDisposable)?.Dispose();
+            AndroidHost.Stop();
+        }
+
+        /// <summary>Runs the main loop until the condition holds; fails with what the screen shows otherwise.</summary>
+        public void RunUntil(Func<bool> condition, string what)
+        {
+            Assert.True(AndroidHost.RunUntil(condition, Timeout), $"Timed out waiting for {what}. Screen:\n{Screen()}");
+        }
+
+        public void Tap(string idName)
+        {
+            RunUntil(() => AndroidHost.FindView(idName)?.IsShown == true, idName);
+            Assert.True(AndroidHost.Tap(AndroidHost.FindView(idName)), $"{idName} does not take the tap. Screen:\n{Screen()}");
+        }
+
+        public void Type(string idName, string text)
+        {
+            RunUntil(() => AndroidHost.FindView<TextView>(idName)?.IsShown == true, idName);
+            AndroidHost.Type(AndroidHost.FindView<TextView>(idName), text);
+        }
+
+        public static bool IsOn<TActivity>() where TActivity : Activity => AndroidHost.CurrentActivity is TActivity a && a.State == ActivityState.Resumed;
+
+        /// <summary>A fragment of that type shown in the current activity (at any depth) or as a window.</summary>
+        public static T Shown<T>() where T : Fragment
+        {
+            var window = AndroidHost.Windows.Select(w => w.Owner).OfType<T>().FirstOrDefault();
+            if (window != null) return window;
+            return AndroidHost.CurrentActivity is FragmentActivity activity ? Find<T>(activity.SupportFragmentManager) : null;
+        }
+
+        private static T Find<T>(FragmentManager manager) where T : Fragment
+        {
+            foreach (var fragment in manager.Fragments.Where(f => f.IsVisible))
+            {
+                if (fragment is T found) return found;
+                if (Find<T>(fragment.ChildFragmentManager) is T inner) return inner;
+            }
+            return null;
+        }
+
+        /// <summary>From the landing screen: confirms the region where asked, then signs in through the login screen.</summary>
+        public void SignIn()
+        {
+            RunUntil(() => IsOn<WellbeingMobile.Droid.Code.UI.IsUserInChinaActivity>() || AndroidHost.FindView("btn_login")?.IsShown == true, "the first screen");
+            if (IsOn<WellbeingMobile.Droid.Code.UI.IsUserInChinaActivity>())
+            {
+                Tap("view_box_rest");
+                Tap("btn_confirm");
+            }
+            Tap("btn_login");
+            Type("txtUsername", TestApp.Email);
+            Type("editTxtPassword", TestApp.Password);
+            Tap("btnLogin");
+        }
+
+        public static string Screen() =>
+            (AndroidHost.CurrentActivity?.GetType().Name ?? "(no activity)") + " " + string.Join(" | ", AndroidHost.Windows) + "\n" + AndroidHost.Dump();
+    }
+}
