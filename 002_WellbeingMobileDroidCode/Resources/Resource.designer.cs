@@ -240,6 +240,7 @@ namespace WellbeingMobile.Droid
             public const int wifi_medium = 0x7f07024f;
             public const int zone1_premium_icon = 0x7f070250;
             public const int zone2_premium_icon = 0x7f070251;
+            public const int circle_indoor_layout = 0x7f070252;
         }
 
         public partial class Font

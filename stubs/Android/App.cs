@@ -77,7 +77,7 @@ namespace Android.App
         readonly List<IActivityLifecycleCallbacks> _callbacks = new List<IActivityLifecycleCallbacks>();
         public Application() => AndroidHost.ApplicationConstructed(this);
         protected Application(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) => AndroidHost.ApplicationConstructed(this);
-        public static Android.Content.Context Context => AndroidHost.Application;
+        public static Android.Content.Context Context => AndroidHost.Application ?? AndroidHost.LastApplication;
         public override Android.Content.Context ApplicationContext => this;
         public virtual void OnCreate() { }
         public virtual void OnTerminate() { }

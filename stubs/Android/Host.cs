@@ -104,6 +104,8 @@ namespace Android.App
 
         public static MainLoop MainLoop { get; private set; } = new MainLoop();
         public static Application Application { get; private set; }
+        // The last application started: like the process on a phone, it outlives Stop for work still under way (socket handlers).
+        internal static Application LastApplication { get; private set; }
         public static string AppDirectory { get; private set; }
         public static string PackageName { get; private set; } = "app.standin";
         public static Resources Resources => _resources ??= new Resources(new ResourceTable(null, null, false), new AssetManager(null), false);
@@ -184,6 +186,7 @@ namespace Android.App
             _activities.Clear(); _windows.Clear(); _externalIntents.Clear(); _toasts.Clear(); _notifications.Clear(); _services.Clear();
             MainLoop.Clear();
             SharedPreferences.ClearAll();
+            LastApplication = Application ?? LastApplication;
             Application = null;
             _resources = null;
         }
@@ -239,14 +242,14 @@ namespace Android.App
             return true;
         }
 
-        // A tap as the user makes it: only on a shown, enabled view.
+        // A tap as the user makes it: only on a shown, enabled view; one that takes no touch leaves it to its parent.
         public static bool Tap(View view)
         {
             if (view == null || !view.IsShown || !view.Enabled) return false;
             var down = MotionEvent.Obtain(0, 0, MotionEventActions.Down, 1, 1, 0);
             var up = MotionEvent.Obtain(0, 0, MotionEventActions.Up, 1, 1, 0);
             var handled = view.DispatchTouchEvent(down);
-            if (!handled) return view.PerformClick();
+            if (!handled) return view.PerformClick() || (view.Parent is View parent && Tap(parent));
             return view.DispatchTouchEvent(up);
         }
 

@@ -303,8 +303,11 @@ namespace Android.Content.Res
             var e = Entry(id);
             if (e.Type == "color") return new ColorDrawable(new Android.Graphics.Color(Color(id))) { ResourceId = id, ResourceName = e.Name };
             if (e.Type != "drawable" && e.Type != "mipmap") throw new Resources.NotFoundException("Drawable resource ID #0x" + id.ToString("x"));
-            var d = new Drawable { ResourceId = id, ResourceName = e.Name };
             var file = FilePath(e.Type, e.Name);
+            // As on the phone, a <shape> drawable is a GradientDrawable.
+            var d = file != null && file.EndsWith(".xml", StringComparison.OrdinalIgnoreCase) && XDocument.Load(file).Root?.Name.LocalName == "shape" ? new Android.Graphics.Drawables.GradientDrawable() : new Drawable();
+            d.ResourceId = id;
+            d.ResourceName = e.Name;
             if (file != null) { var (w, h) = ImageSize(file); d.IntrinsicWidth = w; d.IntrinsicHeight = h; }
             return d;
         }

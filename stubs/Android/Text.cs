@@ -40,6 +40,8 @@ namespace Android.Text
         public IReadOnlyList<(Java.Lang.Object What, int Start, int End, SpanTypes Flags)> Spans => _spans;
         public void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags)
         {
+            // Start -1: the words to mark were not found, as when a string missing here stands as "[Key]"; like a missing string, logged and left out.
+            if (start == -1) { Android.App.AndroidHost.Log("span over text not found left out"); return; }
             if (start < 0 || end > _text.Length || start > end) throw new IndexOutOfBoundsException("setSpan (" + start + " ... " + end + ") ends beyond length " + _text.Length);
             _spans.RemoveAll(s => s.What == what);
             _spans.Add((what, start, end, flags));

@@ -71,7 +71,8 @@ namespace Android.Widget
         protected virtual void OnTextChanged(Java.Lang.ICharSequence text, int start, int lengthBefore, int lengthAfter) { }
         internal int Selection { get; set; }
         public void SetText(string text) => Text = text;
-        public void SetText(int resid) => Text = Resources.GetString(resid);
+        // Id 0 is what GetIdentifier gives for a string missing here: as in layouts, the text stays empty, with a log line.
+        public void SetText(int resid) { if (resid == 0) AndroidHost.Log("missing string resource"); Text = resid == 0 ? "" : Resources.GetString(resid); }
         public void SetText(Java.Lang.ICharSequence text, BufferType type) => TextFormatted = text;
         public void SetText(char[] text, int start, int len) => Text = new string(text, start, len);
         public void Append(string text) => Text = _text + text;

@@ -257,14 +257,35 @@ namespace WellbeingCloudServer
             app.MapGet("/api/v1/UserManual/{country}/{pnc}", (HttpContext c, string country, string pnc) =>
                 WithClient(c, () => J(new JsonObject { ["Url"] = Doc(c, $"manual/{country}/{pnc}") })));
 
-            app.MapPost("/api/updates/{clientId}", () => J(new JsonObject { ["ForceUpdate"] = false }));
-
-            IResult Health() => J(new JsonArray(new JsonObject
+            app.MapPost("/api/updates/{clientId}", async (HttpContext c) =>
             {
-                ["Message"] = "Healthy", ["Version"] = "1.0", ["Release"] = "local", ["App"] = "wellbeing-cloud-stand-in", ["Environment"] = "local", ["StatusCode"] = 200
-            }));
+                var body = await Body(c.Request);
+                lock (State.Gate)
+                    return J(new JsonObject { ["ForceUpdate"] = State.MinimumAppVersion != null && Version.TryParse(Str(body, "Version"), out var version) && version < State.MinimumAppVersion });
+            });
+
+            IResult Health()
+            {
+                var status = State.Maintenance ? 503 : 200;
+                return J(new JsonArray(new JsonObject
+                {
+                    ["Message"] = State.Maintenance ? "Maintenance" : "Healthy", ["Version"] = "1.0", ["Release"] = "local", ["App"] = "wellbeing-cloud-stand-in", ["Environment"] = "local", ["StatusCode"] = status
+                }), status);
+            }
             app.MapGet("/dis/healthchecks", Health);
             app.MapGet("/healthchecks", Health);
+
+            // The stand-in's operator: {"Maintenance": bool} and {"MinimumAppVersion": "x.y" or null}, each where given.
+            app.MapMethods("/standin", new[] { "PATCH" }, async (HttpContext c) =>
+            {
+                var body = await Body(c.Request) as JsonObject ?? new JsonObject();
+                lock (State.Gate)
+                {
+                    if (body.ContainsKey("Maintenance")) State.Maintenance = body["Maintenance"]?.GetValue<bool>() == true;
+                    if (body.ContainsKey("MinimumAppVersion")) State.MinimumAppVersion = Version.TryParse(Str(body, "MinimumAppVersion"), out var minimum) ? minimum : null;
+                }
+                return Empty();
+            });
 
             app.MapGet("/docs/{**name}", (string name) =>
                 Results.Content($"<html><body><h1>{WebUtility.HtmlEncode(name)}</h1><p>Local stand-in document.</p></body></html>", "text/html"));

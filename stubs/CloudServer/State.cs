@@ -73,6 +73,9 @@ namespace WellbeingCloudServer
         public const string ClientId = "wellbeing-local-client";
         public const string ClientSecret = "wellbeing-local-secret";
         public static int TokenSeconds = 3600;
+        // Set through PATCH /standin: the service down for maintenance (health checks fail), and the lowest app version still served (older ones must update).
+        public static bool Maintenance;
+        public static Version MinimumAppVersion;
 
         public static readonly Dictionary<string, User> Users = new Dictionary<string, User>(StringComparer.OrdinalIgnoreCase);
         public static readonly Dictionary<string, Token> Tokens = new Dictionary<string, Token>();

@@ -441,7 +441,8 @@ namespace AndroidX.Fragment.App
         public IEnumerable<Fragment> RemovedFragments => _ops.Where(o => o.Cmd == Cmd.Remove || o.Cmd == Cmd.Replace).SelectMany(o => o.Cmd == Cmd.Remove ? new[] { o.Fragment } : o.Replaced.ToArray());
         FragmentTransaction Push(Op op) { _ops.Add(op); return this; }
         public override FragmentTransaction Add(int containerViewId, Fragment fragment) => Add(containerViewId, fragment, null);
-        public override FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) => Push(new Op { Cmd = Cmd.Add, Fragment = fragment, Container = containerViewId, Tag = tag });
+        // As on the phone, the tag is the fragment's as soon as the operation is added, before the commit.
+        public override FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) { if (tag != null) fragment.Tag = tag; return Push(new Op { Cmd = Cmd.Add, Fragment = fragment, Container = containerViewId, Tag = tag }); }
         public override FragmentTransaction Add(Fragment fragment, string tag) => Add(0, fragment, tag);
         public override FragmentTransaction Replace(int containerViewId, Fragment fragment) => Replace(containerViewId, fragment, null);
         public override FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag)

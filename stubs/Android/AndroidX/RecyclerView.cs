@@ -151,6 +151,12 @@ namespace AndroidX.RecyclerView.Widget
             var pending = _changes.ToList();
             _changes.Clear();
             foreach (var c in pending) c();
+            foreach (var h in _holders.Where(h => h.PendingPayloads != null).ToList())
+            {
+                var payloads = h.PendingPayloads;
+                h.PendingPayloads = null;
+                _adapter.OnBindViewHolder(h, h.Position, payloads);
+            }
         }
 
         ViewHolder Create(int position, int type)
@@ -182,10 +188,10 @@ namespace AndroidX.RecyclerView.Widget
             {
                 var type = _adapter.GetItemViewType(i);
                 if (_holders[i].ItemViewType != type) { Recycle(_holders[i]); RemoveView(_holders[i].ItemView); _holders[i] = Create(i, type); AddView(_holders[i].ItemView, i); }
-                var payloads = new List<Java.Lang.Object>();
-                if (payload != null) payloads.Add(payload);
+                // Bound once the pass has applied every pending change (moves too), at the holder's final position, as RecyclerView does.
+                _holders[i].PendingPayloads ??= new List<Java.Lang.Object>();
+                if (payload != null) _holders[i].PendingPayloads.Add(payload);
                 _holders[i].Position = i;
-                _adapter.OnBindViewHolder(_holders[i], i, payloads);
             }
         }
 
@@ -302,6 +308,7 @@ namespace AndroidX.RecyclerView.Widget
             public int AbsoluteAdapterPosition => Position;
             public int LayoutPosition => Position;
             public int OldPosition { get; internal set; } = NoPosition;
+            internal List<Java.Lang.Object> PendingPayloads { get; set; }
             public int ItemViewType { get; internal set; }
             public long ItemId { get; internal set; } = NoId;
             public bool IsRecyclable { get => _recyclable; set => _recyclable = value; }

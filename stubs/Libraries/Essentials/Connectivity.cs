@@ -1,5 +1,5 @@
-// Stands in for Xamarin.Essentials' Connectivity: this machine reaches the (local) cloud over Wi-Fi and its
-// network state does not change.
+// Stands in for Xamarin.Essentials' Connectivity: this machine reaches the (local) cloud over Wi-Fi, unless the
+// phone's host turns the network off (SetNetworkAccess).
 using System;
 using System.Collections.Generic;
 
@@ -38,13 +38,24 @@ namespace Xamarin.Essentials
 
     public static class Connectivity
     {
-        public static NetworkAccess NetworkAccess => NetworkAccess.Internet;
+        public static NetworkAccess NetworkAccess { get; private set; } = NetworkAccess.Internet;
 
         public static IEnumerable<ConnectionProfile> ConnectionProfiles => new[] { ConnectionProfile.WiFi };
 
         /// <summary>
-        /// Never raised: the network state here does not change.
+        /// Raised by SetNetworkAccess.
         /// </summary>
         public static event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged;
+
+        /// <summary>
+        /// Not in Xamarin.Essentials: the phone's host turns the network off or on (the phone stand-in's
+        /// airplane mode); a change is reported as the platform reports it.
+        /// </summary>
+        public static void SetNetworkAccess(NetworkAccess access)
+        {
+            if (access == NetworkAccess) return;
+            NetworkAccess = access;
+            ConnectivityChanged?.Invoke(null, new ConnectivityChangedEventArgs(access, ConnectionProfiles));
+        }
     }
 }

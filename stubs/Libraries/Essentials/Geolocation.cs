@@ -1,5 +1,5 @@
 // Stands in for Xamarin.Essentials' location types, Geolocation and Geocoding. This machine has no
-// position sensor and no geocoder: a position is known only when WELLBEING_LOCATION gives one.
+// position sensor and no geocoder: a position is known only when WELLBEING_LOCATION gives one, a place only when WELLBEING_PLACE names it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -90,11 +90,19 @@ namespace Xamarin.Essentials
     public static class Geocoding
     {
         /// <summary>
-        /// There is no address database here, so no placemark is found.
+        /// There is no address database here: WELLBEING_PLACE ("street,city") is the place found at
+        /// any position; without it no placemark is found.
         /// </summary>
         public static Task<IEnumerable<Placemark>> GetPlacemarksAsync(double latitude, double longitude)
         {
-            return Task.FromResult<IEnumerable<Placemark>>(new Placemark[0]);
+            var value = Environment.GetEnvironmentVariable("WELLBEING_PLACE");
+            if (string.IsNullOrWhiteSpace(value))
+            {
+                return Task.FromResult<IEnumerable<Placemark>>(new Placemark[0]);
+            }
+
+            var parts = value.Split(',');
+            return Task.FromResult<IEnumerable<Placemark>>(new[] { new Placemark { Thoroughfare = parts[0].Trim(), Locality = parts.Length > 1 ? parts[1].Trim() : null } });
         }
     }
 

@@ -18,6 +18,7 @@ namespace MvvmMobile.Droid.View
     public class ActivityBase<T> : AppCompatActivity, IFragmentContainerHost where T : class, IBaseViewModel
     {
         private bool _isLoaded;
+        private readonly System.Collections.Generic.List<string> _raisedBeforeStart = new System.Collections.Generic.List<string>();
 
         public T ViewModel { get; private set; }
 
@@ -42,6 +43,7 @@ namespace MvvmMobile.Droid.View
             navigation?.ActivityCreated(this);
 
             ViewModel = Resolver.Resolve<T>();
+            ViewModel.PropertyChanged += KeepRaisedBeforeStart;
             if (navigation != null)
             {
                 navigation.InitViewModel(ViewModel, Intent?.Extras);
@@ -54,7 +56,8 @@ namespace MvvmMobile.Droid.View
 
         /// <summary>
         /// The first start comes after the subclass's OnCreate has built its views, so the
-        /// property handler and OnLoaded find them.
+        /// property handler and OnLoaded find them; the changes the view model raised before (in
+        /// InitWithPayload) are handed to the handler then, once each.
         /// </summary>
         protected override void OnStart()
         {
@@ -63,7 +66,12 @@ namespace MvvmMobile.Droid.View
             if (!_isLoaded)
             {
                 _isLoaded = true;
+                ViewModel.PropertyChanged -= KeepRaisedBeforeStart;
                 ViewModel.PropertyChanged += ViewModel_PropertyChanged;
+                foreach (var name in System.Linq.Enumerable.ToList(System.Linq.Enumerable.Distinct(_raisedBeforeStart)))
+                {
+                    ViewModel_PropertyChanged(ViewModel, new PropertyChangedEventArgs(name));
+                }
                 ViewModel.OnLoaded();
             }
         }
@@ -132,6 +140,8 @@ namespace MvvmMobile.Droid.View
             BackButtonEnabled = enabled;
             SupportActionBar?.SetDisplayHomeAsUpEnabled(enabled);
         }
+
+        private void KeepRaisedBeforeStart(object sender, PropertyChangedEventArgs e) => _raisedBeforeStart.Add(e.PropertyName);
 
         protected virtual void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {

@@ -1,5 +1,6 @@
 // Stands in for MvvmMobile's Android fragment bases: a fragment that shows a view model.
 using System.ComponentModel;
+using System.Linq;
 using Android.OS;
 using AndroidX.AppCompat.App;
 using AndroidX.Fragment.App;
@@ -24,12 +25,13 @@ namespace MvvmMobile.Droid.View
 
     /// <summary>
     /// Resolves T and hands it the payload and callback from the fragment arguments that the
-    /// navigation wrote. The view model gets OnLoaded once the fragment is created and started,
+    /// navigation wrote. The view model gets OnLoaded once the fragment is created,
     /// OnActivated on each resume and OnPaused on each pause.
     /// </summary>
     public class FragmentBase<T> : FragmentBase where T : class, IBaseViewModel
     {
         private bool _isLoaded;
+        private readonly System.Collections.Generic.List<string> _raisedBeforeStart = new System.Collections.Generic.List<string>();
 
         public T ViewModel { get; private set; }
 
@@ -40,6 +42,7 @@ namespace MvvmMobile.Droid.View
             base.OnCreate(savedInstanceState);
 
             ViewModel = Resolver.Resolve<T>();
+            ViewModel.PropertyChanged += KeepRaisedBeforeStart;
             if (Resolver.Resolve<INavigation>() is AppNavigation navigation)
             {
                 navigation.InitViewModel(ViewModel, Arguments);
@@ -48,11 +51,13 @@ namespace MvvmMobile.Droid.View
             {
                 ViewModel.InitWithPayload(System.Guid.Empty);
             }
+            ViewModel.OnLoaded();
         }
 
         /// <summary>
-        /// The first start comes after OnCreateView/OnViewCreated, so the property handler and
-        /// OnLoaded find the views.
+        /// The first start comes after OnCreateView/OnViewCreated, so the property handler finds
+        /// the views; the changes the view model raised before (in InitWithPayload and OnLoaded,
+        /// which run on create) are handed to the handler then, once each.
         /// </summary>
         public override void OnStart()
         {
@@ -61,8 +66,12 @@ namespace MvvmMobile.Droid.View
             if (!_isLoaded)
             {
                 _isLoaded = true;
+                ViewModel.PropertyChanged -= KeepRaisedBeforeStart;
                 ViewModel.PropertyChanged += ViewModel_PropertyChanged;
-                ViewModel.OnLoaded();
+                foreach (var name in _raisedBeforeStart.Distinct().ToList())
+                {
+                    ViewModel_PropertyChanged(ViewModel, new PropertyChangedEventArgs(name));
+                }
             }
         }
 
@@ -91,5 +100,7 @@ namespace MvvmMobile.Droid.View
         protected virtual void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
         }
+
+        private void KeepRaisedBeforeStart(object sender, PropertyChangedEventArgs e) => _raisedBeforeStart.Add(e.PropertyName);
     }
 }

@@ -28,6 +28,10 @@ namespace WellbeingMobile.Tests.Droid
     {
         private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(20);
 
+        // The account the cloud stand-in is seeded with.
+        public const string Email = "user@example.com";
+        public const string Password = "Wellbeing1!";
+
         public DroidApp()
         {
             // Preferences and SecureStorage (stubs/Libraries) keep their files here: a first run.
@@ -98,8 +102,8 @@ namespace WellbeingMobile.Tests.Droid
                 Tap("btn_confirm");
             }
             Tap("btn_login");
-            Type("txtUsername", TestApp.Email);
-            Type("editTxtPassword", TestApp.Password);
+            Type("txtUsername", DroidApp.Email);
+            Type("editTxtPassword", DroidApp.Password);
             Tap("btnLogin");
         }
 

@@ -349,12 +349,12 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                         case nameof(MyApplianceLocationViewModel.MyApplianceLocationViewModelState):
                             var state = ViewModel.MyApplianceLocationViewModel.MyApplianceLocationViewModelState;
 
-                            // All three VALID_ADDRESS states show the device-to-station diagram.
+                            // All three states with a device address show the device-to-station diagram.
                             // Any other state shows the description and the location prompt
                             // instead.
-                            if (state == MyApplianceLocationViewModelState.VALID_ADDRESS_UNKNOWN_DISTANCE ||
-                                state == MyApplianceLocationViewModelState.VALID_ADDRESS_KNOWN_DISTANCE ||
-                                state == MyApplianceLocationViewModelState.VALID_ADDRESS_NO_MONITORING_STATIONS)
+                            if (state == MyApplianceLocationViewModelState.AirMonitoringStationServiceUnavailable ||
+                                state == MyApplianceLocationViewModelState.LocationsAreKnown ||
+                                state == MyApplianceLocationViewModelState.AirMonitoringStationLocationUnkown)
                             {
                                 oaqStationHeader.Visibility = ViewStates.Visible;
                                 oaqStationAddress.Visibility = ViewStates.Visible;
@@ -383,7 +383,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
 
                             // With no monitoring stations, the distance is replaced by "-". The
                             // distance label itself stays visible.
-                            if (ViewModel.MyApplianceLocationViewModel.MyApplianceLocationViewModelState == MyApplianceLocationViewModelState.VALID_ADDRESS_NO_MONITORING_STATIONS)
+                            if (ViewModel.MyApplianceLocationViewModel.MyApplianceLocationViewModelState == MyApplianceLocationViewModelState.AirMonitoringStationLocationUnkown)
                             {
                                 oaqStationDistance.Text = "-";
                             }

@@ -459,14 +459,14 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                 // of the wide width, minus the spacing, so both together stay within the row.
                 _remoteButtonAnimator = ValueAnimator.OfInt(_smallButtonWidth, _wideButtonWidth);
                 _remoteButtonAnimator.SetDuration(AnimationDuration);
-                _remoteButtonAnimator.AddListener(new AnimatorListener(animationStartListener: () =>
+                _remoteButtonAnimator.AddListener(new AnimatorListener(animationEndListener: () =>
                 {
                     leftButtonToHide.ShowText();
                     HideAllButtons();
                     showButton.Visibility = ViewStates.Visible;
                     showButton.SetLayoutWidth(_wideButtonWidth);
                 },
-                animationEndListener: () =>
+                animationStartListener: () =>
                 {
                     rightButtonToHide.Visibility = ViewStates.Gone;
                     showButton.SetLayoutWidth(_smallButtonWidth);
@@ -549,7 +549,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                 // width. The width it gives up goes to leftButton, minus the gap.
                 _remoteButtonAnimator = ValueAnimator.OfInt(_wideButtonWidth, _smallButtonWidth);
                 _remoteButtonAnimator.SetDuration(AnimationDuration);
-                _remoteButtonAnimator.AddListener(new AnimatorListener(animationStartListener: () =>
+                _remoteButtonAnimator.AddListener(new AnimatorListener(animationEndListener: () =>
                     {
                         rightButton.Visibility = ViewStates.Visible;
                         rightButton.SetLayoutWidth(_smallButtonWidth);
@@ -557,7 +557,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                         leftButton.ShowText();
                         hideButton.Visibility = ViewStates.Gone;
                     },
-                    animationEndListener: () =>
+                    animationStartListener: () =>
                     {
                         hideButton.SetLayoutWidth(_wideButtonWidth);
                         rightButton.Visibility = ViewStates.Gone;

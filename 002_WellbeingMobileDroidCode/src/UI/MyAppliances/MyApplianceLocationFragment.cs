@@ -95,9 +95,9 @@ namespace WellbeingMobile.Droid.Code.UI.MyAppliances
                         // The remove button is shown only in the three states that include a
                         // device location. Every other state, including any state added later,
                         // falls to Gone.
-                        case Core.ViewModels.MyAppliances.MyApplianceLocationViewModelState.DeviceLocationOrMultipleStations:
-                        case Core.ViewModels.MyAppliances.MyApplianceLocationViewModelState.DeviceLocationAndSingleStation:
-                        case Core.ViewModels.MyAppliances.MyApplianceLocationViewModelState.DeviceLocationAndNoStation:
+                        case Core.ViewModels.MyAppliances.MyApplianceLocationViewModelState.AirMonitoringStationServiceUnavailable:
+                        case Core.ViewModels.MyAppliances.MyApplianceLocationViewModelState.LocationsAreKnown:
+                        case Core.ViewModels.MyAppliances.MyApplianceLocationViewModelState.AirMonitoringStationLocationUnkown:
                             removeLocationCta.Visibility = ViewStates.Visible;
                             break;
                         default:

@@ -1,0 +1,207 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Security;
+using System.Net.Sockets;
+using Android.App;
+using Android.Widget;
+using AndroidX.Fragment.App;
+using Google.Android.Material.TextField;
+using Newtonsoft.Json.Linq;
+using WellbeingMobile.Core.Models;
+using WellbeingMobile.Core.Navigation;
+using WellbeingMobile.Core.ViewModels;
+using WellbeingMobile.Core.ViewModels.ApplianceControl;
+using WellbeingMobile.Core.ViewModels.ProductSetup;
+using WellbeingMobile.Core.Services;
+using WellbeingMobile.Core.Services.Cloud;
+using WellbeingMobile.Droid.Code.UI;
+using WellbeingMobile.Droid.Code.UI.Home;
+using WellbeingMobile.Droid.Code.UI.ProductSetup;
+using WellbeingMobile.Droid.Code.UI.ProductSetup.RobotInformationalSteps.States;
+using WellbeingMobile.Droid.Code.UI.ProductSetup.States;
+using WellbeingMobile.Droid.Code.UI.ProductSetup.States.HimalayaInformationalSteps;
+using WellbeingMobile.Tests.Cloud;
+using Xunit;
+
+namespace WellbeingMobile.Tests.Droid
+{
+    /// <summary>
+    /// Product set-up through the app's screens on the phone stand-in, against the cloud stand-in
+    /// and its appliance side (TLS 127.0.0.1:3002). The app's own waits (connecting, leaving the
+    /// appliance's network, waiting for the internet) make each set-up take some seconds.
+    /// </summary>
+    [Collection(DroidCollection.Name)]
+    public class SetupJobTests
+    {
+        // Set-up appliances of the cloud stand-in: known to the cloud, not in the account.
+        private const string PureA7Pnc = "950011524034000312345700";
+        private const string RobotPnc = "900277479938001234567999";
+
+        [Fact]
+        public void PurifierSetUpWithTheProductIdTypedInAddsItToTheHomeList()
+        {
+            using var app = new DroidApp();
+            try
+            {
+                StartSetUp(app, "buttonContainerAspen");
+                Next<ShowPreSetupGoodToKnowFragment>(app, "btnNext");
+                Next<ShowPreSetupInfoFragment>(app, "btnNext");
+                Next<ScanBarcodeFragment>(app, "btn_product_id");
+
+                // The mistake: an id that does not start with 1-9 is not taken.
+                app.RunUntil(() => DroidApp.Shown<GetProductIdFragment>() != null, "the product id screen");
+                app.Type("txtProductID", "0" + PureA7Pnc.Substring(1));
+                Assert.False(AndroidHost.FindView("btnNext").Enabled, DroidApp.Screen());
+                Assert.Equal(Text(StringKey.ProductIDNumberHint), AndroidHost.FindView<TextInputLayout>("applianceIdLayout").HelperText);
+                app.Type("txtProductID", PureA7Pnc);
+                app.Tap("btnNext");
+
+                Next<AskUserToClosePanelFragment>(app, "btn_next");
+                Next<ConfirmPairingModeFragment>(app, "btnNext");
+                Next<InformUserConnectingToApplianceFragment>(app, "btnNext");
+                JoinHomeWifi(app);
+                Name(app, "Study air");
+                Next<HimalayaInformationalStepsFragment>(app, "btnExit");
+
+                HomeListShows(app, "Study air");
+                Assert.Equal("Study air", (string)AccountAppliance(PureA7Pnc)?["ApplianceName"]);
+            }
+            finally { RemoveFromAccount(PureA7Pnc); }
+        }
+
+        [Fact]
+        public void RobotSetUpWithTheScannedIdAddsItToTheHomeList()
+        {
+            using var app = new DroidApp();
+            try
+            {
+                StartSetUp(app, "buttonContainerRobot");
+                Next<ShowPreSetupGoodToKnowFragment>(app, "btnNext");
+                Next<ShowPreSetupInfoFragment>(app, "btnNext");
+                app.RunUntil(() => DroidApp.Shown<CustomScannerFragment>() != null, "the barcode scanner");
+                ZXing.Mobile.StandInCamera.Present(RobotPnc);
+
+                Next<InformUserConnectingToApplianceFragment>(app, "btnNext");
+                JoinHomeWifi(app);
+                // A name longer than 15 characters is not taken.
+                app.RunUntil(() => DroidApp.Shown<AskUserForApplianceNameFragment>() != null, "the name screen");
+                app.Type("appliance_setup_appliance_name_edittext", "Dusty the cleaner");
+                Assert.False(AndroidHost.FindView("btn_next").Enabled, DroidApp.Screen());
+                Name(app, "Dusty");
+                Next<RobotDoneFragment>(app, "btnDone");
+                Next<RobotInformationalStepsFragment>(app, "btnExit");
+
+                HomeListShows(app, "Dusty");
+                Assert.Equal("Dusty", (string)AccountAppliance(RobotPnc)?["ApplianceName"]);
+            }
+            finally { RemoveFromAccount(RobotPnc); }
+        }
+
+        [Fact]
+        public void StartingOverAfterAnOnboardingTimeoutOpensTheSetUpAtItsFirstStep()
+        {
+            using var app = new DroidApp();
+            app.SignIn();
+            app.RunUntil(() => DroidApp.Shown<HomeFragment>() != null, "the home screen");
+
+            // As the tile's "start over" does for a purifier whose onboarding timed out (PurifierBase.UpdateStatusTexts).
+            var pureA9 = DroidApp.Resolve<IApplianceStateService>().GetAppliances<IPureA9ViewModel>().OfType<PurifierBase>().First();
+            DroidApp.Resolve<IWellbeingNavigation>().NavigateTo<IStartProductSetupViewModel>(new StartProductSetupPayload
+            {
+                Configuration = pureA9.OnboardingConfiguration,
+                RefererType = typeof(IBottomNavigationViewModel)
+            });
+
+            // The product choice is passed over.
+            app.RunUntil(() => DroidApp.IsOn<ProductSetupActivity>() && DroidApp.Shown<ShowPreSetupGoodToKnowFragment>() != null, "the set-up's first step");
+            Assert.Contains(AndroidHost.Activities, a => a is StartProductSetupActivity);
+            Assert.Null(AndroidHost.FindView("buttonContainerHimalaya"));
+
+            // Back from the first step returns to the main screen.
+            app.Tap("btnPrev");
+            app.RunUntil(() => DroidApp.IsOn<BottomNavigationActivity>() && DroidApp.Shown<HomeFragment>() != null, "the home screen again");
+        }
+
+        // ---- helpers ----
+
+        // Signs in and opens the product choice from the home list's add tile, then picks the product.
+        private static void StartSetUp(DroidApp app, string product)
+        {
+            app.SignIn();
+            app.RunUntil(() => DroidApp.Shown<HomeFragment>() != null && AndroidHost.FindView("lblAddAppliance")?.IsShown == true, "the add tile on the home screen");
+            ApplianceSideIsThisRunsStandIn();
+            app.Tap("lblAddAppliance");
+            app.RunUntil(DroidApp.IsOn<StartProductSetupActivity>, "the product choice");
+            app.Tap(product);
+        }
+
+        // Taps the button once the set-up step's screen is shown.
+        private static void Next<TFragment>(DroidApp app, string button) where TFragment : Fragment
+        {
+            app.RunUntil(() => DroidApp.Shown<TFragment>() != null && AndroidHost.FindView(button)?.IsShown == true, typeof(TFragment).Name);
+            app.Tap(button);
+        }
+
+        // From the connect step: the appliance's hotspot, then its home Wi-Fi from the appliance's list.
+        private static void JoinHomeWifi(DroidApp app)
+        {
+            Next<ConnectionToApplianceSuccessfulFragment>(app, "btnNext");
+            app.RunUntil(() => DroidApp.Shown<AskUserToSelectWiFiFromListFragment>() != null && AndroidHost.FindView<TextView>("appliance_wifi")?.Text == "HomeWifi", "the appliance's network list");
+            app.Tap("appliance_wifi");
+            app.RunUntil(() => DroidApp.Shown<AskUserForWiFiPasswordFragment>() != null, "the Wi-Fi password screen");
+            Assert.False(AndroidHost.FindView("btnNext").Enabled, DroidApp.Screen());
+            app.Type("password", "home-wifi-key");
+            app.Tap("btnNext");
+        }
+
+        private static void Name(DroidApp app, string name)
+        {
+            app.RunUntil(() => DroidApp.Shown<AskUserForApplianceNameFragment>() != null, "the name screen");
+            app.Type("appliance_setup_appliance_name_edittext", name);
+            app.Tap("btn_next");
+        }
+
+        // Back on the main screen, the home tab lists the new appliance.
+        private static void HomeListShows(DroidApp app, string name)
+        {
+            app.RunUntil(DroidApp.IsOn<BottomNavigationActivity>, "the main screen");
+            app.Tap("navigation_home");
+            app.RunUntil(() => DroidApp.Shown<HomeFragment>() != null && AndroidHost.FindView("rclHomeAppliances").AllViews().OfType<TextView>().Any(t => t.IsShown && t.Text == name), name + " on the home screen");
+        }
+
+        // The appliance side (127.0.0.1:3002) must belong to this run's cloud stand-in: another stand-in
+        // holding the fixed port presents another certificate than the one this cloud reports.
+        private static void ApplianceSideIsThisRunsStandIn()
+        {
+            var reported = (string)JObject.Parse(Send(HttpMethod.Get, "api/Domains/Appliances/" + PureA7Pnc + "/Certificate"))["SHA1Thumbprint"];
+            using var tcp = new TcpClient("127.0.0.1", 3002);
+            using var tls = new SslStream(tcp.GetStream(), false, (sender, certificate, chain, errors) => true);
+            tls.AuthenticateAsClient(PureA7Pnc);
+            Assert.True(reported == tls.RemoteCertificate.GetCertHashString(), "127.0.0.1:3002 is held by another cloud stand-in than this test run's.");
+        }
+
+        private static string Text(StringKey key) => DroidApp.Resolve<ILanguageService>().GetResourceString(key);
+
+        // The account's appliance as the cloud stand-in lists it (GET api/Domains/Appliances), or null.
+        private static JObject AccountAppliance(string pnc) =>
+            JArray.Parse(Send(HttpMethod.Get, "api/Domains/Appliances")).OfType<JObject>().FirstOrDefault(a => (string)a["PncId"] == pnc);
+
+        // Leaves the account as it was for the other tests.
+        private static void RemoveFromAccount(string pnc)
+        {
+            if (AndroidHost.Application != null && AccountAppliance(pnc) != null) Send(HttpMethod.Delete, "api/Domains/Appliances/" + pnc);
+        }
+
+        private static string Send(HttpMethod method, string path)
+        {
+            using var http = new HttpClient();
+            using var request = new HttpRequestMessage(method, CloudStandIn.BaseUrl + path);
+            request.Headers.Authorization = DroidApp.Resolve<ICloudAuthorizationService>().GetAuthenticationHeader().GetAwaiter().GetResult();
+            using var response = http.Send(request);
+            var body = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+            Assert.True(response.IsSuccessStatusCode, $"{method} {path}: {(int)response.StatusCode} {body}");
+            return body;
+        }
+    }
+}
