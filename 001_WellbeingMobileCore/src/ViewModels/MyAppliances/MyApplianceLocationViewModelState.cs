@@ -11,11 +11,5 @@ namespace WellbeingMobile.Core.ViewModels.MyAppliances
         AirMonitoringStationLocationUnkown,
         AirMonitoringStationServiceUnavailable,
         LocationsAreKnown,
-        DeviceLocationAndNoStation,
-        DeviceLocationAndSingleStation,
-        DeviceLocationOrMultipleStations,
-        VALID_ADDRESS_KNOWN_DISTANCE,
-        VALID_ADDRESS_NO_MONITORING_STATIONS,
-        VALID_ADDRESS_UNKNOWN_DISTANCE
     }
 }
