@@ -17,6 +17,7 @@ using WellbeingMobile.Droid.Code.UI.Home;
 using WellbeingMobile.Droid.Code.UI.Settings;
 using WellbeingMobile.Tests.Cloud;
 using Xunit;
+using static WellbeingMobile.Tests.Droid.DroidApp;
 
 namespace WellbeingMobile.Tests.Droid
 {
@@ -38,8 +39,8 @@ namespace WellbeingMobile.Tests.Droid
             app.Type("txtUsername", "user.example.com");
             app.Type("editTxtPassword", "short");
 
-            Assert.Contains(Text(StringKey.LoginInvalidEmailWarning), Texts());
-            Assert.Contains(Text(StringKey.ErrorPasswordReq), Texts());
+            Assert.Contains(DroidApp.Text(StringKey.LoginInvalidEmailWarning), Texts());
+            Assert.Contains(DroidApp.Text(StringKey.ErrorPasswordReq), Texts());
             Assert.False(AndroidHost.FindView("btnLogin").Enabled);
         }
 
@@ -50,7 +51,7 @@ namespace WellbeingMobile.Tests.Droid
 
             SignInAs(app, DroidApp.Email, "NotThePassword1");
 
-            app.RunUntil(() => Texts().Contains(Text(StringKey.ErrorInvalidEmailOrPassword)), "the invalid e-mail or password message");
+            app.RunUntil(() => Texts().Contains(DroidApp.Text(StringKey.ErrorInvalidEmailOrPassword)), "the invalid e-mail or password message");
             Assert.True(DroidApp.IsOn<LoginActivity>(), DroidApp.Screen());
         }
 
@@ -88,7 +89,7 @@ namespace WellbeingMobile.Tests.Droid
 
             app.Type("txtUsername", "nobody@example.com");
             app.Tap("btnResetPassword");
-            app.RunUntil(() => Texts().Contains(Text(StringKey.ErrorEmailNotRegistered)), "the unregistered e-mail message");
+            app.RunUntil(() => Texts().Contains(DroidApp.Text(StringKey.ErrorEmailNotRegistered)), "the unregistered e-mail message");
             AndroidHost.RunUntilIdle(TimeSpan.FromSeconds(5));
 
             app.Type("txtUsername", DroidApp.Email);
@@ -126,7 +127,7 @@ namespace WellbeingMobile.Tests.Droid
             // Name: at most 15 characters.
             app.RunUntil(DroidApp.IsOn<RegisterUserNameActivity>, "the name step");
             app.Type("txtUsername", "Nina with a long name");
-            Assert.Contains(Text(StringKey.AccountManagementEnterNameInstruction), Texts());
+            Assert.Contains(DroidApp.Text(StringKey.AccountManagementEnterNameInstruction), Texts());
             Assert.False(AndroidHost.FindView("btnNext").Enabled);
             app.Type("txtUsername", "Nina");
             app.Tap("btnNext");
@@ -135,7 +136,7 @@ namespace WellbeingMobile.Tests.Droid
             app.RunUntil(DroidApp.IsOn<RegisterUserEmailActivity>, "the e-mail step");
             app.Type("txtEmail1", DroidApp.Email);
             app.Type("txtEmail2", DroidApp.Email + "x");
-            Assert.Contains(Text(StringKey.LoginEmailDoNotMatchWarning), Texts());
+            Assert.Contains(DroidApp.Text(StringKey.LoginEmailDoNotMatchWarning), Texts());
             Assert.False(AndroidHost.FindView("btnNext").Enabled);
             app.Type("txtEmail2", DroidApp.Email);
             app.Tap("btnNext");
@@ -148,8 +149,8 @@ namespace WellbeingMobile.Tests.Droid
             app.Tap("btnNext");
 
             // The e-mail has an account: "Welcome back" offers sign-in; cancelled, then back to the e-mail step.
-            app.RunUntil(() => AndroidHost.TopWindow != null && Texts().Contains(Text(StringKey.AccountManagementWelcomeBackHeader)), "the welcome back question");
-            Assert.True(AndroidHost.Tap(AndroidHost.FindText(Text(StringKey.CancelButton))));
+            app.RunUntil(() => AndroidHost.TopWindow != null && Texts().Contains(DroidApp.Text(StringKey.AccountManagementWelcomeBackHeader)), "the welcome back question");
+            Assert.True(AndroidHost.Tap(AndroidHost.FindText(DroidApp.Text(StringKey.CancelButton))));
             app.Tap("btnPrevious");
             app.RunUntil(DroidApp.IsOn<RegisterUserEmailActivity>, "the e-mail step again");
             app.Type("txtEmail1", email);
@@ -238,7 +239,7 @@ namespace WellbeingMobile.Tests.Droid
             app.RunUntil(() => DroidApp.Shown<VerifyCurrentPasswordFragment>() != null, "the current password screen");
             app.Type("passwordInputText", "NotMyPassword1");
             app.Tap("verifyPasswordButton");
-            app.RunUntil(() => Texts().Contains(Text(StringKey.ErrorWrongPassword)), "the wrong password message");
+            app.RunUntil(() => Texts().Contains(DroidApp.Text(StringKey.ErrorWrongPassword)), "the wrong password message");
 
             app.Type("passwordInputText", Password);
             app.Tap("verifyPasswordButton");
@@ -299,14 +300,14 @@ namespace WellbeingMobile.Tests.Droid
             OpenAccount(app, email);
 
             app.Tap("deleteAccountView");
-            app.RunUntil(() => AndroidHost.FindText(Text(StringKey.CancelButton)) != null, "the confirmation");
-            Assert.True(AndroidHost.Tap(AndroidHost.FindText(Text(StringKey.CancelButton))));
+            app.RunUntil(() => AndroidHost.FindText(DroidApp.Text(StringKey.CancelButton)) != null, "the confirmation");
+            Assert.True(AndroidHost.Tap(AndroidHost.FindText(DroidApp.Text(StringKey.CancelButton))));
             app.RunUntil(() => AndroidHost.TopWindow == null, "the confirmation to close");
             Assert.NotNull(Preferences(email));
 
             app.Tap("deleteAccountView");
-            app.RunUntil(() => AndroidHost.FindText(Text(StringKey.DeleteAccountButton)) != null && AndroidHost.TopWindow != null, "the confirmation");
-            Assert.True(AndroidHost.Tap(AndroidHost.FindText(Text(StringKey.DeleteAccountButton))));
+            app.RunUntil(() => AndroidHost.FindText(DroidApp.Text(StringKey.DeleteAccountButton)) != null && AndroidHost.TopWindow != null, "the confirmation");
+            Assert.True(AndroidHost.Tap(AndroidHost.FindText(DroidApp.Text(StringKey.DeleteAccountButton))));
 
             app.RunUntil(() => DroidApp.IsOn<LandingActivity>() && AndroidHost.FindView("btn_login")?.IsShown == true, "the landing screen");
             Assert.Null(Preferences(email, Password, expectSignIn: false));
@@ -338,7 +339,7 @@ namespace WellbeingMobile.Tests.Droid
             try
             {
                 Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.None);
-                app.RunUntil(() => DroidApp.IsOn<OfflineActivity>() && Texts().Contains(Text(StringKey.ErrorLostInternetConnection)), "the offline screen");
+                app.RunUntil(() => DroidApp.IsOn<OfflineActivity>() && Texts().Contains(DroidApp.Text(StringKey.ErrorLostInternetConnection)), "the offline screen");
                 AndroidHost.Back();
                 Assert.True(DroidApp.IsOn<OfflineActivity>(), DroidApp.Screen());
             }
@@ -356,7 +357,7 @@ namespace WellbeingMobile.Tests.Droid
             {
                 Operate(new JObject { ["Maintenance"] = true });
                 using var app = new DroidApp();
-                app.RunUntil(() => DroidApp.IsOn<ServiceUnavailableActivity>() && Texts().Contains(Text(StringKey.ErrorSomethingWentWrongBody)), "the service unavailable screen");
+                app.RunUntil(() => DroidApp.IsOn<ServiceUnavailableActivity>() && Texts().Contains(DroidApp.Text(StringKey.ErrorSomethingWentWrongBody)), "the service unavailable screen");
             }
             finally
             {
@@ -419,19 +420,7 @@ namespace WellbeingMobile.Tests.Droid
             app.RunUntil(() => DroidApp.Shown<AccountFragment>() != null && Texts().Contains(email), "the account screen");
         }
 
-        private static string Text(StringKey key) => DroidApp.Resolve<ILanguageService>().GetResourceString(key);
-
-        private static string Text(string key) => Text(StringKey.Parse(key));
-
-        private static string[] Texts() => AndroidHost.CurrentRoot is View root ? Texts(root) : new string[0];
-
-        private static string[] Texts(View root) => root.AllViews().OfType<TextView>().Where(t => t.IsShown).Select(t => t.Text).ToArray();
-
-        private static View[] ListRows(string idName) =>
-            AndroidHost.FindView<RecyclerView>(idName) is RecyclerView list && list.IsShown ? Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).Where(v => v.IsShown).ToArray() : new View[0];
-
-        private static void TapRow(View row) =>
-            Assert.True(AndroidHost.Tap(row.AllViews().FirstOrDefault(v => v.HasOnClickListeners)), "The row takes no tap. Screen:\n" + DroidApp.Screen());
+        private static string Text(string key) => DroidApp.Text(StringKey.Parse(key));
 
         private static string NewEmail() => "account-" + Guid.NewGuid().ToString("N").Substring(0, 12) + "@example.com";
 

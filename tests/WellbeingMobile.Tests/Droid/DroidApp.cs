@@ -2,8 +2,11 @@ using System;
 using System.IO;
 using System.Linq;
 using Android.App;
+using Android.Views;
 using Android.Widget;
 using AndroidX.Fragment.App;
+using AndroidX.RecyclerView.Widget;
+using WellbeingMobile.Core.Models;
 using WellbeingMobile.Core.Services;
 using WellbeingMobile.Droid;
 using WellbeingMobile.Tests.Cloud;
@@ -31,6 +34,11 @@ namespace WellbeingMobile.Tests.Droid
         // The account the cloud stand-in is seeded with.
         public const string Email = "user@example.com";
         public const string Password = "Wellbeing1!";
+
+        // Appliances the cloud stand-in's account is seeded with.
+        public const string PureA9 = "950011384934000295087076";
+        public const string PureA7 = "950011524034000312345601";
+        public const string Robot = "900277479938001234567890";
 
         public DroidApp()
         {
@@ -109,5 +117,20 @@ namespace WellbeingMobile.Tests.Droid
 
         public static string Screen() =>
             (AndroidHost.CurrentActivity?.GetType().Name ?? "(no activity)") + " " + string.Join(" | ", AndroidHost.Windows) + "\n" + AndroidHost.Dump();
+
+        public static string Text(StringKey key) => Resolve<ILanguageService>().GetResourceString(key);
+
+        public static string[] Texts() => AndroidHost.CurrentRoot is View root ? Texts(root) : new string[0];
+
+        public static string[] Texts(View root) => root.AllViews().OfType<TextView>().Where(t => t.IsShown).Select(t => t.Text).ToArray();
+
+        public static string[] Texts(string idName) => AndroidHost.FindView(idName) is View view ? Texts(view) : new string[0];
+
+        public static View[] ListRows(string idName) =>
+            AndroidHost.FindView<RecyclerView>(idName) is RecyclerView list && list.IsShown ? Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).Where(v => v.IsShown).ToArray() : new View[0];
+
+        // A tap on the row where it takes taps (its root or a view inside it).
+        public static void TapRow(View row) =>
+            Assert.True(AndroidHost.Tap(row.AllViews().FirstOrDefault(v => v.HasOnClickListeners)), "The row takes no tap. Screen:\n" + Screen());
     }
 }

@@ -24,6 +24,7 @@ using WellbeingMobile.Droid.Code.UI.Home;
 using WellbeingMobile.Droid.Code.UI.Push;
 using WellbeingMobile.Droid.Code.UI.Settings;
 using Xunit;
+using static WellbeingMobile.Tests.Droid.DroidApp;
 
 namespace WellbeingMobile.Tests.Droid
 {
@@ -152,16 +153,5 @@ namespace WellbeingMobile.Tests.Droid
             Assert.True(slider?.IsShown == true, DroidApp.Screen());
             Assert.Equal(pureA9.FanSpeed, slider.Progress);
         }
-
-        // A tap on the row where it takes taps (its root or a view inside it).
-        private static void TapRow(View row) =>
-            Assert.True(AndroidHost.Tap(row.AllViews().FirstOrDefault(v => v.HasOnClickListeners)), "The row takes no tap. Screen:\n" + DroidApp.Screen());
-
-        private static string[] Texts(View root) => root.AllViews().OfType<TextView>().Where(t => t.IsShown).Select(t => t.Text).ToArray();
-
-        private static View[] ListRows(string idName) =>
-            AndroidHost.FindView<RecyclerView>(idName) is RecyclerView list && list.IsShown ? Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).Where(v => v.IsShown).ToArray() : new View[0];
-
-        private static string[] Texts(string idName) => AndroidHost.FindView(idName) is View view ? Texts(view) : new string[0];
     }
 }

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Text;
 using Android.App;
 using Android.Views;
 using Android.Widget;
@@ -27,11 +25,14 @@ using WellbeingMobile.Droid.Code.UI.Profile;
 using WellbeingMobile.Droid.Code.UI.Push;
 using WellbeingMobile.Droid.Code.UI.Settings;
 using WellbeingMobile.Droid.Code.UI.Task;
-using WellbeingMobile.Tests.Cloud;
 using Xunit;
+using static WellbeingMobile.Tests.Droid.DroidApp;
 
 namespace WellbeingMobile.Tests.Droid
 {
+    // Inside the namespace, so that Cloud(...) is the method, not the WellbeingMobile.Tests.Cloud namespace.
+    using static CloudApi;
+
     /// <summary>
     /// Tasks, feed, FAQ, profile, settings, developer screens and push messages, through the app's
     /// own screens on the phone stand-in, against the cloud stand-in.
@@ -39,8 +40,6 @@ namespace WellbeingMobile.Tests.Droid
     [Collection(DroidCollection.Name)]
     public class OtherJobTests
     {
-        private const string PureA9 = "950011384934000295087076";
-        private const string PureA7 = "950011524034000312345601";
         private const string PureI9 = "900277479938001234567890";
 
         [Fact]
@@ -398,49 +397,11 @@ namespace WellbeingMobile.Tests.Droid
             app.Tap("button1");
         }
 
-        private static string Text(StringKey key) => DroidApp.Resolve<ILanguageService>().GetResourceString(key);
-
         private static JToken[] AllTasks() => new[] { PureA9, PureA7, PureI9 }.SelectMany(Tasks).ToArray();
 
         private static JToken[] Tasks(string pnc) => Cloud(HttpMethod.Get, $"api/Appliances/{pnc}/tasks").ToArray();
 
         // The row of that list showing the text, or null.
         private static View Row(string list, string text) => ListRows(list).FirstOrDefault(r => Texts(r).Contains(text));
-
-        // A tap on the row where it takes taps (its root or a view inside it).
-        private static void TapRow(View row) =>
-            Assert.True(AndroidHost.Tap(row.AllViews().FirstOrDefault(v => v.HasOnClickListeners)), "The row takes no tap. Screen:\n" + DroidApp.Screen());
-
-        private static string[] Texts(View root) => root.AllViews().OfType<TextView>().Where(t => t.IsShown).Select(t => t.Text).ToArray();
-
-        private static string[] Texts(string idName) => AndroidHost.FindView(idName) is View view ? Texts(view) : new string[0];
-
-        private static View[] ListRows(string idName) =>
-            AndroidHost.FindView<RecyclerView>(idName) is RecyclerView list && list.IsShown ? Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).Where(v => v.IsShown).ToArray() : new View[0];
-
-        private static string _token;
-
-        // The cloud stand-in's own view, as the seeded user.
-        private static JToken Cloud(HttpMethod method, string path, JToken body = null)
-        {
-            using var http = new HttpClient { BaseAddress = new Uri(CloudStandIn.BaseUrl) };
-            if (_token == null)
-            {
-                var client = Send(http, HttpMethod.Post, "api/Clients/wellbeing-local-client", new JObject { ["ClientSecret"] = "wellbeing-local-secret" }, null);
-                _token = (string)Send(http, HttpMethod.Post, "api/Users/Login", new JObject { ["Username"] = DroidApp.Email, ["Password"] = DroidApp.Password }, (string)client["AccessToken"])["AccessToken"];
-            }
-            return Send(http, method, path, body, _token);
-        }
-
-        private static JToken Send(HttpClient http, HttpMethod method, string path, JToken body, string token)
-        {
-            using var request = new HttpRequestMessage(method, path);
-            if (token != null) request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
-            if (body != null) request.Content = new StringContent(body.ToString(), Encoding.UTF8, "application/json");
-            using var response = http.SendAsync(request).Result;
-            var text = response.Content.ReadAsStringAsync().Result;
-            Assert.True(response.IsSuccessStatusCode, $"{method} {path}: {(int)response.StatusCode} {text}");
-            return string.IsNullOrEmpty(text) ? null : JToken.Parse(text);
-        }
     }
 }

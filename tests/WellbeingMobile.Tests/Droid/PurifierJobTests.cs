@@ -1,9 +1,6 @@
 using System;
 using System.Linq;
-using System.Net;
 using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Text;
 using Android.App;
 using Android.Views;
 using Android.Widget;
@@ -21,11 +18,14 @@ using WellbeingMobile.Droid.Code.UI.ApplianceControl;
 using WellbeingMobile.Droid.Code.UI.FloorPlanner;
 using WellbeingMobile.Droid.Code.UI.Home;
 using WellbeingMobile.Droid.Code.UI.MyAppliances;
-using WellbeingMobile.Tests.Cloud;
 using Xunit;
+using static WellbeingMobile.Tests.Droid.DroidApp;
 
 namespace WellbeingMobile.Tests.Droid
 {
+    // Inside the namespace, so that Cloud(...) is the method, not the WellbeingMobile.Tests.Cloud namespace.
+    using static CloudApi;
+
     /// <summary>
     /// The purifier jobs (home tiles, purifier control, the appliances' menus) through the app's own
     /// screens on the phone stand-in, against the cloud stand-in. Each test leaves the seeded state as it found it.
@@ -33,10 +33,6 @@ namespace WellbeingMobile.Tests.Droid
     [Collection(DroidCollection.Name)]
     public class PurifierJobTests
     {
-        private const string PureA9 = "950011384934000295087076";
-        private const string PureA7 = "950011524034000312345601";
-        private const string Robot = "900277479938001234567890";
-
         // B2, C1: the tile opens the purifier's screen with its air values.
         [Fact]
         public void TappingATileOpensThePurifierWithItsAirValues()
@@ -369,37 +365,6 @@ namespace WellbeingMobile.Tests.Droid
         /// <summary>The first shown row of any shown list on the screen that matches.</summary>
         private static View Row(Func<View, bool> match) => AndroidHost.CurrentRoot?.AllViews().OfType<RecyclerView>().Where(l => l.IsShown)
             .SelectMany(l => Enumerable.Range(0, l.ChildCount).Select(l.GetChildAt)).FirstOrDefault(r => r.IsShown && match(r));
-
-        private static void TapRow(View row) =>
-            Assert.True(AndroidHost.Tap(row.AllViews().FirstOrDefault(v => v.HasOnClickListeners)), "The row takes no tap. Screen:\n" + DroidApp.Screen());
-
-        private static string[] Texts(View root) => root.AllViews().OfType<TextView>().Where(t => t.IsShown).Select(t => t.Text).ToArray();
-
-        private static string _token;
-
-        /// <summary>The stand-in's cloud, called as the seeded user (its own sign-in, not the app's).</summary>
-        private static JToken Cloud(HttpMethod method, string path, JToken body = null, bool allowNotFound = false)
-        {
-            using var http = new HttpClient { BaseAddress = new Uri(CloudStandIn.BaseUrl) };
-            if (_token == null)
-            {
-                var client = Send(http, HttpMethod.Post, "api/Clients/wellbeing-local-client", new JObject { ["ClientSecret"] = "wellbeing-local-secret" }, null, false);
-                _token = (string)Send(http, HttpMethod.Post, "api/Users/Login", new JObject { ["Username"] = DroidApp.Email, ["Password"] = DroidApp.Password }, (string)client["AccessToken"], false)["AccessToken"];
-            }
-            return Send(http, method, path, body, _token, allowNotFound);
-        }
-
-        private static JToken Send(HttpClient http, HttpMethod method, string path, JToken body, string token, bool allowNotFound)
-        {
-            using var request = new HttpRequestMessage(method, path);
-            if (token != null) request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
-            if (body != null) request.Content = new StringContent(body.ToString(), Encoding.UTF8, "application/json");
-            using var response = http.SendAsync(request).Result;
-            var text = response.Content.ReadAsStringAsync().Result;
-            if (allowNotFound && response.StatusCode == HttpStatusCode.NotFound) return null;
-            Assert.True(response.IsSuccessStatusCode, $"{method} {path}: {(int)response.StatusCode} {text}");
-            return string.IsNullOrEmpty(text) ? null : JToken.Parse(text);
-        }
 
         private static JObject Reported(string pnc) => (JObject)Cloud(HttpMethod.Get, "api/Appliances/" + pnc)["Twin"]["properties"]["reported"];
 

@@ -17,6 +17,7 @@ using WellbeingMobile.Droid.Code.UI.FloorPlanner;
 using WellbeingMobile.Droid.Code.UI.Home;
 using WellbeingMobile.Tests.Cloud;
 using Xunit;
+using static WellbeingMobile.Tests.Droid.DroidApp;
 using Resource = WellbeingMobile.Droid.Resource;
 
 namespace WellbeingMobile.Tests.Droid
@@ -28,33 +29,31 @@ namespace WellbeingMobile.Tests.Droid
     [Collection(DroidCollection.Name)]
     public class RobotJobTests
     {
-        private const string Robot = "900277479938001234567890";
-
         [Fact]
         public void TheDetailScreenStartsPausesResumesAndSendsTheRobotHome()
         {
             using var app = new DroidApp();
             OpenRobot(app);
-            app.RunUntil(() => Status() == Text(StringKey.RVCStatusCharging) && Shown("btnStart"), "the charging robot and its start button");
+            app.RunUntil(() => Status() == DroidApp.Text(StringKey.RVCStatusCharging) && Shown("btnStart"), "the charging robot and its start button");
 
             app.Tap("btnStart");
-            app.RunUntil(() => Status() == Text(StringKey.RVCStatusCleaning) && Shown("btnPause") && Shown("btnCancel") && !Shown("btnStart"), "the cleaning robot with pause and cancel");
+            app.RunUntil(() => Status() == DroidApp.Text(StringKey.RVCStatusCleaning) && Shown("btnPause") && Shown("btnCancel") && !Shown("btnStart"), "the cleaning robot with pause and cancel");
             Assert.Equal("Cleaning", (string)Reported()["robotStatus"]);
             // The live session: its start on the screen, the cleaned floor drawn on the floor map tab.
             app.RunUntil(() => Text("lblLiveStart") != "-", "the live session's start");
-            TapText("tabLiveCleaning", Text(StringKey.RemoteFloorMapTitle));
+            TapText("tabLiveCleaning", DroidApp.Text(StringKey.RemoteFloorMapTitle));
             app.RunUntil(() => Shown("liveMapCanvas"), "the live map");
 
             app.Tap("btnPause");
-            app.RunUntil(() => Status() == Text(StringKey.RVCStatusPaused) && Shown("btnResume") && !Shown("btnPause"), "the paused robot with resume");
+            app.RunUntil(() => Status() == DroidApp.Text(StringKey.RVCStatusPaused) && Shown("btnResume") && !Shown("btnPause"), "the paused robot with resume");
             Assert.Equal("PausedCleaning", (string)Reported()["robotStatus"]);
 
             app.Tap("btnResume");
-            app.RunUntil(() => Status() == Text(StringKey.RVCStatusCleaning) && Shown("btnPause"), "the cleaning robot again");
+            app.RunUntil(() => Status() == DroidApp.Text(StringKey.RVCStatusCleaning) && Shown("btnPause"), "the cleaning robot again");
 
             // Cancel outside a pitstop sends the robot home (Home), not Stop.
             app.Tap("btnCancel");
-            app.RunUntil(() => Status() == Text(StringKey.RVCStatusReturn), "the robot returning to its base");
+            app.RunUntil(() => Status() == DroidApp.Text(StringKey.RVCStatusReturn), "the robot returning to its base");
             Assert.Equal("Return", (string)Reported()["robotStatus"]);
         }
 
@@ -72,7 +71,7 @@ namespace WellbeingMobile.Tests.Droid
             Assert.True(AndroidHost.Tap(ModeRow(StringKey.RemoteCleaningModesPower).FindViewById(Resource.Id.radioButton)), DroidApp.Screen());
             app.RunUntil(() => (int)Reported()["PowerMode"] == 3, "the robot's power mode Power");
             AndroidHost.Back();
-            app.RunUntil(() => DroidApp.Shown<RobotModesBottomSheet>() == null && Text("txtMode") == Text(StringKey.RemoteCleaningModesPower), "the mode card showing Power");
+            app.RunUntil(() => DroidApp.Shown<RobotModesBottomSheet>() == null && Text("txtMode") == DroidApp.Text(StringKey.RemoteCleaningModesPower), "the mode card showing Power");
 
             // A choice made while the last one is still on its way is ignored: its answer first.
             AndroidHost.RunUntilIdle(TimeSpan.FromSeconds(1));
@@ -89,30 +88,30 @@ namespace WellbeingMobile.Tests.Droid
             OpenRobot(app);
             var robotMode = Text("txtMode");
             // Zones are chosen while the robot is docked.
-            app.RunUntil(() => Status() == Text(StringKey.RVCStatusCharging), "the robot charging");
+            app.RunUntil(() => Status() == DroidApp.Text(StringKey.RVCStatusCharging), "the robot charging");
 
             app.Tap("cardZones");
             app.Tap("radio_zones");
             app.RunUntil(() => ZoneRow("Kitchen") != null && ZoneRow("Living room") != null, "the map's clean zones");
             // Choosing a zone switches to its own (adaptive) mode; taking the last one away gives back the robot's mode.
             TapZone("Kitchen");
-            app.RunUntil(() => DetailText(Resource.Id.txtMode) == Text(StringKey.RemoteCleaningModesAdaptive), "the adaptive mode");
+            app.RunUntil(() => DetailText(Resource.Id.txtMode) == DroidApp.Text(StringKey.RemoteCleaningModesAdaptive), "the adaptive mode");
             TapZone("Kitchen");
             app.RunUntil(() => DetailText(Resource.Id.txtMode) == robotMode, "the robot's own mode again");
 
             TapZone("Living room");
             TapZone("Kitchen");
             AndroidHost.Back();
-            app.RunUntil(() => DroidApp.Shown<RobotZonesBottomSheet>() == null && Text("txtZones") == Text(StringKey.RemoteCleanZones), "the clean card showing zones");
+            app.RunUntil(() => DroidApp.Shown<RobotZonesBottomSheet>() == null && Text("txtZones") == DroidApp.Text(StringKey.RemoteCleanZones), "the clean card showing zones");
 
             app.Tap("btnStart");
-            app.RunUntil(() => Status() == Text(StringKey.RVCStatusCleaning) && Shown("btnCancel"), "the robot cleaning");
+            app.RunUntil(() => Status() == DroidApp.Text(StringKey.RVCStatusCleaning) && Shown("btnCancel"), "the robot cleaning");
             // While it cleans, the clean card opens nothing.
             app.Tap("cardZones");
             Assert.Null(DroidApp.Shown<RobotZonesBottomSheet>());
 
             app.Tap("btnCancel");
-            app.RunUntil(() => Status() == Text(StringKey.RVCStatusReturn), "the robot returning");
+            app.RunUntil(() => Status() == DroidApp.Text(StringKey.RVCStatusReturn), "the robot returning");
             // The session the stand-in filed: the two chosen zones of the map, in the chosen order.
             var session = Get("api/robots/" + Robot + "/CleanedAreas?limit=1")[0]["CleaningSession"];
             var map = Get("api/robots/" + Robot + "/interactivemaps/" + (string)session["PersistentMapId"]);
@@ -204,7 +203,7 @@ namespace WellbeingMobile.Tests.Droid
             // The menu button's clean-zone option, then the place button.
             var fab = AndroidHost.FindView<WellbeingMobile.Droid.Code.Common.UI.Controls.FloatingOptionsButton>("fabOptions");
             Assert.True(AndroidHost.Tap(fab.MainButton), DroidApp.Screen());
-            TapText("fabOptions", Text(StringKey.MapsCleanZoneHeader).ToUpper());
+            TapText("fabOptions", DroidApp.Text(StringKey.MapsCleanZoneHeader).ToUpper());
             app.Tap("placeZoneButton");
 
             app.RunUntil(() => DroidApp.Shown<MapZoneCategoryBottomSheet>() != null && ListRows("recycleView").Length > 0, "the zone category panel");
@@ -214,9 +213,9 @@ namespace WellbeingMobile.Tests.Droid
             app.RunUntil(() => DroidApp.Shown<MapZoneNameBottomSheet>() != null, "the zone name panel");
             // No name, or one of 15 characters or more: a note under the field, and no next.
             app.Type("name_edit_text", "");
-            app.RunUntil(() => AndroidHost.FindView<Google.Android.Material.TextField.TextInputLayout>("name_layout").HelperText == Text(StringKey.AccountManagementEnterNameInstruction) && !AndroidHost.FindView("next_button").Enabled, "the enter-name note");
+            app.RunUntil(() => AndroidHost.FindView<Google.Android.Material.TextField.TextInputLayout>("name_layout").HelperText == DroidApp.Text(StringKey.AccountManagementEnterNameInstruction) && !AndroidHost.FindView("next_button").Enabled, "the enter-name note");
             app.Type("name_edit_text", "A very long zone name");
-            app.RunUntil(() => AndroidHost.FindView<Google.Android.Material.TextField.TextInputLayout>("name_layout").HelperText == Text(StringKey.AccountManagementNameError), "the name-too-long note");
+            app.RunUntil(() => AndroidHost.FindView<Google.Android.Material.TextField.TextInputLayout>("name_layout").HelperText == DroidApp.Text(StringKey.AccountManagementNameError), "the name-too-long note");
             // Saved under the name without its trailing space.
             app.Type("name_edit_text", "Hall ");
             app.Tap("next_button");
@@ -247,11 +246,7 @@ namespace WellbeingMobile.Tests.Droid
             Assert.True(AndroidHost.Tap(view), text + " takes no tap. Screen:\n" + DroidApp.Screen());
         }
 
-        // A tap on the row where it takes taps (its root or a view inside it).
-        private static void TapRow(View row) =>
-            Assert.True(AndroidHost.Tap(row.AllViews().FirstOrDefault(v => v.HasOnClickListeners)), "The row takes no tap. Screen:\n" + DroidApp.Screen());
-
-        private static View ModeRow(StringKey title) => ListRows("recycler_modes").FirstOrDefault(r => r.FindViewById<TextView>(Resource.Id.tvTaskRobotModeTitle)?.Text == Text(title));
+        private static View ModeRow(StringKey title) => ListRows("recycler_modes").FirstOrDefault(r => r.FindViewById<TextView>(Resource.Id.tvTaskRobotModeTitle)?.Text == DroidApp.Text(title));
 
         private static View ZoneRow(string name) => ListRows("recycler_zones").FirstOrDefault(r => r.FindViewById<TextView>(Resource.Id.zoneName)?.Text == name);
 
@@ -302,14 +297,9 @@ namespace WellbeingMobile.Tests.Droid
 
         private static string Status() => Text("lblStatus");
 
-        private static string Text(StringKey key) => DroidApp.Resolve<ILanguageService>().GetResourceString(key);
-
         private static string Text(string idName) => AndroidHost.FindView<TextView>(idName)?.Text;
 
         private static bool Shown(string idName) => AndroidHost.FindView(idName)?.IsShown == true;
-
-        private static View[] ListRows(string idName) =>
-            AndroidHost.FindView<RecyclerView>(idName) is RecyclerView list && list.IsShown ? Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).Where(v => v.IsShown).ToArray() : new View[0];
 
         /// <summary>The robot's twin as the cloud stand-in holds it (GET api/Appliances/{pnc} with the app's token): its reported part.</summary>
         private static JObject Reported() => (JObject)Get("api/Appliances/" + Robot)["Twin"]["properties"]["reported"];

@@ -23,6 +23,7 @@ using WellbeingMobile.Droid.Code.UI.ProductSetup.States;
 using WellbeingMobile.Droid.Code.UI.ProductSetup.States.HimalayaInformationalSteps;
 using WellbeingMobile.Tests.Cloud;
 using Xunit;
+using static WellbeingMobile.Tests.Droid.DroidApp;
 
 namespace WellbeingMobile.Tests.Droid
 {
@@ -180,8 +181,6 @@ namespace WellbeingMobile.Tests.Droid
             tls.AuthenticateAsClient(PureA7Pnc);
             Assert.True(reported == tls.RemoteCertificate.GetCertHashString(), "127.0.0.1:3002 is held by another cloud stand-in than this test run's.");
         }
-
-        private static string Text(StringKey key) => DroidApp.Resolve<ILanguageService>().GetResourceString(key);
 
         // The account's appliance as the cloud stand-in lists it (GET api/Domains/Appliances), or null.
         private static JObject AccountAppliance(string pnc) =>
