@@ -13,9 +13,16 @@ using Xunit;
 
 namespace WellbeingMobile.Tests.Cloud
 {
+    [CollectionDefinition(Name, DisableParallelization = true)]
+    public class CloudCollection : ICollectionFixture<CloudStandIn>
+    {
+        // Not run beside other tests: the app's service locator (MvvmMobile's Resolver) is static.
+        public const string Name = "Cloud stand-in";
+    }
+
     /// <summary>
     /// Runs the built cloud stand-in (stubs/CloudServer) as a child process on a free loopback port
-    /// for the tests of the Droid collection, and stops it afterwards.
+    /// for the tests of the collection, and stops it afterwards.
     /// </summary>
     public sealed class CloudStandIn : IDisposable
     {
