@@ -65,6 +65,10 @@ namespace WellbeingCloudServer
             ApplianceRoutes.Map(app);
             app.Map("/push", (HttpContext c) => Push.Handle(c));
 
+            // Started by a test run with --StopWhenInputCloses=true: the stand-in ends with its parent.
+            if (builder.Configuration.GetValue<bool>("StopWhenInputCloses"))
+                _ = Task.Run(() => { while (Console.In.ReadLine() != null) { } app.Lifetime.StopApplication(); });
+
             var stopping = app.Lifetime.ApplicationStopping;
             Device.Start(stopping);
             Simulation.Start(stopping);

@@ -1,4 +1,5 @@
-// Stand-in for the appliance during set-up: the Osiris Binary Protocol over TLS on 127.0.0.1:3002 and UDP discovery on 127.0.0.1:3000.
+// Stand-in for the appliance during set-up: the Osiris Binary Protocol over TLS on port 3002 and UDP discovery on port 3000,
+// at WELLBEING_APPLIANCE_ADDRESS (a loopback address, default 127.0.0.1).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -171,11 +172,25 @@ namespace WellbeingCloudServer
             Sha256 = Certificate.GetCertHashString(HashAlgorithmName.SHA256);
         }
 
+        /// <summary>Where the appliance side listens: WELLBEING_APPLIANCE_ADDRESS, the setting through which the app finds it; loopback only.</summary>
+        public static IPAddress Address()
+        {
+            var setting = Environment.GetEnvironmentVariable("WELLBEING_APPLIANCE_ADDRESS");
+            if (string.IsNullOrEmpty(setting)) return IPAddress.Loopback;
+            return IPAddress.TryParse(setting, out var address) && IPAddress.IsLoopback(address) ? address : null;
+        }
+
         public static void Start(CancellationToken stop)
         {
+            var address = Address();
+            if (address == null)
+            {
+                Console.Error.WriteLine("Appliance stand-in: WELLBEING_APPLIANCE_ADDRESS must be a loopback address; the appliance side is off.");
+                return;
+            }
             try
             {
-                var listener = new TcpListener(IPAddress.Loopback, 3002);
+                var listener = new TcpListener(address, 3002);
                 listener.Start();
                 stop.Register(listener.Stop);
                 _ = Task.Run(async () =>
@@ -188,18 +203,18 @@ namespace WellbeingCloudServer
                         _ = Task.Run(() => Serve(tcp, stop));
                     }
                 });
-                Console.WriteLine("Appliance stand-in: TLS on 127.0.0.1:3002");
+                Console.WriteLine($"Appliance stand-in: TLS on {address}:3002");
             }
-            catch (SocketException e) { Console.Error.WriteLine("Appliance stand-in: cannot listen on 127.0.0.1:3002: " + e.Message); }
+            catch (SocketException e) { Console.Error.WriteLine($"Appliance stand-in: cannot listen on {address}:3002: " + e.Message); }
 
             try
             {
-                var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 3000));
+                var udp = new UdpClient(new IPEndPoint(address, 3000));
                 stop.Register(udp.Dispose);
                 _ = Task.Run(() => Discovery(udp, stop));
-                Console.WriteLine("Appliance stand-in: discovery on udp 127.0.0.1:3000");
+                Console.WriteLine($"Appliance stand-in: discovery on udp {address}:3000");
             }
-            catch (SocketException e) { Console.Error.WriteLine("Appliance stand-in: cannot listen on udp 127.0.0.1:3000: " + e.Message); }
+            catch (SocketException e) { Console.Error.WriteLine($"Appliance stand-in: cannot listen on udp {address}:3000: " + e.Message); }
         }
 
         static async Task Serve(TcpClient tcp, CancellationToken stop)

@@ -16,17 +16,20 @@ namespace WellbeingMobile.Tests.Cloud
     [CollectionDefinition(Name, DisableParallelization = true)]
     public class CloudCollection : ICollectionFixture<CloudStandIn>
     {
-        // Not run beside other tests: the app's service locator (MvvmMobile's Resolver) is static.
+        // One stand-in for the whole run, for the cloud and the screen tests alike. Not run beside
+        // other tests: the app's service locator (MvvmMobile's Resolver) and the phone stand-in are static.
         public const string Name = "Cloud stand-in";
     }
 
     /// <summary>
-    /// Runs the built cloud stand-in (stubs/CloudServer) as a child process on a free loopback port
-    /// for the tests of the collection, and stops it afterwards.
+    /// Runs the built cloud stand-in (stubs/CloudServer) as a child process on a free loopback port,
+    /// its appliance side on a loopback address of this run's own, for the tests of the collection,
+    /// and stops it afterwards. It also stops when this process dies: its standard input closes.
     /// </summary>
     public sealed class CloudStandIn : IDisposable
     {
         public static readonly string BaseUrl = FreeLoopbackUrl();
+        public static readonly string ApplianceAddress = $"127.{Random.Shared.Next(1, 255)}.{Random.Shared.Next(0, 256)}.{Random.Shared.Next(1, 255)}";
         private static readonly string DataHome = Path.Combine(Path.GetTempPath(), "wellbeing-tests-" + Guid.NewGuid().ToString("N"));
 
         private readonly Process _server;
@@ -40,7 +43,7 @@ namespace WellbeingMobile.Tests.Cloud
         internal static void PointTheAppAtTheStandIn()
         {
             Environment.SetEnvironmentVariable("WELLBEING_CLOUD_URL", BaseUrl);
-            Environment.SetEnvironmentVariable("WELLBEING_APPLIANCE_ADDRESS", "127.0.0.1");
+            Environment.SetEnvironmentVariable("WELLBEING_APPLIANCE_ADDRESS", ApplianceAddress);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataHome);
         }
 
@@ -53,6 +56,7 @@ namespace WellbeingMobile.Tests.Cloud
             var start = new ProcessStartInfo("dotnet")
             {
                 WorkingDirectory = Path.GetDirectoryName(dll),
+                RedirectStandardInput = true,
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
                 UseShellExecute = false,
@@ -60,7 +64,9 @@ namespace WellbeingMobile.Tests.Cloud
             start.ArgumentList.Add(dll);
             start.ArgumentList.Add("--urls");
             start.ArgumentList.Add(BaseUrl);
+            start.ArgumentList.Add("--StopWhenInputCloses=true");
             start.Environment["WELLBEING_CLOUD_URL"] = BaseUrl;
+            start.Environment["WELLBEING_APPLIANCE_ADDRESS"] = ApplianceAddress;
             start.Environment["XDG_DATA_HOME"] = DataHome;
 
             _server = Process.Start(start);

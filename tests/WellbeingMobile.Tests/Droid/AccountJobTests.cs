@@ -26,7 +26,7 @@ namespace WellbeingMobile.Tests.Droid
     /// legal documents) through the app's screens on the phone stand-in, against the cloud stand-in.
     /// Jobs that change an account use one made for the test, so the seeded account stays as it is.
     /// </summary>
-    [Collection(DroidCollection.Name)]
+    [Collection(CloudCollection.Name)]
     public class AccountJobTests
     {
         [Fact]

@@ -15,13 +15,6 @@ using MvvmResolver = MvvmMobile.Core.Mvvm.Api.Resolver;
 
 namespace WellbeingMobile.Tests.Droid
 {
-    [CollectionDefinition(Name, DisableParallelization = true)]
-    public class DroidCollection : ICollectionFixture<CloudStandIn>
-    {
-        // Not run beside other tests: the phone stand-in (AndroidHost) and MvvmMobile's Resolver are static.
-        public const string Name = "Droid app";
-    }
-
     /// <summary>
     /// The app started as the phone starts it (AndroidHost.Start with the Droid assembly and its
     /// output folder), from an empty store; stopped, with its sockets, at the end of the test.

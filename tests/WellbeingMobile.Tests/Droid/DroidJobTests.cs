@@ -23,6 +23,7 @@ using WellbeingMobile.Droid.Code.UI.FloorPlanner;
 using WellbeingMobile.Droid.Code.UI.Home;
 using WellbeingMobile.Droid.Code.UI.Push;
 using WellbeingMobile.Droid.Code.UI.Settings;
+using WellbeingMobile.Tests.Cloud;
 using Xunit;
 using static WellbeingMobile.Tests.Droid.DroidApp;
 
@@ -31,7 +32,7 @@ namespace WellbeingMobile.Tests.Droid
     /// <summary>
     /// The jobs through the app's own screens on the phone stand-in, against the cloud stand-in.
     /// </summary>
-    [Collection(DroidCollection.Name)]
+    [Collection(CloudCollection.Name)]
     public class DroidJobTests
     {
         [Fact]

@@ -25,6 +25,7 @@ using WellbeingMobile.Droid.Code.UI.Profile;
 using WellbeingMobile.Droid.Code.UI.Push;
 using WellbeingMobile.Droid.Code.UI.Settings;
 using WellbeingMobile.Droid.Code.UI.Task;
+using WellbeingMobile.Tests.Cloud;
 using Xunit;
 using static WellbeingMobile.Tests.Droid.DroidApp;
 
@@ -37,7 +38,7 @@ namespace WellbeingMobile.Tests.Droid
     /// Tasks, feed, FAQ, profile, settings, developer screens and push messages, through the app's
     /// own screens on the phone stand-in, against the cloud stand-in.
     /// </summary>
-    [Collection(DroidCollection.Name)]
+    [Collection(CloudCollection.Name)]
     public class OtherJobTests
     {
         private const string PureI9 = "900277479938001234567890";

@@ -18,6 +18,7 @@ using WellbeingMobile.Droid.Code.UI.ApplianceControl;
 using WellbeingMobile.Droid.Code.UI.FloorPlanner;
 using WellbeingMobile.Droid.Code.UI.Home;
 using WellbeingMobile.Droid.Code.UI.MyAppliances;
+using WellbeingMobile.Tests.Cloud;
 using Xunit;
 using static WellbeingMobile.Tests.Droid.DroidApp;
 
@@ -30,7 +31,7 @@ namespace WellbeingMobile.Tests.Droid
     /// The purifier jobs (home tiles, purifier control, the appliances' menus) through the app's own
     /// screens on the phone stand-in, against the cloud stand-in. Each test leaves the seeded state as it found it.
     /// </summary>
-    [Collection(DroidCollection.Name)]
+    [Collection(CloudCollection.Name)]
     public class PurifierJobTests
     {
         // B2, C1: the tile opens the purifier's screen with its air values.

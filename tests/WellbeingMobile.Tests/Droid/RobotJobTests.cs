@@ -26,7 +26,7 @@ namespace WellbeingMobile.Tests.Droid
     /// The robot vacuum's jobs (jobs.md 2 D) through its own screens on the phone stand-in, against the cloud stand-in:
     /// tap the robot's tile, then its controls.
     /// </summary>
-    [Collection(DroidCollection.Name)]
+    [Collection(CloudCollection.Name)]
     public class RobotJobTests
     {
         [Fact]

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using System.Net.Http;
-using System.Net.Security;
-using System.Net.Sockets;
 using Android.App;
 using Android.Widget;
 using AndroidX.Fragment.App;
@@ -29,10 +27,10 @@ namespace WellbeingMobile.Tests.Droid
 {
     /// <summary>
     /// Product set-up through the app's screens on the phone stand-in, against the cloud stand-in
-    /// and its appliance side (TLS 127.0.0.1:3002). The app's own waits (connecting, leaving the
+    /// and its appliance side (TLS on port 3002 of the run's own loopback address). The app's own waits (connecting, leaving the
     /// appliance's network, waiting for the internet) make each set-up take some seconds.
     /// </summary>
-    [Collection(DroidCollection.Name)]
+    [Collection(CloudCollection.Name)]
     public class SetupJobTests
     {
         // Set-up appliances of the cloud stand-in: known to the cloud, not in the account.
@@ -131,7 +129,6 @@ namespace WellbeingMobile.Tests.Droid
         {
             app.SignIn();
             app.RunUntil(() => DroidApp.Shown<HomeFragment>() != null && AndroidHost.FindView("lblAddAppliance")?.IsShown == true, "the add tile on the home screen");
-            ApplianceSideIsThisRunsStandIn();
             app.Tap("lblAddAppliance");
             app.RunUntil(DroidApp.IsOn<StartProductSetupActivity>, "the product choice");
             app.Tap(product);
@@ -169,17 +166,6 @@ namespace WellbeingMobile.Tests.Droid
             app.RunUntil(DroidApp.IsOn<BottomNavigationActivity>, "the main screen");
             app.Tap("navigation_home");
             app.RunUntil(() => DroidApp.Shown<HomeFragment>() != null && AndroidHost.FindView("rclHomeAppliances").AllViews().OfType<TextView>().Any(t => t.IsShown && t.Text == name), name + " on the home screen");
-        }
-
-        // The appliance side (127.0.0.1:3002) must belong to this run's cloud stand-in: another stand-in
-        // holding the fixed port presents another certificate than the one this cloud reports.
-        private static void ApplianceSideIsThisRunsStandIn()
-        {
-            var reported = (string)JObject.Parse(Send(HttpMethod.Get, "api/Domains/Appliances/" + PureA7Pnc + "/Certificate"))["SHA1Thumbprint"];
-            using var tcp = new TcpClient("127.0.0.1", 3002);
-            using var tls = new SslStream(tcp.GetStream(), false, (sender, certificate, chain, errors) => true);
-            tls.AuthenticateAsClient(PureA7Pnc);
-            Assert.True(reported == tls.RemoteCertificate.GetCertHashString(), "127.0.0.1:3002 is held by another cloud stand-in than this test run's.");
         }
 
         // The account's appliance as the cloud stand-in lists it (GET api/Domains/Appliances), or null.
