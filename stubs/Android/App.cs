@@ -247,7 +247,7 @@ namespace Android.App
         }
         public void FinishAffinity() { foreach (var a in AndroidHost.Activities.ToList()) a.Finish(); }
         public bool MoveTaskToBack(bool nonRoot) { AndroidHost.MoveTaskToBack(); return true; }
-        public void RunOnUiThread(Action action) { if (AndroidHost.IsMainThread) action(); else AndroidHost.MainLoop.Post(action, 0, this); }
+        public void RunOnUiThread(Action action) { var loop = AndroidHost.MainLoop; if (AndroidHost.IsMainThread && !loop.IsClosed) action(); else loop.Post(action, 0, this); }
         public void RunOnUiThread(Java.Lang.IRunnable action) => RunOnUiThread(action.Run);
         public virtual void StartActivityForResult(Intent intent, int requestCode) => AndroidHost.StartActivity(this, intent, requestCode);
         public void StartActivityForResult(Type activityType, int requestCode) => StartActivityForResult(new Intent(this, activityType), requestCode);

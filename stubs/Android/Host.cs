@@ -38,10 +38,14 @@ namespace Android.App
         long _seq;
         int _operations;
         internal long Now => _clock.ElapsedMilliseconds;
+        bool _closed;
+        // Closed when its app stops: like a dead process's queue, it takes nothing more.
+        public bool IsClosed { get { lock (_lock) return _closed; } }
         public void Post(Action action, long delayMillis = 0, object owner = null, object token = null)
         {
             lock (_lock)
             {
+                if (_closed) return;
                 var item = new Item { Seq = _seq++, Due = Now + Math.Max(0, delayMillis), Action = action, Owner = owner, Token = token };
                 var i = _items.FindLastIndex(x => x.Due <= item.Due);
                 _items.Insert(i + 1, item);
@@ -56,7 +60,7 @@ namespace Android.App
         public int OutstandingOperations => Volatile.Read(ref _operations);
         internal void OperationStarted() => Interlocked.Increment(ref _operations);
         internal void OperationCompleted() { Interlocked.Decrement(ref _operations); _signal.Set(); }
-        internal void Clear() { lock (_lock) _items.Clear(); Interlocked.Exchange(ref _operations, 0); }
+        internal void Close() { lock (_lock) { _items.Clear(); _closed = true; } Interlocked.Exchange(ref _operations, 0); }
         internal bool RunOneDue()
         {
             Item item = null;
@@ -80,6 +84,7 @@ namespace Android.App
         public override void Send(SendOrPostCallback d, object state)
         {
             if (AndroidHost.IsMainThread) { d(state); return; }
+            if (_loop.IsClosed) return;
             using var done = new ManualResetEventSlim();
             Exception error = null;
             _loop.Post(() => { try { d(state); } catch (Exception e) { error = e; } finally { done.Set(); } });
@@ -102,7 +107,11 @@ namespace Android.App
         static int _mainThreadId = -1;
         static Resources _resources, _systemResources;
 
-        public static MainLoop MainLoop { get; private set; } = new MainLoop();
+        static MainLoop _mainLoop = new MainLoop();
+        // The app's own loop for the work that the app started (it flows with that work), so the
+        // work of an app that has stopped posts into its closed loop, never into the next app's.
+        static readonly AsyncLocal<MainLoop> _flowLoop = new AsyncLocal<MainLoop>();
+        public static MainLoop MainLoop { get => _flowLoop.Value ?? _mainLoop; private set { _mainLoop = value; _flowLoop.Value = value; } }
         public static Application Application { get; private set; }
         // The last application started: like the process on a phone, it outlives Stop for work still under way (socket handlers).
         internal static Application LastApplication { get; private set; }
@@ -166,25 +175,34 @@ namespace Android.App
             return Start(appAssembly.GetType(name, true), appDirectory);
         }
 
-        // Takes every activity and window down and forgets the app (tests start the next one afresh).
+        // The app goes away as on a phone (tests start the next one afresh): its UI is hidden (the app
+        // hears OnTrimMemory(UiHidden) and stops its sockets and monitoring), every activity and window
+        // is taken down, and its process ends: its main loop is closed, so its pending work and
+        // whatever its remaining work posts there never run.
         public static void Stop()
         {
             if (IsMainThread)
             {
                 foreach (var w in _windows.ToList()) { try { w.Close(); } catch { } }
+                var shown = _activities.Any(a => a.State == ActivityState.Resumed || a.State == ActivityState.Paused || a.State == ActivityState.Started);
                 foreach (var a in _activities.AsEnumerable().Reverse().ToList())
                 {
                     try
                     {
                         if (a.State == ActivityState.Resumed) a.PerformPause();
                         if (a.State == ActivityState.Paused || a.State == ActivityState.Started) a.PerformStop();
-                        if (a.State != ActivityState.Destroyed) a.PerformDestroy();
                     }
+                    catch { }
+                }
+                if (shown) { try { Application?.OnTrimMemory(Android.Content.TrimMemory.UiHidden); } catch { } }
+                foreach (var a in _activities.AsEnumerable().Reverse().ToList())
+                {
+                    try { if (a.State != ActivityState.Destroyed) a.PerformDestroy(); }
                     catch { }
                 }
             }
             _activities.Clear(); _windows.Clear(); _externalIntents.Clear(); _toasts.Clear(); _notifications.Clear(); _services.Clear();
-            MainLoop.Clear();
+            _mainLoop.Close();
             SharedPreferences.ClearAll();
             LastApplication = Application ?? LastApplication;
             Application = null;

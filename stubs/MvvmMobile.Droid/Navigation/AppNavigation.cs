@@ -34,8 +34,13 @@ namespace MvvmMobile.Droid.Navigation
         private readonly IPayloads _payloads;
         private readonly Dictionary<Guid, Action<Guid>> _callbacks = new Dictionary<Guid, Action<Guid>>();
 
-        // Activities of ActivityBase, oldest first; added on create, removed on destroy.
+        // Activities of ActivityBase, oldest first; added on create, removed on destroy. Read from
+        // the app's background work too (GetContext), so changed and read under its lock.
         private readonly List<Activity> _activities = new List<Activity>();
+
+        // The activity created last: what GetContext gives while no activity is live, as the phone
+        // keeps knowing it until another comes.
+        private Activity _lastActivity;
 
         public AppNavigation(IPayloads payloads)
         {
@@ -48,11 +53,12 @@ namespace MvvmMobile.Droid.Navigation
         public int FragmentContainerId { get; set; }
 
         /// <summary>
-        /// The current (top, not finishing) activity, or the application context when there is none.
+        /// The current (top, not finishing) activity, else the activity created last, or the
+        /// application context when there is none.
         /// </summary>
         public Context GetContext()
         {
-            return (Context)CurrentActivity ?? Application.Context;
+            return (Context)CurrentActivity ?? _lastActivity ?? Application.Context;
         }
 
         public Dictionary<Type, Type> GetViewMapper()
@@ -175,13 +181,17 @@ namespace MvvmMobile.Droid.Navigation
 
         internal void ActivityCreated(Activity activity)
         {
-            _activities.Remove(activity);
-            _activities.Add(activity);
+            lock (_activities)
+            {
+                _activities.Remove(activity);
+                _activities.Add(activity);
+                _lastActivity = activity;
+            }
         }
 
         internal void ActivityDestroyed(Activity activity)
         {
-            _activities.Remove(activity);
+            lock (_activities) _activities.Remove(activity);
         }
 
         /// <summary>
@@ -206,7 +216,7 @@ namespace MvvmMobile.Droid.Navigation
 
         private IEnumerable<Activity> LiveActivities()
         {
-            return _activities.Where(a => !a.IsFinishing);
+            lock (_activities) return _activities.Where(a => !a.IsFinishing).ToList();
         }
 
         private int ContainerIdOf(Activity activity)

@@ -113,6 +113,10 @@ namespace WellbeingMobile.Tests.Cloud
             await detail.PauseRobotCommand.Execute();
             Assert.Equal("PausedCleaning", (string)(await app.Reported(Robot))["robotStatus"]);
             await TestApp.WaitFor(() => detail.Appliance.State == RobotState.Paused, "the robot view model to show the pause");
+
+            // Home again, as the screen tests that share the stand-in expect to find it.
+            await detail.CancelRobotCommand.Execute();
+            Assert.Equal("Return", (string)(await app.Reported(Robot))["robotStatus"]);
         }
     }
 }

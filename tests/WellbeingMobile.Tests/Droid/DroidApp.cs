@@ -17,7 +17,7 @@ namespace WellbeingMobile.Tests.Droid
 {
     /// <summary>
     /// The app started as the phone starts it (AndroidHost.Start with the Droid assembly and its
-    /// output folder), from an empty store; stopped, with its sockets, at the end of the test.
+    /// output folder), from an empty store; stopped at the end of the test as the phone stops it.
     /// The host's main loop runs on the test's thread, so tests using this are synchronous.
     /// </summary>
     public sealed class DroidApp : IDisposable
@@ -49,11 +49,8 @@ namespace WellbeingMobile.Tests.Droid
 
         public static T Resolve<T>() where T : class => MvvmResolver.Resolve<T>();
 
-        public void Dispose()
-        {
-            if (AndroidHost.Application != null) (Resolve<IApplianceStateService>() as IDisposable)?.Dispose();
-            AndroidHost.Stop();
-        }
+        // The app goes away as on a phone: its UI hidden, its activities destroyed, its process ended.
+        public void Dispose() => AndroidHost.Stop();
 
         /// <summary>Runs the main loop until the condition holds; fails with what the screen shows otherwise.</summary>
         public void RunUntil(Func<bool> condition, string what)
