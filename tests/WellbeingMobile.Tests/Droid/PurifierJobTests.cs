@@ -55,7 +55,7 @@ namespace WellbeingMobile.Tests.Droid
             Seen(app, () => (string)Reported(PureA9)["Workmode"] == "PowerOff" && Purifier<IPureA9ViewModel>().WorkMode == PurifierWorkMode.PowerOff, "the purifier to be off");
 
             AndroidHost.Back();
-            app.RunUntil(() => Tile("Living room air")?.FindViewById(Resource.Id.btnStartRemote)?.IsShown == true, "the tile's turn-on button");
+            app.RunUntil(() => Tile("Living room air")?.FindViewById(Resource.Id.layoutOffState)?.IsShown == true, "the tile's off layout");
             Assert.True(AndroidHost.Tap(Tile("Living room air").FindViewById(Resource.Id.btnStartRemote)), DroidApp.Screen());
             app.RunUntil(() => (string)Reported(PureA9)["Workmode"] == "Auto", "the purifier to run in smart mode");
         }

@@ -319,7 +319,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
         }
 
         /// <summary>
-        /// Picks exactly one of the three layouts. Error has priority, then On with WorkMode Off
+        /// Picks exactly one of the three layouts. Error has priority, then Normal with WorkMode Off
         /// shows the off layout, and every other case shows the normal layout.
         /// </summary>
         private void SetLayoutVisibility(PurifierState state,
@@ -335,7 +335,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
                     = _layoutOffState.Visibility
                     = ViewStates.Gone;
             }
-            else if (state == PurifierState.On
+            else if (state == PurifierState.Normal
                 && workMode == PurifierWorkMode.PowerOff)
             {
                 _layoutOffState.Visibility = ViewStates.Visible;
@@ -392,7 +392,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
         /// </summary>
         private void SetPurifierImage()
         {
-            if (HimalayaViewModel.State == PurifierState.On && HimalayaViewModel.WorkMode != PurifierWorkMode.PowerOff
+            if (HimalayaViewModel.State == PurifierState.Normal && HimalayaViewModel.WorkMode != PurifierWorkMode.PowerOff
                 || HimalayaViewModel.State == PurifierState.PmTooHigh && HimalayaViewModel.HasPMTooHighError)
             {
                 _imgHimalaya.SetImageResource(PurifierHelper

@@ -312,7 +312,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
 
         private void SetLayoutVisibility(PurifierState state, PurifierWorkMode workMode)
         {
-            // Every listed error state shows the error layout. Standby shows the off layout only
+            // Every listed error state shows the error layout. Normal shows the off layout only
             // when WorkMode is Off, and every other state shows the normal layout.
             switch (state)
             {
@@ -323,7 +323,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
                     _layoutErrorState.Visibility = ViewStates.Visible;
                     _layoutNormalState.Visibility = _layoutOffState.Visibility = ViewStates.Gone;
                     break;
-                case PurifierState.Standby:
+                case PurifierState.Normal:
                     //OFF
                     if (workMode == PurifierWorkMode.PowerOff)
                     {
@@ -371,9 +371,9 @@ namespace WellbeingMobile.Droid.Code.UI.Home
 
         private void SetPurifierImage()
         {
-            // The picture is tinted with the PM2.5 colour only in Standby while not Off, or when
+            // The picture is tinted with the PM2.5 colour only in Normal while not Off, or when
             // the PM-too-high error is actually flagged. Every other case uses the Blue picture.
-            if ((PureA5ViewModel.State == PurifierState.Standby && PureA5ViewModel.WorkMode != PurifierWorkMode.PowerOff) || (PureA5ViewModel.State == PurifierState.ErrorPmTooHigh && PureA5ViewModel.HasPMTooHighError))
+            if ((PureA5ViewModel.State == PurifierState.Normal && PureA5ViewModel.WorkMode != PurifierWorkMode.PowerOff) || (PureA5ViewModel.State == PurifierState.ErrorPmTooHigh && PureA5ViewModel.HasPMTooHighError))
             {
                 _imgHimalaya.SetImageResource(PurifierHelper.GetPurifierImageResourceForPmColor(PureA5ViewModel.Pm25Color, PureA5ViewModel.Information, ApplianceModel.PureA5));
             }

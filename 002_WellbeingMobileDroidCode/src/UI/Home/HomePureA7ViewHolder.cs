@@ -322,7 +322,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
                     _layoutErrorState.Visibility = ViewStates.Visible;
                     _layoutNormalState.Visibility = _layoutOffState.Visibility = ViewStates.Gone;
                     break;
-                case PurifierState.On:
+                case PurifierState.Normal:
                     // A purifier that is reachable but with work mode Off gets the off layout,
                     // which offers the turn-on button.
                     if (workMode == PurifierWorkMode.PowerOff)
@@ -375,7 +375,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
         {
             // The coloured image appears only while actively running, or in an APF error caused by
             // a too-high fine-dust reading; otherwise the Off colour image is used.
-            if ((PureA7ViewModel.State == PurifierState.On && PureA7ViewModel.WorkMode != PurifierWorkMode.PowerOff) ||
+            if ((PureA7ViewModel.State == PurifierState.Normal && PureA7ViewModel.WorkMode != PurifierWorkMode.PowerOff) ||
                 (PureA7ViewModel.State == PurifierState.ErrorAPF && PureA7ViewModel.HasPMTooHighError))
             {
                 _imgHimalaya.SetImageResource(PurifierHelper.GetPurifierImageResourceForPmColor(PureA7ViewModel.Pm25Color, PureA7ViewModel.Information, ApplianceModel.PureA7));
