@@ -58,6 +58,8 @@ namespace WellbeingMobile.Tests.Droid
             // The seeded appliances' names, as the home list's rows show them.
             var names = new[] { "Living room air", "Bedroom air", "Robbie" };
             app.RunUntil(() => DroidApp.IsOn<BottomNavigationActivity>() && DroidApp.Shown<HomeFragment>() != null && names.All(n => Texts("rclHomeAppliances").Contains(n)), "the appliances on the home screen");
+            // The purifiers' pictures in their PM2.5 colour, not the unknown one.
+            app.RunUntil(() => AndroidHost.FindView("rclHomeAppliances").AllViews().OfType<ImageView>().Count(i => i.Id == Resource.Id.imgHimalaya && i.Drawable?.ResourceName?.EndsWith("_unknown") == false) == 2, "the purifiers' pictures");
         }
 
         [Fact]

@@ -31,10 +31,10 @@ namespace WellbeingMobile.Droid.Code.Common.Helpers
         {
             if (model == ApplianceModel.PureA5 || model == ApplianceModel.PureA7)
             {
-                return GetAspenImageNameForPmColor(PurifierPm25Colors.High, applianceInfo);
+                return GetAspenImageNameForPmColor(PurifierPm25Colors.Maroon, applianceInfo);
             }
 
-            return GetHimalayaImageNameForPmColor(PurifierPm25Colors.High, applianceInfo);
+            return GetHimalayaImageNameForPmColor(PurifierPm25Colors.Maroon, applianceInfo);
         }
         
         /// <summary>
@@ -95,13 +95,13 @@ namespace WellbeingMobile.Droid.Code.Common.Helpers
                 var img = color switch
                 {
                     PurifierPm25Colors.Unknown => 2131165193,
-                    PurifierPm25Colors.Excellent => 2131165190,
-                    PurifierPm25Colors.VeryGood => 2131165191,
-                    PurifierPm25Colors.Good => 2131165197,
-                    PurifierPm25Colors.Average => 2131165194,
-                    PurifierPm25Colors.Poor => 2131165196,
-                    PurifierPm25Colors.VeryPoor => 2131165195,
-                    PurifierPm25Colors.High => 2131165192,
+                    PurifierPm25Colors.Blue => 2131165190,
+                    PurifierPm25Colors.Green => 2131165191,
+                    PurifierPm25Colors.Yellow => 2131165197,
+                    PurifierPm25Colors.Orange => 2131165194,
+                    PurifierPm25Colors.Red => 2131165196,
+                    PurifierPm25Colors.Purple => 2131165195,
+                    PurifierPm25Colors.Maroon => 2131165192,
                     _ => 2131165193
                 };
                 return img;
@@ -111,13 +111,13 @@ namespace WellbeingMobile.Droid.Code.Common.Helpers
                 var img = color switch
                 {
                     PurifierPm25Colors.Unknown => 2131165202,
-                    PurifierPm25Colors.Excellent => 2131165199,
-                    PurifierPm25Colors.VeryGood => 2131165200,
-                    PurifierPm25Colors.Good => 2131165206,
-                    PurifierPm25Colors.Average => 2131165203,
-                    PurifierPm25Colors.Poor => 2131165205,
-                    PurifierPm25Colors.VeryPoor => 2131165204,
-                    PurifierPm25Colors.High => 2131165201,
+                    PurifierPm25Colors.Blue => 2131165199,
+                    PurifierPm25Colors.Green => 2131165200,
+                    PurifierPm25Colors.Yellow => 2131165206,
+                    PurifierPm25Colors.Orange => 2131165203,
+                    PurifierPm25Colors.Red => 2131165205,
+                    PurifierPm25Colors.Purple => 2131165204,
+                    PurifierPm25Colors.Maroon => 2131165201,
                     _ => 2131165202
                 };
                 return img;
@@ -135,13 +135,13 @@ namespace WellbeingMobile.Droid.Code.Common.Helpers
                 var img = color switch
                 {
                     PurifierPm25Colors.Unknown => 2131165482,
-                    PurifierPm25Colors.Excellent => 2131165479,
-                    PurifierPm25Colors.VeryGood => 2131165480,
-                    PurifierPm25Colors.Good => 2131165486,
-                    PurifierPm25Colors.Average => 2131165483,
-                    PurifierPm25Colors.Poor => 2131165485,
-                    PurifierPm25Colors.VeryPoor => 2131165484,
-                    PurifierPm25Colors.High => 2131165481,
+                    PurifierPm25Colors.Blue => 2131165479,
+                    PurifierPm25Colors.Green => 2131165480,
+                    PurifierPm25Colors.Yellow => 2131165486,
+                    PurifierPm25Colors.Orange => 2131165483,
+                    PurifierPm25Colors.Red => 2131165485,
+                    PurifierPm25Colors.Purple => 2131165484,
+                    PurifierPm25Colors.Maroon => 2131165481,
                     _ => 2131165482
                 };
                 return img;
@@ -151,13 +151,13 @@ namespace WellbeingMobile.Droid.Code.Common.Helpers
                 var img = color switch
                 {
                     PurifierPm25Colors.Unknown => 2131165498,
-                    PurifierPm25Colors.Excellent => 2131165495,
-                    PurifierPm25Colors.VeryGood => 2131165496,
-                    PurifierPm25Colors.Good => 2131165502,
-                    PurifierPm25Colors.Average => 2131165499,
-                    PurifierPm25Colors.Poor => 2131165501,
-                    PurifierPm25Colors.VeryPoor => 2131165500,
-                    PurifierPm25Colors.High => 2131165497,
+                    PurifierPm25Colors.Blue => 2131165495,
+                    PurifierPm25Colors.Green => 2131165496,
+                    PurifierPm25Colors.Yellow => 2131165502,
+                    PurifierPm25Colors.Orange => 2131165499,
+                    PurifierPm25Colors.Red => 2131165501,
+                    PurifierPm25Colors.Purple => 2131165500,
+                    PurifierPm25Colors.Maroon => 2131165497,
                     _ => 2131165498
                 };
                 return img;
@@ -167,13 +167,13 @@ namespace WellbeingMobile.Droid.Code.Common.Helpers
                 var img = color switch
                 {
                     PurifierPm25Colors.Unknown => 2131165490,
-                    PurifierPm25Colors.Excellent => 2131165487,
-                    PurifierPm25Colors.VeryGood => 2131165488,
-                    PurifierPm25Colors.Good => 2131165494,
-                    PurifierPm25Colors.Average => 2131165491,
-                    PurifierPm25Colors.Poor => 2131165493,
-                    PurifierPm25Colors.VeryPoor => 2131165492,
-                    PurifierPm25Colors.High => 2131165489,
+                    PurifierPm25Colors.Blue => 2131165487,
+                    PurifierPm25Colors.Green => 2131165488,
+                    PurifierPm25Colors.Yellow => 2131165494,
+                    PurifierPm25Colors.Orange => 2131165491,
+                    PurifierPm25Colors.Red => 2131165493,
+                    PurifierPm25Colors.Purple => 2131165492,
+                    PurifierPm25Colors.Maroon => 2131165489,
                     _ => 2131165490
                 };
                 return img;

@@ -13,13 +13,6 @@ namespace WellbeingMobile.Core.Models.Cloud.Appliances
         Purple,
         Maroon,
         Blue,
-        Excellent,
-        VeryGood,
-        Good,
-        Average,
-        Poor,
-        VeryPoor,
-        High,
         Off,
         Gray,
         Unknown
