@@ -117,7 +117,7 @@ namespace WellbeingMobile.Tests.Droid
             }
         }
 
-        // C5: the air overview opens the history charts: 24 hours, then 30 days.
+        // C5: the air overview opens the history charts (24 hours, then 30 days) and the outdoor station's panel.
         [Fact]
         public void TheAirOverviewOpensTheNerdViewWithItsCharts()
         {
@@ -126,6 +126,7 @@ namespace WellbeingMobile.Tests.Droid
             app.Tap("layout_overview");
             app.RunUntil(() => DroidApp.Shown<PurifierNerdFragment>() != null, "the nerd view");
             Seen(app, () => ChartEntries() == 24, "24 hourly values");
+            app.RunUntil(() => AndroidHost.FindView<TextView>("lblOutdoorAirQualityHeader")?.Text is { Length: > 0 }, "the outdoor station's panel");
             var days = AndroidHost.FindText(DroidApp.Resolve<ILanguageService>().GetResourceString(StringKey.AirDimensionDays));
             Assert.True(AndroidHost.Tap(days), DroidApp.Screen());
             app.RunUntil(() => ChartEntries() == 30, "30 daily values");

@@ -29,8 +29,7 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
         ECO2,
         Humidity,
         Temp,
-        Dual,
-        OAQ
+        Dual
     }
 
     /// <summary>

@@ -27,7 +27,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
 {
     /// <summary>
     /// Detail screen for a single purifier reading. It reacts to view-model property changes by
-    /// building chart tabs, the scale legend, the calibrating notice and, for OAQ, the
+    /// building chart tabs, the scale legend, the calibrating notice and, for PM2.5, the
     /// monitoring-station panel.
     /// </summary>
     public class PurifierNerdFragment :
@@ -225,12 +225,12 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                         if (ViewModel.MyApplianceLocationViewModel != null)
                         {
                             // The handler is always detached first, so a repeated assignment, or a
-                            // change away from OAQ, never leaves duplicate or stale subscriptions
+                            // change away from PM2.5, never leaves duplicate or stale subscriptions
                             // on the location view model.
                             ViewModel.MyApplianceLocationViewModel.PropertyChanged -= MyApplianceLocationViewModel_PropertyChanged;
 
                             // The station panel and its live updates only exist for outdoor air.
-                            if (ViewModel.ValueType == PurifierValueType.OAQ)
+                            if (ViewModel.DisplayOutdoorAirSource)
                             {
                                 SetupOutdoorAirQualitySource();
 
@@ -331,7 +331,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
             {
                 // This is checked again inside the UI callback because ValueType may have changed
                 // between the time the event was raised and the time the callback runs.
-                if (ViewModel.ValueType == PurifierValueType.OAQ)
+                if (ViewModel.DisplayOutdoorAirSource)
                 {
                     switch (e.PropertyName)
                     {
