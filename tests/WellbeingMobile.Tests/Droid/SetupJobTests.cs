@@ -160,11 +160,9 @@ namespace WellbeingMobile.Tests.Droid
             app.Tap("btn_next");
         }
 
-        // Back on the main screen, the home tab lists the new appliance.
+        // Back on the main screen, the home list shows the new appliance (no other tab opened first).
         private static void HomeListShows(DroidApp app, string name)
         {
-            app.RunUntil(DroidApp.IsOn<BottomNavigationActivity>, "the main screen");
-            app.Tap("navigation_home");
             app.RunUntil(() => DroidApp.Shown<HomeFragment>() != null && AndroidHost.FindView("rclHomeAppliances").AllViews().OfType<TextView>().Any(t => t.IsShown && t.Text == name), name + " on the home screen");
         }
 

@@ -170,10 +170,8 @@ namespace WellbeingMobile.Droid.Code.UI.Home
 
         private void SetupRecyclerView()
         {
-            // Binds only while the adapter is empty; after that, later Items changes leave the
-            // bound list as it is. A null adapter skips the block because the comparison with null
-            // is false.
-            if (_mvvmListAdaptor?.ItemCount <= 0)
+            // Binds each new Items list (a refresh replaces it). A null adapter skips the block.
+            if (_mvvmListAdaptor != null)
             {
                 _mvvmListAdaptor.List = ViewModel.Items;
                 _recyclerView?.SetAdapter(_mvvmListAdaptor);
