@@ -104,7 +104,6 @@ namespace WellbeingMobile.Core.Navigation
         RobotMapZoneCategory,
         RobotMapZoneName,
         RobotMapZoneMode,
-        RobotMapZoneChange,
-        RobotHistoryHelp
+        RobotMapZoneChange
     }
 }

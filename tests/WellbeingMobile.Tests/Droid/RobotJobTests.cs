@@ -148,9 +148,8 @@ namespace WellbeingMobile.Tests.Droid
             app.Tap("layoutHistoryHeader");
             app.RunUntil(() => ListRows("rclHistoricalMaps").Length > 0, "the history");
 
-            // Nothing on the detail screen opens the month view (WellbeingNavigation.ShowRobotHistory is empty):
-            // opened the way a cleaning's back button reopens it.
-            DroidApp.Resolve<IWellbeingNavigation>().ShowPanel(PanelTypes.RobotHistoryNerd, DroidApp.Shown<RobotDetailFragment>().ViewModel);
+            // "Learn more" under the cleaning lifetime opens the month view.
+            app.Tap("learnMoreBtn");
             var thisMonth = Get("api/robots/" + Robot + "/CleanedAreas?limit=50").Where(a => ((DateTime)a["TimeStamp"]).ToUniversalTime() >= new DateTime(DateTime.UtcNow.Year, DateTime.UtcNow.Month, 1, 0, 0, 0, DateTimeKind.Utc)).ToArray();
             app.RunUntil(() => DroidApp.Shown<RobotHistoryNerdBottomSheet>() != null && ListRows("recycler_view_maps").Length == thisMonth.Length, "this month's cleanings");
 

@@ -904,7 +904,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
             _learnMoreBtn.Click += (sender, e) =>
             {
                 var wellbeingNav = Resolver.Resolve<IWellbeingNavigation>();
-                wellbeingNav.ShowPanel(PanelTypes.RobotHistoryHelp, ViewModel);
+                wellbeingNav.ShowPanel(PanelTypes.RobotHistoryNerd, ViewModel);
             };
 
             _imgHistoryChevronDown = View.FindViewById<ImageView>(Resource.Id.imgHistoryChevronDown);
