@@ -34,6 +34,9 @@ namespace WellbeingMobile.Tests.Droid
     [Collection(CloudCollection.Name)]
     public class PurifierJobTests
     {
+        private static CloudStandIn _cloud;
+        public PurifierJobTests(CloudStandIn cloud) => _cloud = cloud;
+
         // B2, C1: the tile opens the purifier's screen with its air values.
         [Fact]
         public void TappingATileOpensThePurifierWithItsAirValues()
@@ -265,6 +268,7 @@ namespace WellbeingMobile.Tests.Droid
             app.RunUntil(() => AndroidHost.ExternalIntents.Any(i => i.Data?.ToString().Contains("/docs/manual/") == true), "the user manual");
             app.Tap("layWebshopLink");
             app.RunUntil(() => AndroidHost.ExternalIntents.Any(i => i.Data?.ToString().Contains("/docs/shop/") == true), "the web shop");
+            NoCallRefusedSinceSignIn();
         }
 
         // L8: remove the appliance from the account (put back afterwards).
@@ -329,6 +333,7 @@ namespace WellbeingMobile.Tests.Droid
             app.SignIn();
             app.RunUntil(() => Tile(name) != null, "the tile of " + name);
             OpenTile(app, name, () => DroidApp.Shown<PurifierDetailFragment>() != null && AndroidHost.FindView<TextView>("lbl_toolbar_title_main")?.Text == name, "the purifier screen");
+            NoCallRefusedSinceSignIn();
             return app;
         }
 
@@ -355,6 +360,13 @@ namespace WellbeingMobile.Tests.Droid
         {
             app.RunUntil(condition, what);
             AndroidHost.RunFor(TimeSpan.FromMilliseconds(300));
+        }
+
+        /// <summary>No call since this test's sign-in was refused as "invalid session" (concurrent calls each keep their own session).</summary>
+        private static void NoCallRefusedSinceSignIn()
+        {
+            var output = _cloud.Output;
+            Assert.DoesNotContain(" -> 401", output.Substring(output.LastIndexOf("POST /api/Users/Login")));
         }
 
         private static T Purifier<T>() where T : class, IPurifierBase => DroidApp.Resolve<IApplianceStateService>().GetAppliances<T>().Single();

@@ -124,22 +124,18 @@ namespace WellbeingMobile.Core.Common.Helpers
         }
 
         /// <summary>
-        /// The Authorization header is set on the shared client's default headers, so it stays in
-        /// place for later calls and concurrent calls on one instance overwrite each other's
-        /// header.
+        /// The Authorization header goes with the request, not on the shared client.
         /// </summary>
         public async Task<ApiResponse<TResponse>> MakeJsonGet<TResponse>(string aUrl, AuthenticationHeaderValue anAuthHeader, bool isZipped = false) where TResponse : class, IResponseData
         {
             HttpResponseMessage response;
             try
             {
-                _client.DefaultRequestHeaders.Authorization = anAuthHeader;
-
                 // Local wall-clock time is used for the duration, so a clock change during the
                 // call skews the tracked value.
                 DateTime startTime = DateTime.Now;
                 _loggerService?.LogTrace("GET: '" + aUrl + "'");
-                response = await _client.GetAsync(aUrl);
+                response = await _client.SendAsync(new HttpRequestMessage(HttpMethod.Get, aUrl) { Headers = { Authorization = anAuthHeader } });
                 _analyticsService?.TrackTimestamp("API", "GET: '" + aUrl + "'", (DateTime.Now - startTime));
             }
             catch (TaskCanceledException e)
@@ -270,8 +266,7 @@ namespace WellbeingMobile.Core.Common.Helpers
         }
 
         /// <summary>
-        /// Clear() also removes any Authorization header; each request sets it again before
-        /// sending.
+        /// Clear() also removes any Authorization header; each request carries its own.
         /// </summary>
         private void SetupHttpClient()
         {
@@ -299,13 +294,11 @@ namespace WellbeingMobile.Core.Common.Helpers
                 // the try and is reported as a 500.
                 var content = new StringContent(aContent, Encoding.UTF8, aContentType);
 
-                _client.DefaultRequestHeaders.Authorization = anAuthHeader;
-
                 DateTime startTime = DateTime.Now;
                 // The full request body goes to the trace log, including any personal data it
                 // holds.
                 _loggerService?.LogTrace("POST: " + aUrl + ", data: " + aContent);
-                responseResult.ResponseMessage = await _client.PostAsync(aUrl, content);
+                responseResult.ResponseMessage = await _client.SendAsync(new HttpRequestMessage(HttpMethod.Post, aUrl) { Content = content, Headers = { Authorization = anAuthHeader } });
                 _analyticsService?.TrackTimestamp("API", "POST: " + aUrl, (DateTime.Now - startTime));
             }
             catch (TaskCanceledException e)
@@ -359,11 +352,9 @@ namespace WellbeingMobile.Core.Common.Helpers
                     content = null;
                 }
                 
-                _client.DefaultRequestHeaders.Authorization = anAuthHeader;
-
                 DateTime startTime = DateTime.Now;
                 _loggerService?.LogTrace("PUT: " + aUrl + ", data: " + aContent);
-                responseResult.ResponseMessage = await _client.PutAsync(aUrl, content);
+                responseResult.ResponseMessage = await _client.SendAsync(new HttpRequestMessage(HttpMethod.Put, aUrl) { Content = content, Headers = { Authorization = anAuthHeader } });
                 _analyticsService?.TrackTimestamp("API", "PUT: " + aUrl, (DateTime.Now - startTime));
             }
             catch (TaskCanceledException e)
@@ -405,11 +396,9 @@ namespace WellbeingMobile.Core.Common.Helpers
             var responseResult = new HttpResponse();
             try
             {
-                _client.DefaultRequestHeaders.Authorization = anAuthHeader;
-
                 DateTime startTime = DateTime.Now;
                 _loggerService?.LogTrace("DELETE: " + aUrl);
-                responseResult.ResponseMessage = await _client.DeleteAsync(aUrl);
+                responseResult.ResponseMessage = await _client.SendAsync(new HttpRequestMessage(HttpMethod.Delete, aUrl) { Headers = { Authorization = anAuthHeader } });
                 _analyticsService?.TrackTimestamp("API", "DELETE: " + aUrl, (DateTime.Now - startTime));
             }
             catch (TaskCanceledException e)
@@ -461,14 +450,13 @@ namespace WellbeingMobile.Core.Common.Helpers
                     content = new StringContent(aContent, Encoding.UTF8, aContentType);
                 }
 
-                _client.DefaultRequestHeaders.Authorization = anAuthHeader;
-
                 DateTime startTime = DateTime.Now;
                 _loggerService?.LogTrace("PATCH: " + aUrl + ", data: " + aContent);
                 var method = new HttpMethod("PATCH");
                 var request = new HttpRequestMessage(method, aUrl)
                 {
-                    Content = content
+                    Content = content,
+                    Headers = { Authorization = anAuthHeader }
                 };
                 responseResult.ResponseMessage = await _client.SendAsync(request);
                 _analyticsService?.TrackTimestamp("API", "PATCH: " + aUrl, (DateTime.Now - startTime));
