@@ -11,6 +11,7 @@ using WellbeingMobile.Core.Navigation;
 using WellbeingMobile.Core.ViewModels;
 using WellbeingMobile.Core.ViewModels.ApplianceControl;
 using WellbeingMobile.Core.ViewModels.ProductSetup;
+using WellbeingMobile.Core.ViewModels.ProductSetup.States;
 using WellbeingMobile.Core.Services;
 using WellbeingMobile.Core.Services.Cloud;
 using WellbeingMobile.Droid.Code.UI;
@@ -120,6 +121,20 @@ namespace WellbeingMobile.Tests.Droid
             // Back from the first step returns to the main screen.
             app.Tap("btnPrev");
             app.RunUntil(() => DroidApp.IsOn<BottomNavigationActivity>() && DroidApp.Shown<HomeFragment>() != null, "the home screen again");
+        }
+
+        // E4: a failed cloud password step has its error screen. The appliance stand-in always takes the password,
+        // so the screen is opened as the step's failure opens it (StateMachineViewModel: NavigateToSubView).
+        [Fact]
+        public void AFailedCloudPasswordStepShowsItsErrorScreen()
+        {
+            using var app = new DroidApp();
+            StartSetUp(app, "buttonContainerAspen");
+            app.RunUntil(() => DroidApp.Shown<ShowPreSetupGoodToKnowFragment>() != null, "the set-up's first step");
+
+            DroidApp.Resolve<IWellbeingNavigation>().NavigateToSubView(typeof(IGenerateAndSendCloudPasswordToApplianceErrorState), null, null, true);
+            app.RunUntil(() => DroidApp.Shown<GenerateAndSendCloudPasswordToApplianceErrorFragment>() != null && AndroidHost.FindView<TextView>("lblHeader")?.Text == Text(StringKey.ErrorSomethingWentWrongTitle), "the error screen");
+            Assert.True(AndroidHost.FindView("btnNext").IsShown && AndroidHost.FindView("btnContactUs").IsShown, DroidApp.Screen());
         }
 
         // ---- helpers ----

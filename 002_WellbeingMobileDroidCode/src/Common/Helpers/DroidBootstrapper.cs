@@ -204,6 +204,7 @@ namespace WellbeingMobile.Droid.Code.Common.Helpers
                 RequestCertificateDataFromApplianceErrorFragment>();
             Bootstrapper.AddViewMapping<IRequestNetworkListFromApplianceErrorState, RequestNetworkListFromApplianceErrorFragment>();
             Bootstrapper.AddViewMapping<ISendWiFiInfoToApplianceErrorState, SendWiFiInfoToApplianceErrorFragment>();
+            Bootstrapper.AddViewMapping<IGenerateAndSendCloudPasswordToApplianceErrorState, GenerateAndSendCloudPasswordToApplianceErrorFragment>();
             Bootstrapper.AddViewMapping<IUnknownErrorState, UnknownErrorStateFragment>();
             Bootstrapper.AddViewMapping<ISetupFailedErrorState, SetupFailedErrorFragment>();
             Bootstrapper.AddViewMapping<IRobotInformationalStepsState,

@@ -28,6 +28,10 @@ namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
     {
     }
 
+    public class GenerateAndSendCloudPasswordToApplianceErrorFragment : ErrorFragment<IGenerateAndSendCloudPasswordToApplianceErrorState>
+    {
+    }
+
     public class UnknownErrorStateFragment : ErrorFragment<IUnknownErrorState>
     {
     }
