@@ -34,6 +34,9 @@ namespace WellbeingMobile.Tests.Droid
     [Collection(CloudCollection.Name)]
     public class PurifierJobTests
     {
+        private static CloudStandIn _cloud;
+        public PurifierJobTests(CloudStandIn cloud) => _cloud = cloud;
+
         // B2, C1: the tile opens the purifier's screen with its air values.
         [Fact]
         public void TappingATileOpensThePurifierWithItsAirValues()
@@ -55,7 +58,7 @@ namespace WellbeingMobile.Tests.Droid
             Seen(app, () => (string)Reported(PureA9)["Workmode"] == "PowerOff" && Purifier<IPureA9ViewModel>().WorkMode == PurifierWorkMode.PowerOff, "the purifier to be off");
 
             AndroidHost.Back();
-            app.RunUntil(() => Tile("Living room air")?.FindViewById(Resource.Id.btnStartRemote)?.IsShown == true, "the tile's turn-on button");
+            app.RunUntil(() => Tile("Living room air")?.FindViewById(Resource.Id.layoutOffState)?.IsShown == true, "the tile's off layout");
             Assert.True(AndroidHost.Tap(Tile("Living room air").FindViewById(Resource.Id.btnStartRemote)), DroidApp.Screen());
             app.RunUntil(() => (string)Reported(PureA9)["Workmode"] == "Auto", "the purifier to run in smart mode");
         }
@@ -117,7 +120,7 @@ namespace WellbeingMobile.Tests.Droid
             }
         }
 
-        // C5: the air overview opens the history charts: 24 hours, then 30 days.
+        // C5: the air overview opens the history charts (24 hours, then 30 days) and the outdoor station's panel.
         [Fact]
         public void TheAirOverviewOpensTheNerdViewWithItsCharts()
         {
@@ -126,6 +129,7 @@ namespace WellbeingMobile.Tests.Droid
             app.Tap("layout_overview");
             app.RunUntil(() => DroidApp.Shown<PurifierNerdFragment>() != null, "the nerd view");
             Seen(app, () => ChartEntries() == 24, "24 hourly values");
+            app.RunUntil(() => AndroidHost.FindView<TextView>("lblOutdoorAirQualityHeader")?.Text is { Length: > 0 }, "the outdoor station's panel");
             var days = AndroidHost.FindText(DroidApp.Resolve<ILanguageService>().GetResourceString(StringKey.AirDimensionDays));
             Assert.True(AndroidHost.Tap(days), DroidApp.Screen());
             app.RunUntil(() => ChartEntries() == 30, "30 daily values");
@@ -264,6 +268,7 @@ namespace WellbeingMobile.Tests.Droid
             app.RunUntil(() => AndroidHost.ExternalIntents.Any(i => i.Data?.ToString().Contains("/docs/manual/") == true), "the user manual");
             app.Tap("layWebshopLink");
             app.RunUntil(() => AndroidHost.ExternalIntents.Any(i => i.Data?.ToString().Contains("/docs/shop/") == true), "the web shop");
+            NoCallRefusedSinceSignIn();
         }
 
         // L8: remove the appliance from the account (put back afterwards).
@@ -328,6 +333,7 @@ namespace WellbeingMobile.Tests.Droid
             app.SignIn();
             app.RunUntil(() => Tile(name) != null, "the tile of " + name);
             OpenTile(app, name, () => DroidApp.Shown<PurifierDetailFragment>() != null && AndroidHost.FindView<TextView>("lbl_toolbar_title_main")?.Text == name, "the purifier screen");
+            NoCallRefusedSinceSignIn();
             return app;
         }
 
@@ -354,6 +360,13 @@ namespace WellbeingMobile.Tests.Droid
         {
             app.RunUntil(condition, what);
             AndroidHost.RunFor(TimeSpan.FromMilliseconds(300));
+        }
+
+        /// <summary>No call since this test's sign-in was refused as "invalid session" (concurrent calls each keep their own session).</summary>
+        private static void NoCallRefusedSinceSignIn()
+        {
+            var output = _cloud.Output;
+            Assert.DoesNotContain(" -> 401", output.Substring(output.LastIndexOf("POST /api/Users/Login")));
         }
 
         private static T Purifier<T>() where T : class, IPurifierBase => DroidApp.Resolve<IApplianceStateService>().GetAppliances<T>().Single();

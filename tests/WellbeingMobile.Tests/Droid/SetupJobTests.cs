@@ -11,6 +11,7 @@ using WellbeingMobile.Core.Navigation;
 using WellbeingMobile.Core.ViewModels;
 using WellbeingMobile.Core.ViewModels.ApplianceControl;
 using WellbeingMobile.Core.ViewModels.ProductSetup;
+using WellbeingMobile.Core.ViewModels.ProductSetup.States;
 using WellbeingMobile.Core.Services;
 using WellbeingMobile.Core.Services.Cloud;
 using WellbeingMobile.Droid.Code.UI;
@@ -122,6 +123,20 @@ namespace WellbeingMobile.Tests.Droid
             app.RunUntil(() => DroidApp.IsOn<BottomNavigationActivity>() && DroidApp.Shown<HomeFragment>() != null, "the home screen again");
         }
 
+        // E4: a failed cloud password step has its error screen. The appliance stand-in always takes the password,
+        // so the screen is opened as the step's failure opens it (StateMachineViewModel: NavigateToSubView).
+        [Fact]
+        public void AFailedCloudPasswordStepShowsItsErrorScreen()
+        {
+            using var app = new DroidApp();
+            StartSetUp(app, "buttonContainerAspen");
+            app.RunUntil(() => DroidApp.Shown<ShowPreSetupGoodToKnowFragment>() != null, "the set-up's first step");
+
+            DroidApp.Resolve<IWellbeingNavigation>().NavigateToSubView(typeof(IGenerateAndSendCloudPasswordToApplianceErrorState), null, null, true);
+            app.RunUntil(() => DroidApp.Shown<GenerateAndSendCloudPasswordToApplianceErrorFragment>() != null && AndroidHost.FindView<TextView>("lblHeader")?.Text == Text(StringKey.ErrorSomethingWentWrongTitle), "the error screen");
+            Assert.True(AndroidHost.FindView("btnNext").IsShown && AndroidHost.FindView("btnContactUs").IsShown, DroidApp.Screen());
+        }
+
         // ---- helpers ----
 
         // Signs in and opens the product choice from the home list's add tile, then picks the product.
@@ -160,11 +175,9 @@ namespace WellbeingMobile.Tests.Droid
             app.Tap("btn_next");
         }
 
-        // Back on the main screen, the home tab lists the new appliance.
+        // Back on the main screen, the home list shows the new appliance (no other tab opened first).
         private static void HomeListShows(DroidApp app, string name)
         {
-            app.RunUntil(DroidApp.IsOn<BottomNavigationActivity>, "the main screen");
-            app.Tap("navigation_home");
             app.RunUntil(() => DroidApp.Shown<HomeFragment>() != null && AndroidHost.FindView("rclHomeAppliances").AllViews().OfType<TextView>().Any(t => t.IsShown && t.Text == name), name + " on the home screen");
         }
 
