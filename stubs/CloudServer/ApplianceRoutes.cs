@@ -6,7 +6,6 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text.Json;
 using System.Text.Json.Nodes;
-using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using static WellbeingCloudServer.Program;
@@ -15,8 +14,6 @@ namespace WellbeingCloudServer
 {
     public static class ApplianceRoutes
     {
-        static bool ValidPnc(string pnc) => pnc != null && Regex.IsMatch(pnc, "^[1-9][0-9]{23}$");
-
         /// <summary>Runs f for an appliance in the caller's domain; 401 without a user token, 404 otherwise.</summary>
         public static IResult WithAppliance(HttpContext c, string pnc, Func<User, Appliance, IResult> f) => WithUser(c, u =>
         {
@@ -28,10 +25,13 @@ namespace WellbeingCloudServer
         static IResult WithRobot(HttpContext c, string pnc, Func<Appliance, IResult> f) =>
             WithAppliance(c, pnc, (u, a) => a.IsRobot ? f(a) : Err(404, 2000, "Not a robot"));
 
-        public static JsonObject ApplianceData(Appliance a) => new JsonObject
+        public static JsonObject ApplianceData(Appliance a)
         {
-            ["ApplianceName"] = a.Name, ["ModelName"] = a.Model, ["PncId"] = a.Pnc, ["Created"] = State.Iso(a.Created)
-        };
+            var data = new JsonObject { ["ApplianceName"] = a.Name, ["ModelName"] = a.Model, ["PncId"] = a.Pnc };
+            // One not online since its set-up has none: the app then counts its wait for it from its own set-up time.
+            if (!a.NotYetOnline) data["Created"] = State.Iso(a.Created);
+            return data;
+        }
 
         static JsonObject TwinResponse(Appliance a) => new JsonObject
         {
@@ -39,7 +39,7 @@ namespace WellbeingCloudServer
             ["Twin"] = new JsonObject
             {
                 ["Created"] = State.Iso(a.Created), ["ConnectionState"] = a.Online ? "Connected" : "Disconnected", ["LastActivityTime"] = State.Iso(a.LastActivity),
-                ["properties"] = new JsonObject { ["reported"] = a.Reported.DeepClone(), ["desired"] = a.Desired.DeepClone() }
+                ["properties"] = new JsonObject { ["reported"] = a.ReportedNow(), ["desired"] = a.Desired.DeepClone() }
             }
         };
 
@@ -99,13 +99,13 @@ namespace WellbeingCloudServer
 
             app.MapGet("/api/Domains/Appliances/{pnc}/Certificate", (HttpContext c, string pnc) => WithUser(c, u =>
             {
-                if (!ValidPnc(pnc)) return Err(404, 2000, "Appliance not found");
+                if (State.ModelOf(pnc) == null) return Err(404, 2000, "Appliance not found");
                 State.SetupPnc = pnc;
                 return J(new JsonObject { ["PncId"] = pnc, ["SHA1Thumbprint"] = Device.Sha1, ["SHA256Thumbprint"] = Device.Sha256, ["SSID"] = Device.Ssid(pnc) });
             }));
             app.MapGet("/api/Hashes/Appliances/{pnc}", (HttpContext c, string pnc) => WithUser(c, u =>
             {
-                if (!ValidPnc(pnc)) return Err(404, 2000, "Appliance not found");
+                if (State.ModelOf(pnc) == null) return Err(404, 2000, "Appliance not found");
                 var hash = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32));
                 State.Hashes[pnc] = hash;
                 return J(new JsonObject { ["Hash"] = hash });
@@ -117,16 +117,16 @@ namespace WellbeingCloudServer
                 return WithUser(c, u =>
                 {
                     var pnc = Str(body, "pncId");
-                    if (!ValidPnc(pnc)) return Err(400, 2000, "Invalid appliance id");
+                    var model = State.ModelOf(pnc ?? "");
+                    if (model == null) return Err(400, 2000, "Invalid appliance id");
                     u.Domain ??= State.NewDomain();
                     foreach (var other in State.Users.Values.Where(o => o != u && o.Domain != null)) other.Domain.Pncs.Remove(pnc);
                     var session = Device.SessionOf(pnc);
-                    var model = State.ModelOf(pnc) ?? (session?.IsRobot == true ? "PUREi9" : "PUREA9");
                     var name = Str(body, "ApplianceName") ?? model;
                     if (!State.Appliances.TryGetValue(pnc, out var a)) a = State.NewAppliance(pnc, model, name, DateTime.UtcNow);
                     a.Name = name;
                     a.Created = DateTime.UtcNow;
-                    a.Online = true;
+                    a.NotYetOnline = !a.Online;
                     a.TimeZone = Str(body, "TimeZoneStandardName") ?? a.TimeZone;
                     if (a.IsRobot) a.Reported["RobotName"] = session?.RobotName ?? name;
                     if (!u.Domain.Pncs.Contains(pnc)) u.Domain.Pncs.Add(pnc);

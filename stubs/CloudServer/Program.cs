@@ -279,7 +279,8 @@ namespace WellbeingCloudServer
             app.MapGet("/dis/healthchecks", Health);
             app.MapGet("/healthchecks", Health);
 
-            // The stand-in's operator: {"Maintenance": bool} and {"MinimumAppVersion": "x.y" or null}, each where given.
+            // The stand-in's operator: {"Maintenance": bool}, {"MinimumAppVersion": "x.y" or null} and {"Offline": ["<pnc>", ...]}
+            // (the appliances offline from now on; [] brings them all back), each where given.
             app.MapMethods("/standin", new[] { "PATCH" }, async (HttpContext c) =>
             {
                 var body = await Body(c.Request) as JsonObject ?? new JsonObject();
@@ -287,6 +288,12 @@ namespace WellbeingCloudServer
                 {
                     if (body.ContainsKey("Maintenance")) State.Maintenance = body["Maintenance"]?.GetValue<bool>() == true;
                     if (body.ContainsKey("MinimumAppVersion")) State.MinimumAppVersion = Version.TryParse(Str(body, "MinimumAppVersion"), out var minimum) ? minimum : null;
+                    if (body.ContainsKey("Offline"))
+                    {
+                        State.Offline.Clear();
+                        foreach (var pnc in body["Offline"]?.AsArray() ?? new JsonArray()) State.Offline.Add(pnc?.ToString() ?? "");
+                        foreach (var a in State.Appliances.Values.Where(a => a.Online)) a.NotYetOnline = false;
+                    }
                 }
                 return Empty();
             });

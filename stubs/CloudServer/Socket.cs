@@ -82,9 +82,10 @@ namespace WellbeingCloudServer
 
         public static bool HasClients(string pnc) => Of(pnc).Count > 0;
 
-        /// <summary>Sends a text (JSON) message to every socket open for the appliance, without waiting.</summary>
+        /// <summary>Sends a text (JSON) message to every socket open for the appliance, without waiting (an offline one sends nothing). Call under State.Gate.</summary>
         public static void Send(string pnc, JsonObject message)
         {
+            if (State.Offline.Contains(pnc)) return;
             var data = Encoding.UTF8.GetBytes(message.ToJsonString());
             foreach (var client in Of(pnc)) _ = SendAsync(client, data, WebSocketMessageType.Text);
         }
@@ -92,6 +93,7 @@ namespace WellbeingCloudServer
         /// <summary>Sends a binary frame: 01 00 00 00 followed by gzip(JSON), as the app unpacks live maps.</summary>
         public static void SendBinary(string pnc, JsonObject message)
         {
+            if (State.Offline.Contains(pnc)) return;
             var zipped = State.Gzip(message.ToJsonString());
             var data = new byte[zipped.Length + 4];
             data[0] = 1;
@@ -114,7 +116,7 @@ namespace WellbeingCloudServer
         /// <summary>The full twin as a socket message (purifier or robot shape). Call under State.Gate.</summary>
         public static JsonObject TwinMessage(Appliance a)
         {
-            var properties = new JsonObject { ["Reported"] = a.Reported.DeepClone() };
+            var properties = new JsonObject { ["Reported"] = a.ReportedNow() };
             if (!a.IsRobot) properties["Desired"] = a.Desired.DeepClone();
             var message = new JsonObject
             {

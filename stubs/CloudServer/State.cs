@@ -49,7 +49,9 @@ namespace WellbeingCloudServer
         public string TimeZone = "W. Europe Standard Time";
         public DateTime Created;
         public DateTime LastActivity;
-        public bool Online = true;
+        public bool Online => !State.Offline.Contains(Pnc);
+        // Set up while offline and not online since: it has reported no firmware, and its appliance data carry no time of creation.
+        public bool NotYetOnline;
         public JsonObject Reported;
         public JsonObject Desired = new JsonObject();
         public List<JsonObject> Tasks = new List<JsonObject>();
@@ -65,6 +67,14 @@ namespace WellbeingCloudServer
         public DateTime ReturnSince;
 
         public bool IsRobot => Model == "PUREi9";
+
+        /// <summary>The reported properties as the cloud gives them. Call under State.Gate.</summary>
+        public JsonObject ReportedNow()
+        {
+            var reported = (JsonObject)Reported.DeepClone();
+            if (NotYetOnline) { reported.Remove("FrmVer_NIU"); reported.Remove("FirmwareVersion"); }
+            return reported;
+        }
     }
 
     public static class State
@@ -76,6 +86,9 @@ namespace WellbeingCloudServer
         // Set through PATCH /standin: the service down for maintenance (health checks fail), and the lowest app version still served (older ones must update).
         public static bool Maintenance;
         public static Version MinimumAppVersion;
+        // Also through PATCH /standin: the appliances (PNCs) that are offline. Their cloud side reports them disconnected and
+        // pushes nothing, and their set-up side does not answer.
+        public static readonly HashSet<string> Offline = new HashSet<string>();
 
         public static readonly Dictionary<string, User> Users = new Dictionary<string, User>(StringComparer.OrdinalIgnoreCase);
         public static readonly Dictionary<string, Token> Tokens = new Dictionary<string, Token>();

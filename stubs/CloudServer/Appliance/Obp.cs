@@ -226,6 +226,9 @@ namespace WellbeingCloudServer
                 {
                     using var timeout = CancellationTokenSource.CreateLinkedTokenSource(stop);
                     timeout.CancelAfter(TimeSpan.FromSeconds(20));
+                    // An offline appliance's set-up side does not answer: the connection is reset, as a refused one is.
+                    lock (State.Gate)
+                        if (State.Offline.Contains(State.SetupPnc ?? "")) { tcp.Client.LingerState = new LingerOption(true, 0); return; }
                     await tls.AuthenticateAsServerAsync(new SslServerAuthenticationOptions { ServerCertificate = Certificate }, timeout.Token);
                     // The app uses the PNC as TLS target host; fall back to the PNC whose certificate it last fetched.
                     var pnc = tls.TargetHostName;
@@ -317,6 +320,7 @@ namespace WellbeingCloudServer
                 try { m = Obp.Parse(received.Buffer); } catch (InvalidDataException) { continue; }
                 if (m == null || m.Minor != Obp.GetAddressRequest || !IPAddress.IsLoopback(received.RemoteEndPoint.Address)) continue;
                 var pnc = State.SetupPnc ?? "";
+                lock (State.Gate) if (State.Offline.Contains(pnc)) continue;
                 var reply = Obp.Frame(Obp.StringStringMap, Obp.GetAddressResponse,
                     Obp.MapPayload(new[] { new KeyValuePair<string, byte[]>("PncId", Encoding.UTF8.GetBytes(pnc)) }));
                 try { await udp.SendAsync(reply, new IPEndPoint(received.RemoteEndPoint.Address, (int)m.User1)); }

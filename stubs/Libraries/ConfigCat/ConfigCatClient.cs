@@ -1,5 +1,8 @@
-// Stands in for the ConfigCat feature-flag client; no flag server can be reached here, so every flag takes its default.
+// Stands in for the ConfigCat feature-flag client; no flag server can be reached here, so the flags that the setting
+// WELLBEING_FLAGS names (comma-separated keys) are on and every other flag takes its default.
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace ConfigCat.Client
@@ -86,7 +89,7 @@ namespace ConfigCat.Client
     }
 
     /// <summary>
-    /// Holds no config: every key answers its default value and the key list is empty.
+    /// Its config is WELLBEING_FLAGS, read at each call: a key named there answers true, every other key its default value.
     /// </summary>
     internal class ConfigCatClient : IConfigCatClient
     {
@@ -99,9 +102,14 @@ namespace ConfigCat.Client
 
         public Task<T> GetValueAsync<T>(string key, T defaultValue, User user = null)
         {
+            if (Flags().Contains(key) && true is T on)
+            {
+                return Task.FromResult(on);
+            }
+
             if (_logger?.LogLevel >= LogLevel.Info)
             {
-                _logger.Information($"No config is available; '{key}' takes its default value '{defaultValue}'.");
+                _logger.Information($"'{key}' is not set; it takes its default value '{defaultValue}'.");
             }
 
             return Task.FromResult(defaultValue);
@@ -109,7 +117,10 @@ namespace ConfigCat.Client
 
         public Task<IEnumerable<string>> GetAllKeysAsync()
         {
-            return Task.FromResult<IEnumerable<string>>(new string[0]);
+            return Task.FromResult<IEnumerable<string>>(Flags());
         }
+
+        private static string[] Flags() =>
+            (Environment.GetEnvironmentVariable("WELLBEING_FLAGS") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
     }
 }
