@@ -218,46 +218,59 @@ namespace WellbeingMobile.Tests.Droid
         }
 
         [Fact]
-        public void AnErrorsFaqLinkOpensItsSectionsQuestions()
+        public void AnOfflinePurifiersTileShowsItUnavailableAndItsLinkOpensTheFaqsWiFiSection()
         {
-            using var app = SignedIn();
-            // As a purifier's connection error does when its button is tapped (PurifierBase's ErrorCtaButtonAction).
-            DroidApp.Resolve<IWellbeingNavigation>().NavigateToFaq(FaqCategories.WifiConnection);
-            app.RunUntil(() => DroidApp.Shown<FaqListFragment>() != null && Texts("rcl_generic").Any(t => t.StartsWith("My appliance is offline")), "the Wi-Fi section's questions");
-            Assert.DoesNotContain(Texts("rcl_generic"), t => t.StartsWith("How do I rename a map?"));
-            AndroidHost.Back();
-            app.RunUntil(() => DroidApp.Shown<FaqSectionsFragment>() != null, "the FAQ sections under it");
+            try
+            {
+                Offline(PureA7);
+                using var app = SignedIn();
+                View Tile() => Row("rclHomeAppliances", "Bedroom air");
+                app.RunUntil(() => Tile()?.FindViewById(Resource.Id.btnErrorCta)?.IsShown == true, "the offline purifier's link");
+                Assert.Contains(Text(StringKey.AirDimensionUnavailableHeader), Texts(Tile()));
+                Assert.True(AndroidHost.Tap(Tile().FindViewById(Resource.Id.btnErrorCta)));
+
+                app.RunUntil(() => DroidApp.Shown<FaqListFragment>() != null && Texts("rcl_generic").Any(t => t.StartsWith("My appliance is offline")), "the Wi-Fi section's questions");
+                Assert.DoesNotContain(Texts("rcl_generic"), t => t.StartsWith("How do I rename a map?"));
+                AndroidHost.Back();
+                app.RunUntil(() => DroidApp.Shown<FaqSectionsFragment>() != null, "the FAQ sections under it");
+            }
+            finally { Offline(); }
         }
 
         [Fact]
         public void TheProfileOpensSupportAndTheVoiceAssistantHintsForTheOwnedAppliances()
         {
-            using var app = SignedIn();
-            // The profile shows the shop only once the web-shop list, fetched after sign-in, is in.
-            app.RunUntil(() => !string.IsNullOrEmpty(DroidApp.Resolve<IWebShopService>().GetWebShopUrl(WebShopUrlType.Profile)), "the web-shop list");
-            app.Tap("navigation_profile");
-            app.RunUntil(() => DroidApp.Shown<ProfileFragment>() != null && AndroidHost.FindView("profile_support")?.IsShown == true, "the profile menu");
+            // The flag service (the ConfigCat stand-in) has the voice assistant's flag on, the e-mail entry's off.
+            Environment.SetEnvironmentVariable("WELLBEING_FLAGS", "wellbeingGooglehHomeBeta");
+            try
+            {
+                using var app = SignedIn();
+                // The profile shows the shop only once the web-shop list, fetched after sign-in, is in.
+                app.RunUntil(() => !string.IsNullOrEmpty(DroidApp.Resolve<IWebShopService>().GetWebShopUrl(WebShopUrlType.Profile)), "the web-shop list");
+                app.Tap("navigation_profile");
+                app.RunUntil(() => DroidApp.Shown<ProfileFragment>() != null && AndroidHost.FindView("profile_voice_assistant")?.IsShown == true, "the profile menu with the voice assistant");
 
-            // Mistake: the feature flags are not to be had, so the beta entries stay hidden.
-            Assert.False(AndroidHost.FindView("profile_voice_assistant").IsShown);
-            Assert.False(AndroidHost.FindView("profile_email_us").IsShown);
+                // Mistake: a beta entry whose flag is off stays hidden.
+                Assert.False(AndroidHost.FindView("profile_email_us").IsShown);
 
-            // Support opens the page for the user's country group (the seeded user is in the US).
-            var opened = AndroidHost.ExternalIntents.Count;
-            app.Tap("profile_support");
-            app.RunUntil(() => AndroidHost.ExternalIntents.Count > opened, "the support page");
-            Assert.Equal(DroidApp.Resolve<IAppDataService>().BootSettings.Links.SupportUrls.USAOrCanada, AndroidHost.ExternalIntents.Last().Data.ToString());
-            app.Tap("profile_shop");
-            app.RunUntil(() => AndroidHost.ExternalIntents.Count > opened + 1, "the web shop");
-            // The shop's page for the profile, from the web-shop list fetched after sign-in.
-            Assert.EndsWith("/US/profile", AndroidHost.ExternalIntents.Last().Data.ToString());
+                // Support opens the page for the user's country group (the seeded user is in the US).
+                var opened = AndroidHost.ExternalIntents.Count;
+                app.Tap("profile_support");
+                app.RunUntil(() => AndroidHost.ExternalIntents.Count > opened, "the support page");
+                Assert.Equal(DroidApp.Resolve<IAppDataService>().BootSettings.Links.SupportUrls.USAOrCanada, AndroidHost.ExternalIntents.Last().Data.ToString());
+                app.Tap("profile_shop");
+                app.RunUntil(() => AndroidHost.ExternalIntents.Count > opened + 1, "the web shop");
+                // The shop's page for the profile, from the web-shop list fetched after sign-in.
+                Assert.EndsWith("/US/profile", AndroidHost.ExternalIntents.Last().Data.ToString());
 
-            // The voice assistant screen (its entry is behind the flag): the robot's and the purifiers' commands.
-            DroidApp.Shown<ProfileFragment>().ViewModel.VoiceAssistantCommand.Execute();
-            var robot = new[] { StringKey.GoogleAssistantCommandStartVacuum, StringKey.GoogleAssistantCommandStopVacuum, StringKey.GoogleAssistantCommandPauseVacuum, StringKey.GoogleAssistantCommandSendHome };
-            var purifier = new[] { StringKey.GoogleAssistantCommandPurifierOn, StringKey.GoogleAssistantCommandPurifierOff, StringKey.GoogleAssistantCommandPurifierSmartMode, StringKey.GoogleAssistantCommandPurifierFanSpeed };
-            var expected = robot.Concat(purifier).Select(Text).ToArray();
-            app.RunUntil(() => DroidApp.Shown<VoiceAssistantFragment>() != null && ListRows("rcl_vaCommands").SelectMany(Texts).SequenceEqual(expected), "the voice commands");
+                // The voice assistant screen: the robot's and the purifiers' commands.
+                app.Tap("profile_voice_assistant");
+                var robot = new[] { StringKey.GoogleAssistantCommandStartVacuum, StringKey.GoogleAssistantCommandStopVacuum, StringKey.GoogleAssistantCommandPauseVacuum, StringKey.GoogleAssistantCommandSendHome };
+                var purifier = new[] { StringKey.GoogleAssistantCommandPurifierOn, StringKey.GoogleAssistantCommandPurifierOff, StringKey.GoogleAssistantCommandPurifierSmartMode, StringKey.GoogleAssistantCommandPurifierFanSpeed };
+                var expected = robot.Concat(purifier).Select(Text).ToArray();
+                app.RunUntil(() => DroidApp.Shown<VoiceAssistantFragment>() != null && ListRows("rcl_vaCommands").SelectMany(Texts).SequenceEqual(expected), "the voice commands");
+            }
+            finally { Environment.SetEnvironmentVariable("WELLBEING_FLAGS", null); }
         }
 
         [Fact]
@@ -401,6 +414,9 @@ namespace WellbeingMobile.Tests.Droid
         private static JToken[] AllTasks() => new[] { PureA9, PureA7, PureI9 }.SelectMany(Tasks).ToArray();
 
         private static JToken[] Tasks(string pnc) => Cloud(HttpMethod.Get, $"api/Appliances/{pnc}/tasks").ToArray();
+
+        // The appliances that the cloud stand-in has offline from now on (none: all back).
+        private static void Offline(params string[] pncs) => Cloud(new HttpMethod("PATCH"), "standin", new JObject { ["Offline"] = new JArray(pncs) });
 
         // The row of that list showing the text, or null.
         private static View Row(string list, string text) => ListRows(list).FirstOrDefault(r => Texts(r).Contains(text));

@@ -2,17 +2,15 @@ using System;
 using System.Linq;
 using System.Net.Http;
 using Android.App;
+using Android.Views;
 using Android.Widget;
 using AndroidX.Fragment.App;
 using Google.Android.Material.TextField;
 using Newtonsoft.Json.Linq;
 using WellbeingMobile.Core.Models;
-using WellbeingMobile.Core.Navigation;
-using WellbeingMobile.Core.ViewModels;
-using WellbeingMobile.Core.ViewModels.ApplianceControl;
-using WellbeingMobile.Core.ViewModels.ProductSetup;
 using WellbeingMobile.Core.Services;
 using WellbeingMobile.Core.Services.Cloud;
+using WellbeingMobile.Droid;
 using WellbeingMobile.Droid.Code.UI;
 using WellbeingMobile.Droid.Code.UI.Home;
 using WellbeingMobile.Droid.Code.UI.ProductSetup;
@@ -35,6 +33,7 @@ namespace WellbeingMobile.Tests.Droid
     {
         // Set-up appliances of the cloud stand-in: known to the cloud, not in the account.
         private const string PureA7Pnc = "950011524034000312345700";
+        private const string PureA9Pnc = "950011384934000295087100";
         private const string RobotPnc = "900277479938001234567999";
 
         [Fact]
@@ -43,6 +42,7 @@ namespace WellbeingMobile.Tests.Droid
             using var app = new DroidApp();
             try
             {
+                Offline(PureA7Pnc);
                 StartSetUp(app, "buttonContainerAspen");
                 Next<ShowPreSetupGoodToKnowFragment>(app, "btnNext");
                 Next<ShowPreSetupInfoFragment>(app, "btnNext");
@@ -58,7 +58,11 @@ namespace WellbeingMobile.Tests.Droid
 
                 Next<AskUserToClosePanelFragment>(app, "btn_next");
                 Next<ConfirmPairingModeFragment>(app, "btnNext");
+                // An appliance that does not answer: the connection fails, and pairing again connects once it is back.
                 Next<InformUserConnectingToApplianceFragment>(app, "btnNext");
+                Next<ConnectionToApplianceFailedFragment>(app, "btnRetry");
+                Offline();
+                Next<AskUserToPairApplianceFragment>(app, "btnTryAgain");
                 JoinHomeWifi(app);
                 Name(app, "Study air");
                 Next<HimalayaInformationalStepsFragment>(app, "btnExit");
@@ -66,7 +70,25 @@ namespace WellbeingMobile.Tests.Droid
                 HomeListShows(app, "Study air");
                 Assert.Equal("Study air", (string)AccountAppliance(PureA7Pnc)?["ApplianceName"]);
             }
-            finally { RemoveFromAccount(PureA7Pnc); }
+            finally
+            {
+                Offline();
+                RemoveFromAccount(PureA7Pnc);
+            }
+        }
+
+        [Fact]
+        public void AProductIdThatTheCloudDoesNotKnowIsRefused()
+        {
+            using var app = new DroidApp();
+            StartSetUp(app, "buttonContainerAspen");
+            Next<ShowPreSetupGoodToKnowFragment>(app, "btnNext");
+            Next<ShowPreSetupInfoFragment>(app, "btnNext");
+            Next<ScanBarcodeFragment>(app, "btn_product_id");
+            app.Type("txtProductID", "950011524034000399999900");
+            app.Tap("btnNext");
+            app.RunUntil(() => AndroidHost.FindView<TextInputLayout>("applianceIdLayout")?.Error == Text(StringKey.ProductSetupScanBarcodeProductIDNotValid), "the id refused");
+            Assert.NotNull(DroidApp.Shown<GetProductIdFragment>());
         }
 
         [Fact]
@@ -101,25 +123,31 @@ namespace WellbeingMobile.Tests.Droid
         public void StartingOverAfterAnOnboardingTimeoutOpensTheSetUpAtItsFirstStep()
         {
             using var app = new DroidApp();
-            app.SignIn();
-            app.RunUntil(() => DroidApp.Shown<HomeFragment>() != null, "the home screen");
-
-            // As the tile's "start over" does for a purifier whose onboarding timed out (PurifierBase.UpdateStatusTexts).
-            var pureA9 = DroidApp.Resolve<IApplianceStateService>().GetAppliances<IPureA9ViewModel>().OfType<PurifierBase>().First();
-            DroidApp.Resolve<IWellbeingNavigation>().NavigateTo<IStartProductSetupViewModel>(new StartProductSetupPayload
+            try
             {
-                Configuration = pureA9.OnboardingConfiguration,
-                RefererType = typeof(IBottomNavigationViewModel)
-            });
+                // A Pure A9 set up on another phone while offline: it never came online, and this phone
+                // does not know when it was set up, so the app's wait for it is over.
+                Offline(PureA9Pnc);
+                CloudApi.Cloud(HttpMethod.Post, "api/Domains/Appliance", new JObject { ["pncId"] = PureA9Pnc, ["ApplianceName"] = "Hall air" });
+                app.SignIn();
+                View Tile() => ListRows("rclHomeAppliances").FirstOrDefault(r => Texts(r).Contains("Hall air"));
+                app.RunUntil(() => Tile()?.FindViewById<TextView>(Resource.Id.btnErrorCta) is TextView start && start.IsShown && start.Text == Text(StringKey.StartOverButton), "the tile's start over");
+                Assert.True(AndroidHost.Tap(Tile().FindViewById(Resource.Id.btnErrorCta)));
 
-            // The product choice is passed over.
-            app.RunUntil(() => DroidApp.IsOn<ProductSetupActivity>() && DroidApp.Shown<ShowPreSetupGoodToKnowFragment>() != null, "the set-up's first step");
-            Assert.Contains(AndroidHost.Activities, a => a is StartProductSetupActivity);
-            Assert.Null(AndroidHost.FindView("buttonContainerHimalaya"));
+                // The product choice is passed over.
+                app.RunUntil(() => DroidApp.IsOn<ProductSetupActivity>() && DroidApp.Shown<ShowPreSetupGoodToKnowFragment>() != null, "the set-up's first step");
+                Assert.Contains(AndroidHost.Activities, a => a is StartProductSetupActivity);
+                Assert.Null(AndroidHost.FindView("buttonContainerHimalaya"));
 
-            // Back from the first step returns to the main screen.
-            app.Tap("btnPrev");
-            app.RunUntil(() => DroidApp.IsOn<BottomNavigationActivity>() && DroidApp.Shown<HomeFragment>() != null, "the home screen again");
+                // Back from the first step returns to the main screen.
+                app.Tap("btnPrev");
+                app.RunUntil(() => DroidApp.IsOn<BottomNavigationActivity>() && DroidApp.Shown<HomeFragment>() != null, "the home screen again");
+            }
+            finally
+            {
+                Offline();
+                RemoveFromAccount(PureA9Pnc);
+            }
         }
 
         // ---- helpers ----
@@ -171,6 +199,9 @@ namespace WellbeingMobile.Tests.Droid
         // The account's appliance as the cloud stand-in lists it (GET api/Domains/Appliances), or null.
         private static JObject AccountAppliance(string pnc) =>
             JArray.Parse(Send(HttpMethod.Get, "api/Domains/Appliances")).OfType<JObject>().FirstOrDefault(a => (string)a["PncId"] == pnc);
+
+        // The appliances that the cloud stand-in has offline from now on (none: all back).
+        private static void Offline(params string[] pncs) => CloudApi.Cloud(new HttpMethod("PATCH"), "standin", new JObject { ["Offline"] = new JArray(pncs) });
 
         // Leaves the account as it was for the other tests.
         private static void RemoveFromAccount(string pnc)
