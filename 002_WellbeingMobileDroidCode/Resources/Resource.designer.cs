@@ -1239,6 +1239,55 @@ namespace WellbeingMobile.Droid
 
         public partial class String
         {
+            public const int AirDimension_FilterLife = 0x7f0a0000;
+            public const int AirDimension_ManualMode_FanSpeed = 0x7f0a0001;
+            public const int AirDimension_ParticleFilterLife = 0x7f0a0002;
+            public const int AirDimension_SmartMode_FanSpeed = 0x7f0a0003;
+            public const int AppVersion = 0x7f0a0004;
+            public const int BatteryStatus_NotInCharger = 0x7f0a0005;
+            public const int CookiePolicy_Body = 0x7f0a0006;
+            public const int Error_Appliance_UnknownFilter_Body = 0x7f0a0007;
+            public const int Error_Appliance_UnknownFilter_Header = 0x7f0a0008;
+            public const int Error_ConnectManually_Body = 0x7f0a0009;
+            public const int Feed_AirCleaned = 0x7f0a000a;
+            public const int Feed_AreaCleaned = 0x7f0a000b;
+            public const int Feed_CleaningSessions = 0x7f0a000c;
+            public const int Feed_HotAirBalloon = 0x7f0a000d;
+            public const int Feed_LowFilter = 0x7f0a000e;
+            public const int Feed_ParticlesRemoved = 0x7f0a000f;
+            public const int Feed_ReplaceFilter_Body = 0x7f0a0010;
+            public const int Feed_Status_Days = 0x7f0a0011;
+            public const int Feed_Status_Hours = 0x7f0a0012;
+            public const int Feed_TimesCharged = 0x7f0a0013;
+            public const int Feed_WeeklyInsight_Body = 0x7f0a0014;
+            public const int GoodAfternoon_Name = 0x7f0a0015;
+            public const int GoodEvening_Name = 0x7f0a0016;
+            public const int GoodMorning_Name = 0x7f0a0017;
+            public const int Hi_Name = 0x7f0a0018;
+            public const int Interstitial_LowFilter_Body = 0x7f0a0019;
+            public const int Interstitial_LowFilterNoWebshop_Body = 0x7f0a001a;
+            public const int Interstitial_ReplaceFilter_Body = 0x7f0a001b;
+            public const int Interstitial_ReplaceFilterNoWebshop_Body = 0x7f0a001c;
+            public const int km_Value = 0x7f0a001d;
+            public const int Map_Predefined = 0x7f0a001e;
+            public const int mi_Value = 0x7f0a001f;
+            public const int PrivacyAndTerms_AgreePrivacy_Checkbox = 0x7f0a0020;
+            public const int PrivacyAndTerms_AgreePrivacy_Checkbox_Info = 0x7f0a0021;
+            public const int PrivacyAndTerms_AgreeTerms_Checkbox = 0x7f0a0022;
+            public const int PrivacyAndTerms_Body = 0x7f0a0023;
+            public const int PrivacyAndTerms_EU_Body = 0x7f0a0024;
+            public const int PrivacyAndTermsCalifornia_Body = 0x7f0a0025;
+            public const int ProductSetup_Air_Pair_Body = 0x7f0a0026;
+            public const int ProductSetup_Surface_Pair_Body = 0x7f0a0027;
+            public const int Remote_FanSpeed = 0x7f0a0028;
+            public const int RVC_CleanEverywhere_Body = 0x7f0a0029;
+            public const int RVCStatus_CleaningFinished = 0x7f0a002a;
+            public const int RVCStatus_RecentlyCleaned_Day = 0x7f0a002b;
+            public const int Surface_AreaUnit_Value_Imperial = 0x7f0a002c;
+            public const int Surface_AreaUnit_Value_Metric = 0x7f0a002d;
+            public const int Task_Predefined = 0x7f0a002e;
+            public const int Timer_Hours = 0x7f0a002f;
+            public const int Timer_Minutes = 0x7f0a0030;
         }
 
         public partial class Style
