@@ -241,6 +241,11 @@ namespace WellbeingMobile.Droid
             public const int zone1_premium_icon = 0x7f070250;
             public const int zone2_premium_icon = 0x7f070251;
             public const int circle_indoor_layout = 0x7f070252;
+            public const int filter_multi_layer = 0x7f070253;
+            public const int filter_particle = 0x7f070254;
+            public const int filter_voc = 0x7f070255;
+            public const int pm_too_high = 0x7f070256;
+            public const int pm_too_high_aspen = 0x7f070257;
         }
 
         public partial class Font
