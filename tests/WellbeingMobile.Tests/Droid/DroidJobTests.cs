@@ -58,6 +58,10 @@ namespace WellbeingMobile.Tests.Droid
             // The seeded appliances' names, as the home list's rows show them.
             var names = new[] { "Living room air", "Bedroom air", "Robbie" };
             app.RunUntil(() => DroidApp.IsOn<BottomNavigationActivity>() && DroidApp.Shown<HomeFragment>() != null && names.All(n => Texts("rclHomeAppliances").Contains(n)), "the appliances on the home screen");
+            // Each tile shows one state (the off and error states repeat the name), the cloud error stays hidden, the greeting names the user.
+            Assert.All(names, n => Assert.Single(Texts("rclHomeAppliances"), n));
+            Assert.False(AndroidHost.FindView("btnRefresh").IsShown, DroidApp.Screen());
+            Assert.Contains("Alex", AndroidHost.FindView<TextView>("lblHeading").Text);
         }
 
         [Fact]
@@ -101,6 +105,8 @@ namespace WellbeingMobile.Tests.Droid
                 ViewModelInterfaceType = robot.ViewModelInterfaceType
             }, addToBackStack: true, hideMenu: true);
             app.RunUntil(() => DroidApp.Shown<MapListFragment>() != null && ListRows("rclMaps").Length == 2, "the robot's two maps");
+            // The unnamed map gets the numbered predefined name.
+            Assert.EndsWith(" 1", ListRows("rclMaps").Single(r => !Texts(r).Contains("Ground floor")).FindViewById<TextView>(Resource.Id.lblMapName).Text);
 
             // The newly learned map: the mapping-completed screen and its naming panel.
             TapRow(ListRows("rclMaps").Single(r => !Texts(r).Contains("Ground floor")));

@@ -50,6 +50,7 @@ namespace WellbeingMobile.Tests.Droid
             app.RunUntil(() => Row("recyclerView", "Night") != null && Row("recyclerView", "Weekday clean") != null, "the seeded tasks");
             Assert.Contains("Living room air", Texts(Row("recyclerView", "Night")));
             Assert.Contains("Robbie", Texts(Row("recyclerView", "Weekday clean")));
+            Assert.False(AndroidHost.FindView("lblNoApplianceTitle").IsShown, DroidApp.Screen());
 
             app.Tap("switchEnabled");
             app.RunUntil(() => AllTasks().All(t => !(bool)t["Enabled"]), "every task paused in the cloud");
@@ -66,6 +67,7 @@ namespace WellbeingMobile.Tests.Droid
             TapRow(Row("wifiRecyclerView", "Bedroom air"));
             app.RunUntil(() => DroidApp.Shown<SaveTaskPurifierFragment>() != null, "the new purifier task");
             Assert.False(AndroidHost.FindView("btn_delete").IsShown, "A new task has nothing to delete.");
+            Assert.EndsWith(" 1", AndroidHost.FindView<TextView>("txt_name").Text);
 
             // Mistakes: without a day and times, or with a name over 15 characters, it cannot be saved.
             app.Type("txt_name", "Wake up");
@@ -174,11 +176,23 @@ namespace WellbeingMobile.Tests.Droid
             var recent = texts.FindIndex(t => t.Contains(Text(StringKey.FeedRecentHeader)));
             var older = texts.FindIndex(t => t.Contains(Text(StringKey.FeedOlderHeader)));
             Assert.True(recent == 0 && older > recent + 1, DroidApp.Screen());
-            var insight = ListRows("rv_feed").Take(older).Single(r => Texts(r).Contains("Robbie") && Texts(r).Contains(Text(StringKey.FeedWeeklyInsightHeader)));
+            Assert.False(AndroidHost.FindView("lblEmptyStateHeader").IsShown, DroidApp.Screen());
+            View Insight(string name) => ListRows("rv_feed").Take(older).Single(r => Texts(r).Contains(name) && Texts(r).Contains(Text(StringKey.FeedWeeklyInsightHeader)));
+            Assert.Matches(@" \d+$", Insight("Robbie").FindViewById<TextView>(Resource.Id.lbl_created_date).Text);
+            // Each text ends with its value: those the stand-in seeds for the last week, as the app formats them.
+            string[] LastWords(params string[] ids) => ids.Select(id => AndroidHost.FindView<TextView>(id).Text.Split(' ').Last()).ToArray();
+            string[] Formatted(params double[] values) => values.Select(v => v.ToString("#,##0.#")).ToArray();
 
-            TapRow(insight);
+            TapRow(Insight("Living room air"));
+            app.RunUntil(() => DroidApp.Shown<PurifierWeeklyInsightDetailFragment>() != null, "the purifier's weekly insight");
+            Assert.Equal(Formatted(120, 21000, 10, 5400), LastWords("lblBody", "lblAirCleaned", "lblBalloons", "lblParticles"));
+            AndroidHost.Back();
+            app.RunUntil(() => DroidApp.Shown<FeedFragment>() != null && ListRows("rv_feed").Length > older, "the feed again");
+
+            TapRow(Insight("Robbie"));
             app.RunUntil(() => DroidApp.Shown<RobotWeeklyInsightDetailFragment>() != null && AndroidHost.FindView<TextView>("lblRobotName")?.Text == "Robbie", "the robot's weekly insight");
             Assert.Equal(Text(StringKey.FeedWeeklyInsightHeader), AndroidHost.FindView<TextView>("lblHeader").Text);
+            Assert.Equal(Formatted(3, 96.5, 4, 1), LastWords("lblBody", "lblAreaCleaned", "lblCleaningSessions", "lblCharge"));
         }
 
         [Fact]
@@ -271,6 +285,7 @@ namespace WellbeingMobile.Tests.Droid
             // The seeded user's units are metric.
             var units = string.Join(", ", new[] { StringKey.ProfileUnitsMetersShort, StringKey.ProfileUnitsCelsiusShort, StringKey.DistanceUnitKilometerShort }.Select(Text));
             app.RunUntil(() => Texts("measurementUnitsView").Contains(units), "the units");
+            Assert.EndsWith(" " + DroidApp.Resolve<IPlatformService>().GetAppVersion(), AndroidHost.FindView<TextView>("lblAppVersion").Text);
 
             // The terms for the user's country and language.
             var opened = AndroidHost.ExternalIntents.Count;
@@ -346,6 +361,7 @@ namespace WellbeingMobile.Tests.Droid
             Assert.Equal("Filter low", AndroidHost.Notifications.Last().Notification.Title);
             app.RunUntil(() => DroidApp.IsOn<FilterLifePushMessageActivity>() && AndroidHost.FindView<TextView>("tv_appliance_name")?.Text == "Living room air", "the filter-life message");
             Assert.Equal(Text(StringKey.InterstitialLowFilterHeader), AndroidHost.FindView<TextView>("tv_title").Text);
+            Assert.NotNull(AndroidHost.FindView<ImageView>("img_filter").Drawable);
             app.Tap("btn_cancel");
             app.RunUntil(DroidApp.IsOn<BottomNavigationActivity>, "the main screen again");
 

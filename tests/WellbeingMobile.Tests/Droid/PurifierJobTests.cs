@@ -43,6 +43,8 @@ namespace WellbeingMobile.Tests.Droid
             var reported = Reported(PureA9);
             app.RunUntil(() => AndroidHost.FindView<TextView>("lbl_value_indoor")?.Text == ((int)reported["PM2_5"]).ToString()
                 && Texts(AndroidHost.FindView("repeater_charts")).Contains(((int)reported["PM1"]).ToString()), "the indoor PM2.5 and PM1 values");
+            Assert.EndsWith(" " + reported["Fanspeed"], AndroidHost.FindView<TextView>("lbl_appliance_state").Text);
+            Assert.EndsWith(" " + reported["FilterLife"], AndroidHost.FindView<TextView>("lbl_appliance_filter").Text);
         }
 
         // C2, B3: off from the purifier's power button, on again from its home tile.
@@ -141,6 +143,7 @@ namespace WellbeingMobile.Tests.Droid
 
             DroidApp.Resolve<IWellbeingNavigation>().NavigateTo<IPurifierPMTooHighViewModel>(new PurifierPMTooHighPayload { ApplianceName = "Living room air", Model = ApplianceModel.PureA9 });
             app.RunUntil(() => DroidApp.IsOn<PurifierPMTooHighActivity>() && AndroidHost.FindView<TextView>("tv_appliance_name")?.Text == "Living room air", "the PM too high screen");
+            Assert.NotNull(AndroidHost.FindView<ImageView>("img_applicance_model").Drawable);
             app.Tap("btn_try");
             app.RunUntil(DroidApp.IsOn<BottomNavigationActivity>, "the home screen again");
         }
@@ -202,6 +205,7 @@ namespace WellbeingMobile.Tests.Droid
                 app.Tap("lblDeviceLocation");
                 app.RunUntil(() => DroidApp.Shown<MyApplianceLocationFragment>() != null && AndroidHost.FindView<TextView>("deviceAddress")?.Text == "Storgatan 1, Stockholm"
                     && AndroidHost.FindView<TextView>("airMonitoringStationAddress")?.Text == "Storgatan 1, Stockholm", "the purifier's and the station's address");
+                app.RunUntil(() => AndroidHost.FindView<TextView>("air_monitoring_station_icon_hint")?.Text?.Any(char.IsDigit) == true, "the station's distance");
 
                 app.Tap("removeLocationCta");
                 app.RunUntil(() => AndroidHost.FindView<TextView>("deviceAddress").Text == "-" && Cloud(HttpMethod.Get, "api/geo/appliances/" + PureA9, allowNotFound: true) == null, "the location removed");
