@@ -632,11 +632,11 @@ namespace AndroidX.Fragment.App
         {
             _current ??= _manager.BeginTransaction();
             var name = "android:switcher:" + container.Id + ":" + GetItemId(position);
+            // A page made before (found by its tag) is attached again, not added.
             var fragment = _manager.FindFragmentByTag(name);
-            if (fragment == null) fragment = GetItem(position);
+            if (fragment != null) _current.Attach(fragment);
+            else _current.Add(container.Id, fragment = GetItem(position), name);
             if (fragment != _primary && _behavior == BehaviorResumeOnlyCurrentFragment) fragment.MaxState = FragmentState.Started;
-            if (fragment.Manager == _manager && fragment.IsDetached) _current.Attach(fragment);
-            else _current.Add(container.Id, fragment, name);
             return fragment;
         }
         public override void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object)

@@ -91,6 +91,12 @@ namespace AndroidX.ViewPager.Widget
             _adapter.FinishUpdate(this);
             foreach (var child in Children) child.Visibility = IsCurrentPage(child) ? ViewStates.Visible : ViewStates.Invisible;
         }
+        // A page view made later (a page fragment's view made again) shows only when it is the current page.
+        public override void OnViewAdded(View child)
+        {
+            base.OnViewAdded(child);
+            if (_adapter != null) child.Visibility = IsCurrentPage(child) ? ViewStates.Visible : ViewStates.Invisible;
+        }
         bool IsCurrentPage(View child) { var item = _items.FirstOrDefault(x => x.Position == _current).Item; return item != null && _adapter.IsViewFromObject(child, item); }
         public int CurrentItem { get => _current; set => SetCurrentItem(value, true); }
         public void SetCurrentItem(int item, bool smoothScroll)

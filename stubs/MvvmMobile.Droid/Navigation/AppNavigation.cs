@@ -6,7 +6,9 @@ using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.OS;
+using AndroidX.AppCompat.App;
 using AndroidX.Fragment.App;
+using MvvmMobile.Core.Mvvm.Api;
 using MvvmMobile.Core.Navigation;
 using MvvmMobile.Core.ViewModel;
 
@@ -23,7 +25,8 @@ namespace MvvmMobile.Droid.Navigation
     /// <summary>
     /// Finds the view of a view model through the mappings of Bootstrapper.AddViewMapping. An
     /// activity view is started with an Intent, a fragment view replaces the content of the current
-    /// activity's fragment container. The payload and the callback travel as ids in the Intent
+    /// activity's fragment container (an activity without one: the fragment gets an activity of its
+    /// own, FragmentHolderActivity). The payload and the callback travel as ids in the Intent
     /// extras or the fragment arguments; ActivityBase and FragmentBase read them back.
     /// </summary>
     public class AppNavigation : INavigation
@@ -295,6 +298,13 @@ namespace MvvmMobile.Droid.Navigation
                 throw new InvalidOperationException($"{viewType.FullName} is a fragment and there is no activity to hold it.");
             }
 
+            if (ContainerIdOf(activity) == 0)
+            {
+                var intent = new Intent(activity, typeof(FragmentHolderActivity)).PutExtras(arguments).PutExtra(FragmentHolderActivity.FragmentTypeKey, viewType.AssemblyQualifiedName);
+                activity.StartActivity(intent);
+                return;
+            }
+
             var fragment = (Fragment)Activator.CreateInstance(viewType);
             fragment.Arguments = arguments;
 
@@ -327,6 +337,43 @@ namespace MvvmMobile.Droid.Navigation
             {
                 System.Diagnostics.Debug.WriteLine("AppNavigation: " + message);
             }
+        }
+    }
+
+    /// <summary>
+    /// Holds a fragment view that is shown while the current activity has no fragment container;
+    /// back leaves it as it leaves any activity.
+    /// </summary>
+    internal sealed class FragmentHolderActivity : AppCompatActivity, IFragmentContainerHost
+    {
+        internal const string FragmentTypeKey = "MvvmMobile.FragmentType";
+
+        public int FragmentContainerId => Android.Resource.Id.Content;
+
+        private static AppNavigation Navigation => Resolver.Resolve<INavigation>() as AppNavigation;
+
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            Navigation?.ActivityCreated(this);
+
+            var fragment = (Fragment)Activator.CreateInstance(Type.GetType(Intent.GetStringExtra(FragmentTypeKey), true));
+            fragment.Arguments = Intent.Extras;
+            SupportFragmentManager.BeginTransaction().Replace(FragmentContainerId, fragment).Commit();
+        }
+
+        public override void OnBackPressed()
+        {
+            if (!(SupportFragmentManager.FindFragmentById(FragmentContainerId) is View.FragmentBase fragment && fragment.OnBackPressed()))
+            {
+                base.OnBackPressed();
+            }
+        }
+
+        protected override void OnDestroy()
+        {
+            Navigation?.ActivityDestroyed(this);
+            base.OnDestroy();
         }
     }
 }

@@ -41,6 +41,11 @@ namespace WellbeingMobile.Tests.Droid
             using var app = new DroidApp();
 
             app.RunUntil(DroidApp.IsOn<IsUserInChinaActivity>, "the region choice");
+            // More info: the explanation (a fragment, shown in an activity of its own), and back.
+            app.Tap("btn_more_info");
+            app.RunUntil(() => DroidApp.Shown<WellbeingMobile.Droid.Code.UI.Account.CloudExplanationFragment>() != null, "the region explanation");
+            AndroidHost.Back();
+            app.RunUntil(DroidApp.IsOn<IsUserInChinaActivity>, "the region choice again");
             app.Tap("view_box_rest");
             app.Tap("btn_confirm");
 
