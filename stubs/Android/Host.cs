@@ -153,6 +153,7 @@ namespace Android.App
             catch (TargetInvocationException e) when (e.InnerException != null) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
             finally { _starting = false; }
             Application.OnCreate();
+            Firebase.Messaging.FirebaseMessagingService.AppStarted(applicationType.Assembly);
             var launcher = manifest.LauncherActivity(applicationType.Assembly) ?? throw new InvalidOperationException("No MAIN/LAUNCHER activity in AndroidManifest.xml or [Activity(MainLauncher = true)]");
             var intent = new Intent(Application, launcher).SetAction(Intent.ActionMain).AddCategory(Intent.CategoryLauncher).AddFlags(ActivityFlags.NewTask);
             StartActivity(Application, intent, -1);
@@ -264,6 +265,32 @@ namespace Android.App
 
         public static void Slide(SeekBar seekBar, int progress) => seekBar.Drag(progress);
 
+        // A touch at a point of the view (fractions of its width and height): the view takes it, else the views around it, each in its own coordinates.
+        public static bool TapAt(View view, float fx, float fy)
+        {
+            if (view == null || !view.IsShown || !view.Enabled) return false;
+            var at = new int[2];
+            view.GetLocationOnScreen(at);
+            float x = at[0] + fx * view.Width, y = at[1] + fy * view.Height;
+            for (var v = view; v != null; v = v.Parent as View)
+            {
+                v.GetLocationOnScreen(at);
+                MotionEvent Touch(MotionEventActions action) { var e = MotionEvent.Obtain(0, 0, action, x - at[0], y - at[1], 0); e.RawX = x; e.RawY = y; return e; }
+                if (v.DispatchTouchEvent(Touch(MotionEventActions.Down))) return v.DispatchTouchEvent(Touch(MotionEventActions.Up));
+            }
+            return false;
+        }
+
+        // The user turns the shown time picker to that time; false when none is shown.
+        public static bool SetTime(int hour, int minute)
+        {
+            var picker = CurrentRoot?.AllViews().OfType<TimePicker>().FirstOrDefault(v => v.IsShown);
+            if (picker == null) return false;
+            picker.Hour = hour;
+            picker.Minute = minute;
+            return true;
+        }
+
         // A tap on an item of the current options menu (toolbar).
         public static bool SelectOptionsItem(int itemId)
         {
@@ -289,12 +316,21 @@ namespace Android.App
 
         public static void TrimMemory(TrimMemory level) => Application?.OnTrimMemory(level);
 
-        // The view with the app's resource id of that name (e.g. "btnLogin") on what the user sees now, or null.
+        // The id of that name: the app's resource id (e.g. "btnLogin"), Android's, or a runtime id written 0xHEX; 0 when none.
+        public static int IdOf(string idName)
+        {
+            if (idName.StartsWith("0x") && int.TryParse(idName.Substring(2), System.Globalization.NumberStyles.HexNumber, null, out var runtimeId)) return runtimeId;
+            var id = Resources.GetIdentifier(idName, "id", PackageName);
+            return id != 0 ? id : SystemResources.GetIdentifier(idName, "id", "android");
+        }
+
+        // On what the user sees now: the view with that id (IdOf), the shown view whose text is TEXT ("=TEXT") or that draws the drawable NAME ("@NAME"); or null.
         public static View FindView(string idName) => FindView<View>(idName);
         public static T FindView<T>(string idName) where T : View
         {
-            var id = Resources.GetIdentifier(idName, "id", PackageName);
-            if (id == 0) id = SystemResources.GetIdentifier(idName, "id", "android");
+            if (idName.StartsWith("=")) return FindText(idName.Substring(1)) as T;
+            if (idName.StartsWith("@")) return CurrentRoot?.AllViews().OfType<T>().FirstOrDefault(v => v.IsShown && v is ImageView i && i.Drawable?.ResourceName == idName.Substring(1));
+            var id = IdOf(idName);
             return id == 0 ? null : CurrentRoot?.AllViews().OfType<T>().FirstOrDefault(v => v.Id == id && v.IsShown) ?? CurrentRoot?.AllViews().OfType<T>().FirstOrDefault(v => v.Id == id);
         }
 

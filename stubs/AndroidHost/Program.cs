@@ -1,4 +1,4 @@
-// Stands in for the phone itself: starts the app in the Android stand-in, shows its screen and takes the user's taps, typing, back key, push messages and scans, one command per line on standard input.
+// Stands in for the phone itself: starts the app in the Android stand-in, shows its screen and takes the user's taps, touches, typing, slides, times, back key, network switch, leaving and coming back, push messages and scans, one command per line on standard input.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -50,12 +50,18 @@ namespace AndroidHost
                     {
                         case "screen": Settle(); Console.Write(Screen()); continue;
                         case "tap": Tap(rest); break;
+                        case "tapat": TapAt(rest); break;
                         case "type": TypeText(rest); break;
+                        case "slide": Slide(rest); break;
+                        case "time": SetTime(rest); break;
                         case "back": Host.Back(); break;
+                        case "network": Network(rest); break;
+                        case "leave": Host.MoveTaskToBack(); break;
+                        case "return": Host.BringToFront(); break;
                         case "wait": Host.RunFor(TimeSpan.FromMilliseconds(int.TryParse(rest, out var ms) ? ms : throw new CommandError("wait takes milliseconds"))); break;
                         case "push": Push(rest); break;
                         case "scan": ZXing.Mobile.StandInCamera.Present(rest); break;
-                        default: throw new CommandError("unknown command " + command + " (screen, tap, type, back, wait, push, scan, quit)");
+                        default: throw new CommandError("unknown command " + command + " (screen, tap, tapat, type, slide, time, back, network, leave, return, wait, push, scan, quit)");
                     }
                 }
                 catch (CommandError e) { Console.WriteLine("error: " + e.Message); continue; }
@@ -98,12 +104,6 @@ namespace AndroidHost
             catch (Exception) { return "0x" + id.ToString("x"); }
         }
 
-        static int IdOf(string name)
-        {
-            var id = Host.Resources.GetIdentifier(name, "id", Host.PackageName);
-            return id != 0 ? id : Host.SystemResources.GetIdentifier(name, "id", "android");
-        }
-
         static List<View> Children(ViewGroup g) => Enumerable.Range(0, g.ChildCount).Select(g.GetChildAt).ToList();
 
         static bool IsList(View v) => v is AndroidX.RecyclerView.Widget.RecyclerView || v is ListView;
@@ -143,11 +143,15 @@ namespace AndroidHost
             }
         }
 
-        static string Text(View v) => v is TextView t ? (!string.IsNullOrEmpty(t.Text) ? "\"" + t.Text.Replace("\n", "\\n") + "\"" : !string.IsNullOrEmpty(t.Hint) ? "hint=\"" + t.Hint + "\"" : "") : "";
+        static string Text(View v) => v is TextView t ? (!string.IsNullOrEmpty(t.Text) ? "\"" + t.Text.Replace("\n", "\\n") + "\"" : !string.IsNullOrEmpty(t.Hint) ? "hint=\"" + t.Hint + "\"" : "")
+            : v is SeekBar s ? s.Progress + "/" + s.Max : v is TimePicker p ? p.Hour.ToString("00") + ":" + p.Minute.ToString("00") : "";
 
-        static string Flags(View v) => (v is ImageView i && i.Drawable?.ResourceName != null ? " @" + i.Drawable.ResourceName : "") + (v.IsShown ? "" : " hidden") + (v.Enabled ? "" : " disabled") + (v is CompoundButton c ? (c.Checked ? " [x]" : " [ ]") : "") + (v.HasOnClickListeners ? " (tap)" : "");
+        // The drawable an image view draws (what tap @NAME names).
+        static string Drawn(View v) => (v as ImageView)?.Drawable?.ResourceName;
 
-        // The full screen: activity, fragments, windows, then every view with an id (and shown texts without one); list rows numbered.
+        static string Flags(View v) => (Drawn(v) != null ? " @" + Drawn(v) : "") + (v.IsShown ? "" : " hidden") + (v.Enabled ? "" : " disabled") + (v is CompoundButton c ? (c.Checked ? " [x]" : " [ ]") : "") + (v.HasOnClickListeners ? " (tap)" : "");
+
+        // The full screen: activity, fragments, windows, then every view with an id (and shown texts and tappable images without one); list rows numbered.
         static string Screen()
         {
             var sb = new StringBuilder("== ").Append(Title()).AppendLine();
@@ -157,7 +161,7 @@ namespace AndroidHost
             void Walk(View v, string indent)
             {
                 if (labels.TryGetValue(v, out var label)) sb.Append(indent).Append(label).Append("  ").Append(v.GetType().Name).Append(' ').Append(Text(v)).Append(Flags(v)).AppendLine();
-                else if (v is TextView && v.IsShown && Text(v) != "") sb.Append(indent).Append("-  ").Append(v.GetType().Name).Append(' ').Append(Text(v)).Append(Flags(v)).AppendLine();
+                else if (v.IsShown && (Text(v) != "" || Drawn(v) != null && v.HasOnClickListeners)) sb.Append(indent).Append("-  ").Append(v.GetType().Name).Append(' ').Append(Text(v)).Append(Flags(v)).AppendLine();
                 if (v.Visibility != ViewStates.Visible || !(v is ViewGroup g)) return;
                 var children = Children(g);
                 for (var i = 0; i < children.Count; i++)
@@ -186,7 +190,7 @@ namespace AndroidHost
                 if (v.Parent is View p && IsList(p)) sb.Append(" [").Append(Children((ViewGroup)p).IndexOf(v)).Append(']');
                 var text = Text(v);
                 if (text == "" && !v.HasOnClickListeners && !(v is CompoundButton) && !(v is EditText)) continue;
-                sb.Append(' ').Append(labels.TryGetValue(v, out var label) ? label + (text == "" ? "" : "=") : "").Append(text);
+                sb.Append(' ').Append(labels.TryGetValue(v, out var label) ? label + (text == "" ? "" : "=") : Drawn(v) != null ? "@" + Drawn(v) : "").Append(text);
                 if (v is CompoundButton c) sb.Append(c.Checked ? "[x]" : "[ ]");
                 if (!v.Enabled) sb.Append("(off)");
             }
@@ -195,13 +199,16 @@ namespace AndroidHost
 
         // ---- what the user does ----
 
-        // ID or ID#N: the N-th view with that id on the top-most window; on a list, N is its row.
+        // ID or ID#N: the N-th view with that id (a name, or 0xHEX as the screen shows a runtime id) on the top-most window; on a list, N is its row.
+        // =TEXT: the shown view with that text; @NAME: the shown view that draws that drawable.
         static View Find(string spec, out int id)
         {
+            id = 0;
+            if (spec.StartsWith("=") || spec.StartsWith("@")) return Host.FindView(spec) ?? throw new CommandError("no shown view " + (spec[0] == '=' ? "with the text " : "that draws @") + spec.Substring(1));
             var hash = spec.LastIndexOf('#');
             var name = hash < 0 ? spec : spec.Substring(0, hash);
             int? n = hash < 0 ? (int?)null : int.TryParse(spec.Substring(hash + 1), out var k) ? k : throw new CommandError("bad row number in " + spec);
-            id = IdOf(name);
+            id = Host.IdOf(name);
             if (id == 0) throw new CommandError("no id named " + name);
             var root = Host.CurrentRoot;
             var targetId = id;
@@ -217,7 +224,7 @@ namespace AndroidHost
 
         static void Tap(string spec)
         {
-            if (spec == "") throw new CommandError("tap ID[#N]");
+            if (spec == "") throw new CommandError("tap ID[#N] | =TEXT | @DRAWABLE");
             var view = Find(spec, out var id);
             if (view == null)
             {
@@ -228,6 +235,40 @@ namespace AndroidHost
             if (!view.IsShown || !view.Enabled) throw new CommandError(spec + " is " + (view.IsShown ? "disabled" : "not shown"));
             if (!Host.Tap(view)) Console.WriteLine("(nothing took the tap on " + spec + ")");
         }
+
+        // A touch at FX, FY (fractions of the view's width and height, 0..1) of the view, e.g. on a map.
+        static void TapAt(string rest)
+        {
+            var parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length != 3 || !float.TryParse(parts[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var fx)
+                || !float.TryParse(parts[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var fy)) throw new CommandError("tapat ID[#N] FX FY");
+            var view = Find(parts[0], out _) ?? throw new CommandError("no view " + parts[0] + " on this screen");
+            if (!view.IsShown || !view.Enabled) throw new CommandError(parts[0] + " is " + (view.IsShown ? "disabled" : "not shown"));
+            if (!Host.TapAt(view, fx, fy)) Console.WriteLine("(nothing took the touch on " + parts[0] + ")");
+        }
+
+        static void Slide(string rest)
+        {
+            var space = rest.LastIndexOf(' ');
+            if (space < 0 || !int.TryParse(rest.Substring(space + 1), out var value)) throw new CommandError("slide ID[#N] VALUE");
+            var spec = rest.Substring(0, space).Trim();
+            var view = Find(spec, out _) ?? throw new CommandError("no view " + spec + " on this screen");
+            if (!(view is SeekBar bar)) throw new CommandError(spec + " is a " + view.GetType().Name + ", not a seek bar");
+            if (!bar.IsShown || !bar.Enabled) throw new CommandError(spec + " is " + (bar.IsShown ? "disabled" : "not shown"));
+            Host.Slide(bar, value);
+        }
+
+        // The open time picker turned to HH:MM (its OK button then sets it).
+        static void SetTime(string rest)
+        {
+            var m = Regex.Match(rest, "^([01]?\\d|2[0-3]):([0-5]\\d)$");
+            if (!m.Success) throw new CommandError("time HH:MM");
+            if (!Host.SetTime(int.Parse(m.Groups[1].Value), int.Parse(m.Groups[2].Value))) throw new CommandError("no time picker is open");
+        }
+
+        // The phone's network (airplane mode off or on), as Xamarin.Essentials' Connectivity reports it.
+        static void Network(string rest) => Xamarin.Essentials.Connectivity.SetNetworkAccess(rest == "on" ? Xamarin.Essentials.NetworkAccess.Internet
+            : rest == "off" ? Xamarin.Essentials.NetworkAccess.None : throw new CommandError("network off|on"));
 
         static void TypeText(string rest)
         {

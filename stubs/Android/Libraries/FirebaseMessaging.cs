@@ -1,5 +1,10 @@
-// Stands in for Firebase.Messaging: the service base the app's push receiver derives from, and the message it is handed. The host plays Firebase by calling OnNewToken and OnMessageReceived.
+// Stands in for Firebase.Messaging: the service base the app's push receiver derives from, and the message it is handed. It hands the app a token on its first start (OnNewToken); the host delivers messages (OnMessageReceived).
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
 
 namespace Firebase.Messaging
 {
@@ -10,6 +15,29 @@ namespace Firebase.Messaging
         public virtual void OnNewToken(string p0) { }
 
         public virtual void OnMessageReceived(RemoteMessage p0) { }
+
+        // Firebase at the app's start: the first start of an install makes the device's token (kept with the phone's other
+        // files) and hands it to the app's messaging service, created for it on a worker thread.
+        internal static void AppStarted(Assembly app)
+        {
+            var file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "wellbeing-stand-in", "firebase-token");
+            var type = app.GetTypes().FirstOrDefault(t => typeof(FirebaseMessagingService).IsAssignableFrom(t) && !t.IsAbstract);
+            if (type == null || File.Exists(file)) return;
+            var token = Guid.NewGuid().ToString("N");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, token);
+            new Thread(() =>
+            {
+                try
+                {
+                    var service = (FirebaseMessagingService)Activator.CreateInstance(type);
+                    service.OnCreate();
+                    service.OnNewToken(token);
+                    service.OnDestroy();
+                }
+                catch (Exception e) { Android.App.AndroidHost.Log("Firebase: " + e.Message); }
+            }) { IsBackground = true, Name = "Firebase-Messaging" }.Start();
+        }
     }
 
     public class RemoteMessage : Java.Lang.Object

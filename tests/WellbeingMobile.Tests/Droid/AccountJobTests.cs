@@ -29,6 +29,10 @@ namespace WellbeingMobile.Tests.Droid
     [Collection(CloudCollection.Name)]
     public class AccountJobTests
     {
+        private readonly CloudStandIn _cloud;
+
+        public AccountJobTests(CloudStandIn cloud) => _cloud = cloud;
+
         [Fact]
         public void SignInRefusesAMalformedEmailAndAShortPassword()
         {
@@ -285,11 +289,15 @@ namespace WellbeingMobile.Tests.Droid
             using var app = new DroidApp();
             var email = NewAccount("Robin", "SE");
             OpenAccount(app, email);
+            // The phone's push token (Firebase's, on the first start) was registered at sign-in.
+            var token = DroidApp.Resolve<IAppDataService>().DeviceToken;
+            app.RunUntil(() => token != null && _cloud.Output.Contains($"PUT /api/v1/apps/android/{token}/"), "the push token registered");
 
             app.Tap("logoutView");
 
             app.RunUntil(() => DroidApp.IsOn<LandingActivity>() && AndroidHost.FindView("btn_login")?.IsShown == true, "the landing screen");
             Assert.Single(AndroidHost.Activities.Where(a => !a.IsFinishing && a.State != ActivityState.Destroyed));
+            app.RunUntil(() => _cloud.Output.Contains($"DELETE /api/v1/apps/{token} -> 200"), "the push token unregistered");
         }
 
         [Fact]

@@ -393,8 +393,7 @@ namespace WellbeingMobile.Tests.Droid
         private static void PickTime(DroidApp app, string row, int hour, int minute)
         {
             app.Tap(row);
-            app.RunUntil(() => AndroidHost.Windows.Any(w => w.Owner is TimePickerDialog), "the time picker");
-            ((TimePickerDialog)AndroidHost.Windows.Last(w => w.Owner is TimePickerDialog).Owner).UpdateTime(hour, minute);
+            app.RunUntil(() => AndroidHost.SetTime(hour, minute), "the time picker");
             app.Tap("button1");
         }
 

@@ -15,6 +15,7 @@ using WellbeingMobile.Droid.Code.UI.ApplianceControl;
 using WellbeingMobile.Droid.Code.UI.ApplianceControl.RobotHistoryNerd;
 using WellbeingMobile.Droid.Code.UI.FloorPlanner;
 using WellbeingMobile.Droid.Code.UI.Home;
+using WellbeingMobile.Droid.Code.UI.MyAppliances;
 using WellbeingMobile.Tests.Cloud;
 using Xunit;
 using static WellbeingMobile.Tests.Droid.DroidApp;
@@ -35,13 +36,21 @@ namespace WellbeingMobile.Tests.Droid
             using var app = new DroidApp();
             OpenRobot(app);
             app.RunUntil(() => Status() == DroidApp.Text(StringKey.RVCStatusCharging) && Shown("btnStart"), "the charging robot and its start button");
+            // The robot's menu and back, three times: the screen again, its pager showing the timeline page only.
+            for (var i = 0; i < 3; i++)
+            {
+                Assert.True(AndroidHost.SelectOptionsItem(Resource.Id.appInfo), DroidApp.Screen());
+                app.RunUntil(() => DroidApp.Shown<RobotMeatBallMenuFragment>() != null, "the robot's menu");
+                AndroidHost.Back();
+                app.RunUntil(() => Shown("btnStart") && Shown("lblSubTitle") && !Shown("liveMapCanvas"), "the robot's screen with its timeline again");
+            }
 
             app.Tap("btnStart");
             app.RunUntil(() => Status() == DroidApp.Text(StringKey.RVCStatusCleaning) && Shown("btnPause") && Shown("btnCancel") && !Shown("btnStart"), "the cleaning robot with pause and cancel");
             Assert.Equal("Cleaning", (string)Reported()["robotStatus"]);
             // The live session: its start on the screen, the cleaned floor drawn on the floor map tab.
             app.RunUntil(() => Text("lblLiveStart") != "-", "the live session's start");
-            TapText("tabLiveCleaning", DroidApp.Text(StringKey.RemoteFloorMapTitle));
+            app.Tap("=" + DroidApp.Text(StringKey.RemoteFloorMapTitle));
             app.RunUntil(() => Shown("liveMapCanvas"), "the live map");
 
             app.Tap("btnPause");
@@ -198,12 +207,12 @@ namespace WellbeingMobile.Tests.Droid
             OpenMaps(app);
             var map = Get("api/robots/" + Robot + "/interactivemaps").Single(m => (string)m["Name"] == "Ground floor");
             TapRow(ListRows("rclMaps").Single(r => r.FindViewById<TextView>(Resource.Id.lblMapName).Text == "Ground floor"));
-            app.RunUntil(() => DroidApp.Shown<FloorPlannerMapFragment>() != null, "the map's screen");
+            app.RunUntil(() => DroidApp.Shown<FloorPlannerMapFragment>() != null && Text("txtTitle") == "Ground floor", "the map's screen with its map");
+            AndroidHost.RunUntilIdle(TimeSpan.FromSeconds(1));
 
-            // The menu button's clean-zone option, then the place button.
-            var fab = AndroidHost.FindView<WellbeingMobile.Droid.Code.Common.UI.Controls.FloatingOptionsButton>("fabOptions");
-            Assert.True(AndroidHost.Tap(fab.MainButton), DroidApp.Screen());
-            TapText("fabOptions", DroidApp.Text(StringKey.MapsCleanZoneHeader).ToUpper());
+            // The menu button (a runtime id), its clean-zone option, then the place button.
+            app.Tap("0x6acfc1");
+            app.Tap("=" + DroidApp.Text(StringKey.MapsCleanZoneHeader).ToUpper());
             app.Tap("placeZoneButton");
 
             app.RunUntil(() => DroidApp.Shown<MapZoneCategoryBottomSheet>() != null && ListRows("recycleView").Length > 0, "the zone category panel");
@@ -226,6 +235,15 @@ namespace WellbeingMobile.Tests.Droid
             app.RunUntil(() => Hall() != null, "the new zone in the robot's map");
             Assert.Equal(map["Zones"].Count() + 1, Get("api/robots/" + Robot + "/interactivemaps/" + (string)map["Id"])["Zones"].Count());
             Assert.True(Guid.TryParse((string)Hall()["Id"], out _) && Hall()["Vertices"].Count() >= 3, Hall().ToString());
+
+            // Placed in the middle of the map: once the map shows it, a touch there picks it; its delete button removes it after confirming.
+            app.RunUntil(() => DroidApp.Shown<FloorPlannerMapFragment>().ViewModel.InteractiveMap?.Zones.Any(z => z.Name == "Hall") == true, "the map with the new zone");
+            AndroidHost.RunUntilIdle(TimeSpan.FromSeconds(1));
+            Assert.True(AndroidHost.TapAt(AndroidHost.FindView("mapView"), 0.5f, 0.5f), DroidApp.Screen());
+            app.RunUntil(() => Text("txtTitle") == "Hall", "the new zone picked");
+            app.Tap("@ic_delete");
+            app.Tap("button3");
+            app.RunUntil(() => Hall() == null, "the zone deleted");
         }
 
         // Signs in and taps the robot's tile on the home screen: its detail screen.
@@ -237,13 +255,6 @@ namespace WellbeingMobile.Tests.Droid
             app.RunUntil(() => DroidApp.Shown<HomeFragment>() != null && Tile()?.FindViewById(Resource.Id.progress).IsShown == false, "the robot's tile");
             Assert.True(AndroidHost.Tap(Tile()), DroidApp.Screen());
             app.RunUntil(() => DroidApp.Shown<RobotDetailFragment>() != null && Text("lblTitle") == "Robbie", "the robot's detail screen");
-        }
-
-        // Taps the view inside that one which shows the text (where it, or a view around it, takes taps).
-        private static void TapText(string idName, string text)
-        {
-            var view = AndroidHost.FindView(idName).AllViews().OfType<TextView>().First(t => t.IsShown && t.Text == text);
-            Assert.True(AndroidHost.Tap(view), text + " takes no tap. Screen:\n" + DroidApp.Screen());
         }
 
         private static View ModeRow(StringKey title) => ListRows("recycler_modes").FirstOrDefault(r => r.FindViewById<TextView>(Resource.Id.tvTaskRobotModeTitle)?.Text == DroidApp.Text(title));
