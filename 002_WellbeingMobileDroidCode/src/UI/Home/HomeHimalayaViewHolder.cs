@@ -325,9 +325,9 @@ namespace WellbeingMobile.Droid.Code.UI.Home
         private void SetLayoutVisibility(PurifierState state,
             PurifierWorkMode workMode)
         {
-            // Range check that depends on the enum order: every state declared from Error to Fault
-            // counts as an error.
-            if (state >= PurifierState.Error
+            // Range check that depends on the enum order: every state declared from Unavailable to
+            // Fault counts as an error.
+            if (state >= PurifierState.Unavailable
                 && state <= PurifierState.Fault)
             {
                 _layoutErrorState.Visibility = ViewStates.Visible;
@@ -387,13 +387,13 @@ namespace WellbeingMobile.Droid.Code.UI.Home
         }
 
         /// <summary>
-        /// Colour picture only while running, or in PmTooHigh with the error flag set; every other
+        /// Colour picture only while running, or in Error with the PM-too-high flag set; every other
         /// state uses the gray picture.
         /// </summary>
         private void SetPurifierImage()
         {
             if (HimalayaViewModel.State == PurifierState.Normal && HimalayaViewModel.WorkMode != PurifierWorkMode.PowerOff
-                || HimalayaViewModel.State == PurifierState.PmTooHigh && HimalayaViewModel.HasPMTooHighError)
+                || HimalayaViewModel.State == PurifierState.Error && HimalayaViewModel.HasPMTooHighError)
             {
                 _imgHimalaya.SetImageResource(PurifierHelper
                     .GetPurifierImageResourceForPmColor(HimalayaViewModel.Pm25Color, HimalayaViewModel.Information, ApplianceModel.PureA9));

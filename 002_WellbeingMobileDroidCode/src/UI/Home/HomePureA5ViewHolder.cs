@@ -317,7 +317,9 @@ namespace WellbeingMobile.Droid.Code.UI.Home
             switch (state)
             {
                 case PurifierState.Failure:
-                case PurifierState.ErrorPmTooHigh:
+                case PurifierState.Error:
+                case PurifierState.Unavailable:
+                case PurifierState.ConnectionAfterOnboardingTimeout:
                 case PurifierState.ErrorRestricted:
                 case PurifierState.ErrorUnknown:
                     _layoutErrorState.Visibility = ViewStates.Visible;
@@ -359,7 +361,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
         {
             // ErrorUnknown shows the error layout but keeps the error icon hidden. Invisible keeps
             // the icon's space so the layout does not shift.
-            if (state == PurifierState.Failure || state == PurifierState.ErrorPmTooHigh || state == PurifierState.ErrorRestricted)
+            if (state == PurifierState.Failure || state == PurifierState.Error || state == PurifierState.ErrorRestricted)
             {
                 _layoutErrorIcon.Visibility = _layoutErrorIconErrorState.Visibility = ViewStates.Visible;
             }
@@ -373,7 +375,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
         {
             // The picture is tinted with the PM2.5 colour only in Normal while not Off, or when
             // the PM-too-high error is actually flagged. Every other case uses the Blue picture.
-            if ((PureA5ViewModel.State == PurifierState.Normal && PureA5ViewModel.WorkMode != PurifierWorkMode.PowerOff) || (PureA5ViewModel.State == PurifierState.ErrorPmTooHigh && PureA5ViewModel.HasPMTooHighError))
+            if ((PureA5ViewModel.State == PurifierState.Normal && PureA5ViewModel.WorkMode != PurifierWorkMode.PowerOff) || (PureA5ViewModel.State == PurifierState.Error && PureA5ViewModel.HasPMTooHighError))
             {
                 _imgHimalaya.SetImageResource(PurifierHelper.GetPurifierImageResourceForPmColor(PureA5ViewModel.Pm25Color, PureA5ViewModel.Information, ApplianceModel.PureA5));
             }

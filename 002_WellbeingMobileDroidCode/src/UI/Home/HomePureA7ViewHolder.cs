@@ -312,9 +312,11 @@ namespace WellbeingMobile.Droid.Code.UI.Home
         {
             switch (state)
             {
-                case PurifierState.ErrorOther:
+                case PurifierState.Error:
                 /* fallthrough */
-                case PurifierState.ErrorConnectivity:
+                case PurifierState.Unavailable:
+                /* fallthrough */
+                case PurifierState.ConnectionAfterOnboardingTimeout:
                 /* fallthrough */
                 case PurifierState.ErrorAPF:
                 /* fallthrough */
@@ -360,8 +362,8 @@ namespace WellbeingMobile.Droid.Code.UI.Home
             // APFOnLifeRemained shows the error layout without the error icon. Invisible rather
             // than Gone keeps the icon's space so the layout does not shift.
             if (state == PurifierState.ErrorAPF ||
-                state == PurifierState.ErrorConnectivity ||
-                state == PurifierState.ErrorOther)
+                state == PurifierState.Unavailable ||
+                state == PurifierState.Error)
             {
                 _layoutErrorIcon.Visibility = _layoutErrorIconErrorState.Visibility = ViewStates.Visible;
             }
@@ -376,7 +378,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
             // The coloured image appears only while actively running, or in an APF error caused by
             // a too-high fine-dust reading; otherwise the Off colour image is used.
             if ((PureA7ViewModel.State == PurifierState.Normal && PureA7ViewModel.WorkMode != PurifierWorkMode.PowerOff) ||
-                (PureA7ViewModel.State == PurifierState.ErrorAPF && PureA7ViewModel.HasPMTooHighError))
+                (PureA7ViewModel.State == PurifierState.Error && PureA7ViewModel.HasPMTooHighError))
             {
                 _imgHimalaya.SetImageResource(PurifierHelper.GetPurifierImageResourceForPmColor(PureA7ViewModel.Pm25Color, PureA7ViewModel.Information, ApplianceModel.PureA7));
             }
