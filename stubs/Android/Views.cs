@@ -437,7 +437,9 @@ namespace Android.Views
 
     public class ViewGroup : View
     {
-        readonly List<View> _children = new List<View>();
+        // Replaced, never changed, on each add or remove: the app changes some views from its worker
+        // threads (socket updates), and a walk over the tree on the main thread must not see it change.
+        List<View> _children = new List<View>();
         public ViewGroup(Context context) : base(context) { }
         public ViewGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public ViewGroup(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
@@ -462,7 +464,9 @@ namespace Android.Views
         {
             if (child.Parent != null) throw new Java.Lang.IllegalStateException("The specified child already has a parent. You must call removeView() on the child's parent first.");
             if (@params != null && child.LayoutParameters != @params) child.LayoutParameters = @params;
-            if (index < 0 || index > _children.Count) _children.Add(child); else _children.Insert(index, child);
+            var children = new List<View>(_children);
+            if (index < 0 || index > children.Count) children.Add(child); else children.Insert(index, child);
+            _children = children;
             child.Parent = this;
             OnViewAdded(child);
             if (IsAttachedToWindow) child.DispatchAttached(true);
@@ -483,7 +487,8 @@ namespace Android.Views
         }
         public virtual void RemoveView(View view)
         {
-            if (view == null || !_children.Remove(view)) return;
+            if (view == null || !_children.Contains(view)) return;
+            _children = _children.Where(c => c != view).ToList();
             view.Parent = null;
             if (view.IsFocused) view.ClearFocus();
             view.DispatchAttached(false);
@@ -494,7 +499,7 @@ namespace Android.Views
         public void RemoveAllViewsInLayout() => RemoveAllViews();
         public virtual void OnViewAdded(View child) { }
         public virtual void OnViewRemoved(View child) { }
-        public virtual void BringChildToFront(View child) { if (_children.Remove(child)) _children.Add(child); }
+        public virtual void BringChildToFront(View child) { if (_children.Contains(child)) _children = _children.Where(c => c != child).Append(child).ToList(); }
         internal override View FindViewTraversal(int id)
         {
             if (Id == id) return this;

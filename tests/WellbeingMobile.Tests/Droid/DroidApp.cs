@@ -55,7 +55,7 @@ namespace WellbeingMobile.Tests.Droid
         /// <summary>Runs the main loop until the condition holds; fails with what the screen shows otherwise.</summary>
         public void RunUntil(Func<bool> condition, string what)
         {
-            Assert.True(AndroidHost.RunUntil(condition, Timeout), $"Timed out waiting for {what}. Screen:\n{Screen()}");
+            if (!AndroidHost.RunUntil(condition, Timeout)) Assert.Fail($"Timed out waiting for {what}. Screen:\n{Screen()}");
         }
 
         public void Tap(string idName)
