@@ -219,6 +219,10 @@ namespace WellbeingCloudServer
 
         static async Task Serve(TcpClient tcp, CancellationToken stop)
         {
+            // An offline appliance's set-up side does not answer: the connection is reset at once, as a
+            // refused one is (no orderly close first, which a client could read as an empty answer).
+            lock (State.Gate)
+                if (State.Offline.Contains(State.SetupPnc ?? "")) { tcp.Client.LingerState = new LingerOption(true, 0); tcp.Dispose(); return; }
             using (tcp)
             using (var tls = new SslStream(tcp.GetStream(), false))
             {
@@ -226,9 +230,6 @@ namespace WellbeingCloudServer
                 {
                     using var timeout = CancellationTokenSource.CreateLinkedTokenSource(stop);
                     timeout.CancelAfter(TimeSpan.FromSeconds(20));
-                    // An offline appliance's set-up side does not answer: the connection is reset, as a refused one is.
-                    lock (State.Gate)
-                        if (State.Offline.Contains(State.SetupPnc ?? "")) { tcp.Client.LingerState = new LingerOption(true, 0); return; }
                     await tls.AuthenticateAsServerAsync(new SslServerAuthenticationOptions { ServerCertificate = Certificate }, timeout.Token);
                     // The app uses the PNC as TLS target host; fall back to the PNC whose certificate it last fetched.
                     var pnc = tls.TargetHostName;
