@@ -55,6 +55,10 @@ namespace WellbeingMobile.Tests.Droid
                 app.Type("txtProductID", "0" + PureA7Pnc.Substring(1));
                 Assert.False(AndroidHost.FindView("btnNext").Enabled, DroidApp.Screen());
                 Assert.Equal(Text(StringKey.ProductIDNumberHint), AndroidHost.FindView<TextInputLayout>("applianceIdLayout").HelperText);
+                // One that the cloud does not know is refused, and the right one is taken after it.
+                app.Type("txtProductID", "950011524034000399999900");
+                app.Tap("btnNext");
+                app.RunUntil(() => AndroidHost.FindView<TextInputLayout>("applianceIdLayout")?.Error == Text(StringKey.ProductSetupScanBarcodeProductIDNotValid), "the id refused");
                 app.Type("txtProductID", PureA7Pnc);
                 app.Tap("btnNext");
 
@@ -77,20 +81,6 @@ namespace WellbeingMobile.Tests.Droid
                 Offline();
                 RemoveFromAccount(PureA7Pnc);
             }
-        }
-
-        [Fact]
-        public void AProductIdThatTheCloudDoesNotKnowIsRefused()
-        {
-            using var app = new DroidApp();
-            StartSetUp(app, "buttonContainerAspen");
-            Next<ShowPreSetupGoodToKnowFragment>(app, "btnNext");
-            Next<ShowPreSetupInfoFragment>(app, "btnNext");
-            Next<ScanBarcodeFragment>(app, "btn_product_id");
-            app.Type("txtProductID", "950011524034000399999900");
-            app.Tap("btnNext");
-            app.RunUntil(() => AndroidHost.FindView<TextInputLayout>("applianceIdLayout")?.Error == Text(StringKey.ProductSetupScanBarcodeProductIDNotValid), "the id refused");
-            Assert.NotNull(DroidApp.Shown<GetProductIdFragment>());
         }
 
         [Fact]

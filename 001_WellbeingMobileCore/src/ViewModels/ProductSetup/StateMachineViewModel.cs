@@ -224,8 +224,9 @@ namespace WellbeingMobile.Core.ViewModels.ProductSetup
             }
 
             var stateStatus = await aCurrentStateInstance.ExecuteOnceThreadSafe(aCurrentStateInstance.Execute).ConfigureAwait(true);
-            // Only Exit keeps the cancellation source, so ExitStateMachine can still cancel it.
-            if (stateStatus != StateStatus.Exit)
+            // Exit keeps the cancellation source, so ExitStateMachine can still cancel it; NoChange
+            // keeps it, so the state can run again from its own screen.
+            if (stateStatus != StateStatus.Exit && stateStatus != StateStatus.NoChange)
             {
                 aCurrentStateInstance.ExecuteCancellation = null;
             }
