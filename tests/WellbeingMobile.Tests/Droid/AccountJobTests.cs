@@ -72,14 +72,10 @@ namespace WellbeingMobile.Tests.Droid
             AndroidHost.Start(typeof(WellbeingApplication).Assembly, AppContext.BaseDirectory);
             try
             {
-                Assert.True(AndroidHost.RunUntil(() => DroidApp.Shown<HomeFragment>() != null, TimeSpan.FromSeconds(20)), DroidApp.Screen());
+                if (!AndroidHost.RunUntil(() => DroidApp.Shown<HomeFragment>() != null, TimeSpan.FromSeconds(20))) Assert.Fail(DroidApp.Screen());
                 Assert.DoesNotContain(AndroidHost.Activities, a => a is LoginActivity);
             }
-            finally
-            {
-                (DroidApp.Resolve<IApplianceStateService>() as IDisposable)?.Dispose();
-                AndroidHost.Stop();
-            }
+            finally { AndroidHost.Stop(); }
         }
 
         [Fact]

@@ -202,7 +202,7 @@ namespace WellbeingMobile.Tests.Droid
 
         // The account's appliance as the cloud stand-in lists it (GET api/Domains/Appliances), or null.
         private static JObject AccountAppliance(string pnc) =>
-            JArray.Parse(Send(HttpMethod.Get, "api/Domains/Appliances")).OfType<JObject>().FirstOrDefault(a => (string)a["PncId"] == pnc);
+            CloudApi.Cloud(HttpMethod.Get, "api/Domains/Appliances").OfType<JObject>().FirstOrDefault(a => (string)a["PncId"] == pnc);
 
         // The appliances that the cloud stand-in has offline from now on (none: all back).
         private static void Offline(params string[] pncs) => CloudApi.Cloud(new HttpMethod("PATCH"), "standin", new JObject { ["Offline"] = new JArray(pncs) });
@@ -210,18 +210,7 @@ namespace WellbeingMobile.Tests.Droid
         // Leaves the account as it was for the other tests.
         private static void RemoveFromAccount(string pnc)
         {
-            if (AndroidHost.Application != null && AccountAppliance(pnc) != null) Send(HttpMethod.Delete, "api/Domains/Appliances/" + pnc);
-        }
-
-        private static string Send(HttpMethod method, string path)
-        {
-            using var http = new HttpClient();
-            using var request = new HttpRequestMessage(method, CloudStandIn.BaseUrl + path);
-            request.Headers.Authorization = DroidApp.Resolve<ICloudAuthorizationService>().GetAuthenticationHeader().GetAwaiter().GetResult();
-            using var response = http.Send(request);
-            var body = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
-            Assert.True(response.IsSuccessStatusCode, $"{method} {path}: {(int)response.StatusCode} {body}");
-            return body;
+            if (AccountAppliance(pnc) != null) CloudApi.Cloud(HttpMethod.Delete, "api/Domains/Appliances/" + pnc);
         }
     }
 }
