@@ -204,6 +204,9 @@ namespace Android.App
             }
             _activities.Clear(); _windows.Clear(); _externalIntents.Clear(); _toasts.Clear(); _notifications.Clear(); _services.Clear();
             _mainLoop.Close();
+            // The thread that was the main thread is one no more: work it runs later (a pooled thread's)
+            // must not hand its continuations to the closed loop.
+            if (SynchronizationContext.Current is MainSynchronizationContext) SynchronizationContext.SetSynchronizationContext(null);
             SharedPreferences.ClearAll();
             LastApplication = Application ?? LastApplication;
             Application = null;
