@@ -101,6 +101,7 @@ namespace WellbeingCloudServer
             {
                 if (State.ModelOf(pnc) == null) return Err(404, 2000, "Appliance not found");
                 State.SetupPnc = pnc;
+                Device.Follow();
                 return J(new JsonObject { ["PncId"] = pnc, ["SHA1Thumbprint"] = Device.Sha1, ["SHA256Thumbprint"] = Device.Sha256, ["SSID"] = Device.Ssid(pnc) });
             }));
             app.MapGet("/api/Hashes/Appliances/{pnc}", (HttpContext c, string pnc) => WithUser(c, u =>

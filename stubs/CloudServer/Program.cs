@@ -293,6 +293,7 @@ namespace WellbeingCloudServer
                         State.Offline.Clear();
                         foreach (var pnc in body["Offline"]?.AsArray() ?? new JsonArray()) State.Offline.Add(pnc?.ToString() ?? "");
                         foreach (var a in State.Appliances.Values.Where(a => a.Online)) a.NotYetOnline = false;
+                        Device.Follow();
                     }
                 }
                 return Empty();

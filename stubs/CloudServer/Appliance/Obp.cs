@@ -190,19 +190,10 @@ namespace WellbeingCloudServer
             }
             try
             {
-                var listener = new TcpListener(address, 3002);
-                listener.Start();
-                stop.Register(listener.Stop);
-                _ = Task.Run(async () =>
-                {
-                    while (!stop.IsCancellationRequested)
-                    {
-                        TcpClient tcp;
-                        try { tcp = await listener.AcceptTcpClientAsync(stop); }
-                        catch (Exception) { break; }
-                        _ = Task.Run(() => Serve(tcp, stop));
-                    }
-                });
+                _listener = new TcpListener(address, 3002);
+                _stop = stop;
+                stop.Register(() => { lock (ListenLock) _listener.Stop(); });
+                lock (State.Gate) Follow();
                 Console.WriteLine($"Appliance stand-in: TLS on {address}:3002");
             }
             catch (SocketException e) { Console.Error.WriteLine($"Appliance stand-in: cannot listen on {address}:3002: " + e.Message); }
@@ -217,12 +208,41 @@ namespace WellbeingCloudServer
             catch (SocketException e) { Console.Error.WriteLine($"Appliance stand-in: cannot listen on udp {address}:3000: " + e.Message); }
         }
 
+        static TcpListener _listener;
+        static CancellationToken _stop;
+        static bool _listening;
+        static readonly object ListenLock = new object();
+
+        /// <summary>
+        /// Listens while the appliance being set up (the one whose certificate the app fetched last) is
+        /// online: an offline appliance's set-up side does not answer, so connecting to it is refused.
+        /// Call under State.Gate after SetupPnc or Offline changes.
+        /// </summary>
+        public static void Follow()
+        {
+            var answer = !State.Offline.Contains(State.SetupPnc ?? "");
+            lock (ListenLock)
+            {
+                if (_listener == null || answer == _listening || _stop.IsCancellationRequested) return;
+                _listening = answer;
+                if (!answer) { _listener.Stop(); return; }
+                _listener.Start();
+                var listener = _listener;
+                _ = Task.Run(async () =>
+                {
+                    while (!_stop.IsCancellationRequested)
+                    {
+                        TcpClient tcp;
+                        try { tcp = await listener.AcceptTcpClientAsync(_stop); }
+                        catch (Exception) { break; }
+                        _ = Task.Run(() => Serve(tcp, _stop));
+                    }
+                });
+            }
+        }
+
         static async Task Serve(TcpClient tcp, CancellationToken stop)
         {
-            // An offline appliance's set-up side does not answer: the connection is reset at once, as a
-            // refused one is (no orderly close first, which a client could read as an empty answer).
-            lock (State.Gate)
-                if (State.Offline.Contains(State.SetupPnc ?? "")) { tcp.Client.LingerState = new LingerOption(true, 0); tcp.Dispose(); return; }
             using (tcp)
             using (var tls = new SslStream(tcp.GetStream(), false))
             {
