@@ -147,6 +147,7 @@ namespace Android.App
             MainLoop = new MainLoop();
             _mainThreadId = Thread.CurrentThread.ManagedThreadId;
             SynchronizationContext.SetSynchronizationContext(new MainSynchronizationContext(MainLoop));
+            Xamarin.Essentials.StoreWrites.Allowed = () => _flowLoop.Value?.IsClosed != true;
             AppDirectory = appDirectory;
             var manifest = Manifest.Load(appDirectory);
             PackageName = manifest.Package ?? applicationType.Namespace?.ToLowerInvariant() ?? "app.standin";

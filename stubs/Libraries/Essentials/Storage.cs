@@ -57,6 +57,15 @@ namespace Xamarin.Essentials
     }
 
     /// <summary>
+    /// Whose changes reach the files: the phone stand-in says no for the work of an app that has
+    /// stopped, as nothing of a phone's ended process writes any more.
+    /// </summary>
+    public static class StoreWrites
+    {
+        public static Func<bool> Allowed { get; set; } = () => true;
+    }
+
+    /// <summary>
     /// A string dictionary in one JSON file, read on every access and written after every change.
     /// </summary>
     internal class JsonFileStore
@@ -116,6 +125,7 @@ namespace Xamarin.Essentials
 
         private void Save(Dictionary<string, string> values)
         {
+            if (!StoreWrites.Allowed()) return;
             Directory.CreateDirectory(Path.GetDirectoryName(_path));
             File.WriteAllText(_path, JsonSerializer.Serialize(values, new JsonSerializerOptions { WriteIndented = true }));
         }
