@@ -106,16 +106,23 @@ namespace MvvmMobile.Core.Common
             return RunExclusive(parameter);
         }
 
-        private async Task RunExclusive(T parameter)
+        // The command is free again the moment its work ends, on the thread that ends it (not later
+        // on another thread, where a quick second tap would still find it running).
+        private Task RunExclusive(T parameter)
         {
+            Task task;
             try
             {
-                await _execute(parameter).ConfigureAwait(false);
+                task = _execute(parameter);
             }
-            finally
+            catch (Exception e)
             {
                 Volatile.Write(ref _running, 0);
+                return Task.FromException(e);
             }
+
+            task.ContinueWith(_ => Volatile.Write(ref _running, 0), TaskContinuationOptions.ExecuteSynchronously);
+            return task;
         }
 
         bool ICommand.CanExecute(object parameter) => CanExecute(parameter == null ? default : (T)parameter);
