@@ -26,6 +26,9 @@ namespace WellbeingMobile.Tests.Droid
             return Send(http, method, path, body, _token, allowNotFound);
         }
 
+        /// <summary>The appliances that the cloud stand-in has offline from now on (none: all back).</summary>
+        public static void Offline(params string[] pncs) => Cloud(new HttpMethod("PATCH"), "standin", new JObject { ["Offline"] = new JArray(pncs) });
+
         private static JToken Send(HttpClient http, HttpMethod method, string path, JToken body, string token, bool allowNotFound)
         {
             using var request = new HttpRequestMessage(method, path);

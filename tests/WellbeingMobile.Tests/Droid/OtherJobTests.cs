@@ -430,9 +430,6 @@ namespace WellbeingMobile.Tests.Droid
 
         private static JToken[] Tasks(string pnc) => Cloud(HttpMethod.Get, $"api/Appliances/{pnc}/tasks").ToArray();
 
-        // The appliances that the cloud stand-in has offline from now on (none: all back).
-        private static void Offline(params string[] pncs) => Cloud(new HttpMethod("PATCH"), "standin", new JObject { ["Offline"] = new JArray(pncs) });
-
         // The row of that list showing the text, or null.
         private static View Row(string list, string text) => ListRows(list).FirstOrDefault(r => Texts(r).Contains(text));
     }

@@ -44,7 +44,7 @@ namespace WellbeingMobile.Tests.Droid
             using var app = new DroidApp();
             try
             {
-                Offline(PureA7Pnc);
+                CloudApi.Offline(PureA7Pnc);
                 StartSetUp(app, "buttonContainerAspen");
                 Next<ShowPreSetupGoodToKnowFragment>(app, "btnNext");
                 Next<ShowPreSetupInfoFragment>(app, "btnNext");
@@ -67,7 +67,7 @@ namespace WellbeingMobile.Tests.Droid
                 // An appliance that does not answer: the connection fails, and pairing again connects once it is back.
                 Next<InformUserConnectingToApplianceFragment>(app, "btnNext");
                 Next<ConnectionToApplianceFailedFragment>(app, "btnRetry");
-                Offline();
+                CloudApi.Offline();
                 Next<AskUserToPairApplianceFragment>(app, "btnTryAgain");
                 JoinHomeWifi(app);
                 Name(app, "Study air");
@@ -78,7 +78,7 @@ namespace WellbeingMobile.Tests.Droid
             }
             finally
             {
-                Offline();
+                CloudApi.Offline();
                 RemoveFromAccount(PureA7Pnc);
             }
         }
@@ -119,7 +119,7 @@ namespace WellbeingMobile.Tests.Droid
             {
                 // A Pure A9 set up on another phone while offline: it never came online, and this phone
                 // does not know when it was set up, so the app's wait for it is over.
-                Offline(PureA9Pnc);
+                CloudApi.Offline(PureA9Pnc);
                 CloudApi.Cloud(HttpMethod.Post, "api/Domains/Appliance", new JObject { ["pncId"] = PureA9Pnc, ["ApplianceName"] = "Hall air" });
                 app.SignIn();
                 View Tile() => ListRows("rclHomeAppliances").FirstOrDefault(r => Texts(r).Contains("Hall air"));
@@ -137,7 +137,7 @@ namespace WellbeingMobile.Tests.Droid
             }
             finally
             {
-                Offline();
+                CloudApi.Offline();
                 RemoveFromAccount(PureA9Pnc);
             }
         }
@@ -203,9 +203,6 @@ namespace WellbeingMobile.Tests.Droid
         // The account's appliance as the cloud stand-in lists it (GET api/Domains/Appliances), or null.
         private static JObject AccountAppliance(string pnc) =>
             CloudApi.Cloud(HttpMethod.Get, "api/Domains/Appliances").OfType<JObject>().FirstOrDefault(a => (string)a["PncId"] == pnc);
-
-        // The appliances that the cloud stand-in has offline from now on (none: all back).
-        private static void Offline(params string[] pncs) => CloudApi.Cloud(new HttpMethod("PATCH"), "standin", new JObject { ["Offline"] = new JArray(pncs) });
 
         // Leaves the account as it was for the other tests.
         private static void RemoveFromAccount(string pnc)
