@@ -287,8 +287,7 @@ namespace AndroidHost
             var data = new Dictionary<string, string>();
             foreach (Match m in Regex.Matches(rest, "([^\\s=]+)=(\"([^\"]*)\"|\\S*)")) data[m.Groups[1].Value] = m.Groups[3].Success ? m.Groups[3].Value : m.Groups[2].Value;
             if (data.Count == 0) throw new CommandError("push KEY=VALUE ...");
-            var type = _app.GetTypes().FirstOrDefault(t => typeof(Firebase.Messaging.FirebaseMessagingService).IsAssignableFrom(t) && !t.IsAbstract)
-                       ?? throw new CommandError("the app has no messaging service");
+            var type = Firebase.Messaging.FirebaseMessagingService.ServiceTypeOf(_app) ?? throw new CommandError("the app has no messaging service");
             var service = (Firebase.Messaging.FirebaseMessagingService)Activator.CreateInstance(type);
             service.OnCreate();
             Exception error = null;

@@ -16,13 +16,16 @@ namespace Firebase.Messaging
 
         public virtual void OnMessageReceived(RemoteMessage p0) { }
 
+        // The app's messaging service, as Firebase finds it to hand it tokens and messages; null when it has none.
+        public static Type ServiceTypeOf(Assembly app) => app.GetTypes().FirstOrDefault(t => typeof(FirebaseMessagingService).IsAssignableFrom(t) && !t.IsAbstract);
+
         // Firebase at the app's start: the first start of an install makes the device's token (kept with the phone's other
         // files) and hands it to the app's messaging service, created for it on a worker thread.
         internal static void AppStarted(Assembly app)
         {
             var file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "wellbeing-stand-in", "firebase-token");
-            var type = app.GetTypes().FirstOrDefault(t => typeof(FirebaseMessagingService).IsAssignableFrom(t) && !t.IsAbstract);
-            if (type == null || File.Exists(file)) return;
+            var type = File.Exists(file) ? null : ServiceTypeOf(app);
+            if (type == null) return;
             var token = Guid.NewGuid().ToString("N");
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllText(file, token);
