@@ -50,6 +50,8 @@ namespace WellbeingMobile.Tests.Droid
             app.RunUntil(() => Row("recyclerView", "Night") != null && Row("recyclerView", "Weekday clean") != null, "the seeded tasks");
             Assert.Contains("Living room air", Texts(Row("recyclerView", "Night")));
             Assert.Contains("Robbie", Texts(Row("recyclerView", "Weekday clean")));
+            Assert.Contains(Resolve<ILanguageService>().GetResourceString(StringKey.RemoteFanSpeed, 2), Texts(Row("recyclerView", "Night")));
+            Assert.Contains(Text(StringKey.RemoteCleanZones), Texts(Row("recyclerView", "Weekday clean")));
             Assert.False(AndroidHost.FindView("lblNoApplianceTitle").IsShown, DroidApp.Screen());
 
             app.Tap("switchEnabled");
@@ -64,6 +66,8 @@ namespace WellbeingMobile.Tests.Droid
             using var app = OpenTasks();
             app.Tap("fabAddTask");
             app.RunUntil(() => Row("wifiRecyclerView", "Bedroom air") != null, "the appliance choice");
+            Assert.Contains(Text(StringKey.SelectProductAirPurifier), Texts(Row("wifiRecyclerView", "Bedroom air")));
+            Assert.Contains(Text(StringKey.SelectProductVacCleaner), Texts(Row("wifiRecyclerView", "Robbie")));
             TapRow(Row("wifiRecyclerView", "Bedroom air"));
             app.RunUntil(() => DroidApp.Shown<SaveTaskPurifierFragment>() != null, "the new purifier task");
             Assert.False(AndroidHost.FindView("btn_delete").IsShown, "A new task has nothing to delete.");

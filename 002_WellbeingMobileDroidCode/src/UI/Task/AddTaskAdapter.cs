@@ -58,13 +58,13 @@ namespace WellbeingMobile.Droid.Code.UI.Task
                 // Models not listed keep the subtitle and image from the recycled view.
                 switch (currentItem.ModelType)
                 {
-                    case ApplianceModel.Condor9010:
-                    case ApplianceModel.Pamir5010:
-                    case ApplianceModel.Vindstyrka9010:
+                    case ApplianceModel.PureA9:
+                    case ApplianceModel.PureA5:
+                    case ApplianceModel.PureA7:
                         taskHolder.SubTitle.Text = LanguageService.GetResourceString(StringKey.SelectProductAirPurifier);
                         taskHolder.ImageAppliance.SetImageResource(PurifierHelper.GetPurifierThumbnailResource(currentItem.ApplianceInformation, currentItem.ModelType));
                         break;
-                    case ApplianceModel.UltimateHome950:
+                    case ApplianceModel.PureI9:
                         taskHolder.SubTitle.Text = LanguageService.GetResourceString(StringKey.SelectProductVacCleaner);
                         taskHolder.ImageAppliance.SetImageResource(RobotHelper.GetRobotThumbnailResource(currentItem.ApplianceInformation));
                         break;

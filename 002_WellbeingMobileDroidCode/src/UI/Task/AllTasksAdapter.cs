@@ -131,12 +131,12 @@ namespace WellbeingMobile.Droid.Code.UI.Task
                     // Models not listed keep whatever thumbnail the recycled view showed last.
                     switch (_task.ModelType)
                     {
-                        case Core.Models.Cloud.Appliances.ApplianceModel.Condor9010:
-                        case Core.Models.Cloud.Appliances.ApplianceModel.Pamir5010:
-                        case Core.Models.Cloud.Appliances.ApplianceModel.Vindstyrka9010:
+                        case Core.Models.Cloud.Appliances.ApplianceModel.PureA9:
+                        case Core.Models.Cloud.Appliances.ApplianceModel.PureA5:
+                        case Core.Models.Cloud.Appliances.ApplianceModel.PureA7:
                             _imageAppliance.SetImageResource(PurifierHelper.GetPurifierThumbnailResource(_task.ApplianceInformation, _task.ModelType));
                             break;
-                        case Core.Models.Cloud.Appliances.ApplianceModel.UltimateHome950:
+                        case Core.Models.Cloud.Appliances.ApplianceModel.PureI9:
                             _imageAppliance.SetImageResource(RobotHelper.GetRobotThumbnailResource(_task.ApplianceInformation));
                             break;
                     }
@@ -151,7 +151,7 @@ namespace WellbeingMobile.Droid.Code.UI.Task
                 _applianceName.Text = _task.ApplianceName;
                 _time.Text = _task.TimeInterval;
 
-                if (_task.ModelType == Core.Models.Cloud.Appliances.ApplianceModel.Condor9010 || _task.ModelType == Core.Models.Cloud.Appliances.ApplianceModel.Pamir5010 || _task.ModelType == Core.Models.Cloud.Appliances.ApplianceModel.Vindstyrka9010)
+                if (_task.ModelType == Core.Models.Cloud.Appliances.ApplianceModel.PureA9 || _task.ModelType == Core.Models.Cloud.Appliances.ApplianceModel.PureA5 || _task.ModelType == Core.Models.Cloud.Appliances.ApplianceModel.PureA7)
                 {
                     // Assumes purifier models always carry PurifierTaskProperties; a different
                     // type gives null here and the Workmode read throws.
@@ -171,7 +171,7 @@ namespace WellbeingMobile.Droid.Code.UI.Task
                     }
                 }
 
-                if (_task.ModelType == Core.Models.Cloud.Appliances.ApplianceModel.UltimateHome950)
+                if (_task.ModelType == Core.Models.Cloud.Appliances.ApplianceModel.PureI9)
                 {
                     var properties = _task.TaskProperties as Core.Models.Cloud.Task.RvcTaskProperties;
 

@@ -22,10 +22,6 @@ namespace WellbeingMobile.Core.Models.Cloud.Appliances
         AirviteProdD,
         PM2552,
         END5,
-        PEND51,
-        Condor9010,
-        Pamir5010,
-        UltimateHome950,
-        Vindstyrka9010
+        PEND51
     }
 }
