@@ -35,9 +35,10 @@ namespace WellbeingMobile.Tests.Droid
 
         public DroidApp()
         {
-            // Preferences and SecureStorage (stubs/Libraries) keep their files here: a first run.
+            // Preferences and SecureStorage (stubs/Libraries) keep their files here: a first run. The app's
+            // files folder stays, since an earlier app's work still under way may be writing its log there.
             var store = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "wellbeing-stand-in");
-            if (Directory.Exists(store)) Directory.Delete(store, true);
+            if (Directory.Exists(store)) foreach (var file in Directory.GetFiles(store)) File.Delete(file);
 
             foreach (var copied in new[] { "AndroidManifest.xml", "Resources/layout", "Assets/settings.json" })
             {
