@@ -150,8 +150,8 @@ namespace Android.App
             Xamarin.Essentials.StoreWrites.Allowed = () => _flowLoop.Value?.IsClosed != true;
             AppDirectory = appDirectory;
             // The app's own files folder, which Environment answers for Personal (MyDocuments) as on a phone:
-            // wellbeing-stand-in/files under the user's local application data folder, beside the preferences.
-            var files = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "wellbeing-stand-in", "files");
+            // files/ in the stand-in's data folder, beside the preferences.
+            var files = System.IO.Path.Combine(Xamarin.Essentials.StoreWrites.Folder, "files");
             System.IO.Directory.CreateDirectory(files);
             Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", files);
             var manifest = Manifest.Load(appDirectory);

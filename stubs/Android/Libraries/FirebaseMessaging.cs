@@ -23,7 +23,7 @@ namespace Firebase.Messaging
         // files) and hands it to the app's messaging service, created for it on a worker thread.
         internal static void AppStarted(Assembly app)
         {
-            var file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "wellbeing-stand-in", "firebase-token");
+            var file = Path.Combine(Xamarin.Essentials.StoreWrites.Folder, "firebase-token");
             var type = File.Exists(file) ? null : ServiceTypeOf(app);
             if (type == null) return;
             var token = Guid.NewGuid().ToString("N");

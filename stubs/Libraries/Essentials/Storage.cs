@@ -63,6 +63,11 @@ namespace Xamarin.Essentials
     public static class StoreWrites
     {
         public static Func<bool> Allowed { get; set; } = () => true;
+
+        /// <summary>
+        /// Where the phone keeps its files: wellbeing-stand-in/ under the user's local application data folder.
+        /// </summary>
+        public static string Folder => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "wellbeing-stand-in");
     }
 
     /// <summary>
@@ -75,8 +80,7 @@ namespace Xamarin.Essentials
 
         public JsonFileStore(string fileName)
         {
-            var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "wellbeing-stand-in");
-            _path = Path.Combine(folder, fileName);
+            _path = Path.Combine(StoreWrites.Folder, fileName);
         }
 
         public string Get(string key)

@@ -37,7 +37,7 @@ namespace WellbeingMobile.Tests.Droid
         {
             // Preferences and SecureStorage (stubs/Libraries) keep their files here: a first run. The app's
             // files folder stays, since an earlier app's work still under way may be writing its log there.
-            var store = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "wellbeing-stand-in");
+            var store = Xamarin.Essentials.StoreWrites.Folder;
             if (Directory.Exists(store)) foreach (var file in Directory.GetFiles(store)) File.Delete(file);
 
             foreach (var copied in new[] { "AndroidManifest.xml", "Resources/layout", "Assets/settings.json" })
