@@ -27,9 +27,9 @@ namespace WellbeingMobile.Core.Common.Helpers
         /// <returns>(start position, subString.Length)</returns>
         public static (int startIndex, int length) GetSubStringStartAndLength(string textString, string subString)
         {
-            // LastIndexOf finds the final occurrence using culture rules; start is -1 when absent,
+            // IndexOf finds the first occurrence using ordinal rules; start is -1 when absent,
             // so GetSubStringPositions then yields (-1, length - 1).
-            return (textString.LastIndexOf(subString, StringComparison.CurrentCulture), subString.Length);
+            return (textString.IndexOf(subString, StringComparison.Ordinal), subString.Length);
         }
 
         public static string SHA1HashStringForUTF8String(string s)
