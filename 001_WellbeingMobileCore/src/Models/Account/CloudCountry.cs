@@ -44,7 +44,7 @@ namespace WellbeingMobile.Core.Models.Account
             {
                 // Stored upper case so lookups and the name key do not depend on input casing;
                 // null stays null.
-                _code = value?.ToUpper();
+                _code = value?.ToUpperInvariant();
             }
         }
 
