@@ -128,7 +128,7 @@ namespace WellbeingMobile.Core.Models.Cloud.Appliances
         }
         
         /// <summary>
-        /// Writes nothing for NotSet, and also nothing when the value does not parse as a
+        /// Writes null for NotSet, and nothing when the value does not parse as a
         /// RobotPowerModes.
         /// </summary>
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
@@ -137,6 +137,7 @@ namespace WellbeingMobile.Core.Models.Cloud.Appliances
             {
                 if (robotPowerMode == RobotPowerModes.NotSet)
                 {
+                    writer.WriteNull();
                     return;
                 }
                 // Written as the enum's number, for example a mode with value 2 is written as 2.
