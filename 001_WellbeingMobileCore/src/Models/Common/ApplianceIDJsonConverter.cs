@@ -37,6 +37,7 @@ namespace WellbeingMobile.Core.Models.Common
             else if (reader.TokenType == JsonToken.StartObject)
             {
                 var s = reader.Value;
+                reader.Skip();
                 try
                 {
                     return ApplianceID.FromString((string)s);
@@ -52,11 +53,15 @@ namespace WellbeingMobile.Core.Models.Common
         public override void WriteJson(JsonWriter aWriter, object aValue, JsonSerializer aSerializer)
         {
             var str = aValue.ToString();
-            // An empty or null ID writes no token at all.
+            // An empty or null ID is written as JSON null.
             if (!string.IsNullOrEmpty(str))
             {
                 var token = JToken.FromObject(str);
                 token.WriteTo(aWriter);
+            }
+            else
+            {
+                aWriter.WriteNull();
             }
         }
     }
