@@ -87,7 +87,7 @@ namespace WellbeingMobile.Core.Services
             {
                 await Connect(iPAddress, certificateData, timeout_ms);
             }
-            catch { }
+            catch { return false; }
 
             return IsConnected;
         }
@@ -122,7 +122,11 @@ namespace WellbeingMobile.Core.Services
                             SetupTCPClient();
                             await Connect(anAddress, anApplianceCert, timeout_ms);
                         }
-                        else throw new Exception("Connection to appliance failed.");
+                        else
+                        {
+                            Disconnect();
+                            throw new Exception("Connection to appliance failed.");
+                        }
                     }
                 }
             }
@@ -243,12 +247,11 @@ namespace WellbeingMobile.Core.Services
             TaskCompletionSource<Response> responseAwaiter = new TaskCompletionSource<Response>();
             void MessageReceivedHandler(object sender, OBPMessage aResponse)
             {
-                // Any message whose minor kind matches completes the awaiter. Once it has a
-                // result, a second matching message would make SetResult throw inside
-                // ReceiverLoop's event raise.
+                // The first message whose minor kind matches completes the awaiter; a second
+                // matching message is ignored.
                 if (aResponse.MessageMinor == anExpectedResponse)
                 {
-                    responseAwaiter.SetResult((Response)aResponse);
+                    responseAwaiter.TrySetResult((Response)aResponse);
                 }
             }
             OnMessageReceived += MessageReceivedHandler;
@@ -570,7 +573,7 @@ namespace WellbeingMobile.Core.Services
             catch(Exception exception)
             {
                 _loggerService.LogException(exception);
-                if (!(exception is ObjectDisposedException)) throw exception; // Pass the exception on unless it's caused by us (down below by Disconnect) deliberately calling Dispose in between our reads and writes.
+                if (!(exception is ObjectDisposedException)) { Disconnect(); throw exception; } // Pass the exception on unless it's caused by us (down below by Disconnect) deliberately calling Dispose in between our reads and writes.
             }
             finally { if (_receiveLock.CurrentCount == 0) _receiveLock.Release(); } // In case we've thrown an exception.
         }
@@ -682,7 +685,7 @@ namespace WellbeingMobile.Core.Services
                         case OBPMessageKind.PROMOTE_OPERATOR_REQUEST:
                             return new OBPMessageStringBlobMap<OBPBlob>(header, payload);
                     }
-                    throw new NotImplementedException();
+                    return null;
 
                 case OBPMessageType.StringStringMap:
                     switch (header.Minor)
@@ -699,7 +702,7 @@ namespace WellbeingMobile.Core.Services
                     return null;
 
                 default:
-                    throw new NotImplementedException();
+                    return null;
             }
         }
 
