@@ -421,8 +421,8 @@ namespace WellbeingMobile.Core.Services
 
         /// <summary>
         /// With forceWaitUntilDone, each appliance is refreshed and initialized one at a time
-        /// before monitoring starts. Otherwise the async lambdas passed to Parallel.ForEach are not
-        /// awaited, so monitoring may start before they finish.
+        /// before monitoring starts. Otherwise they run concurrently and are all awaited before
+        /// monitoring starts; a failing appliance is logged without affecting the others.
         /// </summary>
         private async Task ForceFetchMetadata(bool forceWaitUntilDone)
         {
@@ -436,11 +436,18 @@ namespace WellbeingMobile.Core.Services
             }
             else
             {
-                Parallel.ForEach(Appliances, async (appliance) =>
+                await Task.WhenAll(Appliances.Select(async (appliance) =>
                 {
-                    await appliance.RefreshLatestKnownOnboarding().ConfigureAwait(true);
-                    await appliance.Init();
-                });
+                    try
+                    {
+                        await appliance.RefreshLatestKnownOnboarding().ConfigureAwait(true);
+                        await appliance.Init();
+                    }
+                    catch (Exception e)
+                    {
+                        LogException(e, appliance);
+                    }
+                })).ConfigureAwait(true);
             }
 
             await FetchAppliancesFinish().ConfigureAwait(true);
