@@ -319,9 +319,8 @@ namespace WellbeingMobile.Core.Services.Cloud
             {
                 authenticationHeaderSemaphore.Release();
             }
-            // If an exception is caught above, accessToken may still be null and this line throws
-            // NullReferenceException.
-            return new AuthenticationHeaderValue("Bearer", accessToken.TokenBase64);
+            // If an exception is caught above, accessToken may still be null and null is returned.
+            return accessToken == null ? null : new AuthenticationHeaderValue("Bearer", accessToken.TokenBase64);
         }
 
         /// <summary>
@@ -548,14 +547,15 @@ namespace WellbeingMobile.Core.Services.Cloud
 
             if (!response.Success)
             {
-                // Failures are still reported as Success = true, with Data mapped from whatever
+                // Failures are reported with the error response, with Data mapped from whatever
                 // came back in response.Data.
                 HandleErrorResponse(response.ErrorResponse);
             }
 
             return new ApiResponse<CountryList<Country>>
             { 
-                Success = true,
+                Success = response.Success,
+                ErrorResponse = response.ErrorResponse,
                 Data = _mapper.Map<CountryList<Country>>(response.Data)
             };
         }
