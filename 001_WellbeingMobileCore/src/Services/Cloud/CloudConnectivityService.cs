@@ -57,13 +57,12 @@ namespace WellbeingMobile.Core.Services.Cloud
 			// carries Success and ErrorResponse.
 			if (apiResponse.Data != null)
 			{
-				// If the twin itself is null, the metadata assignments below would throw, since
-				// only Data is checked.
+				// The metadata below is copied only when the twin itself is present.
 				response.Data = apiResponse.Data.Twin;
 
 				ApplianceDataItem metaData = apiResponse.Data.ApplianceData;
 
-				if (metaData != null)
+				if (metaData != null && response.Data != null)
 				{
 					response.Data.ApplianceID = metaData.PncId;
 					response.Data.ApplianceName = metaData.ApplianceName;
