@@ -330,7 +330,7 @@ namespace WellbeingMobile.Core.Services.Cloud
 				// current name so the PATCH does not rename it.
 				if (string.IsNullOrWhiteSpace(applianceInfo.Data?.TimeZoneStandardName))
 				{
-					ApiResponse<Empty> updateApplianceResult = await UpdateAppliance(applianceID, applianceInfo.Data.ApplianceName, TimeZoneInfo.Local.ToString()).ConfigureAwait(true);
+					ApiResponse<Empty> updateApplianceResult = await UpdateAppliance(applianceID, applianceInfo.Data.ApplianceName, TimeZoneInfo.Local.StandardName).ConfigureAwait(true);
 					if (updateApplianceResult.Success)
 					{
 						result = true;
