@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
@@ -439,14 +440,13 @@ namespace WellbeingMobile.Core.Services.Cloud
             // Enum values are sent by their names, via ToString.
             url += $"property={request.Property.ToString()}&aggregateLevel={request.AggregateLevel.ToString()}";
 
-            // ToShortDateString follows the device's current culture, so the date format in the
-            // query changes with the locale. The value is also not URL-escaped, so a culture that
-            // uses '/' sends it raw.
+            // Dates use the invariant short date format, so the query does not change with the
+            // locale, and are URL-escaped.
             if (request.StartDateTime.HasValue)
-                url += $"&start={request.StartDateTime.Value.ToShortDateString()}";
+                url += $"&start={Uri.EscapeDataString(request.StartDateTime.Value.ToString("d", CultureInfo.InvariantCulture))}";
 
             if (request.EndDateTime.HasValue)
-                url += $"&end={request.EndDateTime.Value.ToShortDateString()}";
+                url += $"&end={Uri.EscapeDataString(request.EndDateTime.Value.ToString("d", CultureInfo.InvariantCulture))}";
 
             ApiResponse<RobotCleaningHistory> response = await _webServiceHelper.MakeJsonGet<RobotCleaningHistory>(
                 url, header, false);
@@ -475,16 +475,16 @@ namespace WellbeingMobile.Core.Services.Cloud
             if (header == null) return NoAuthHeaderResponse<RobotCleanedAreaList>();
 
             string url = $"{BaseAddress}api/robots/{applianceID}/history";
-            // The DateTime values are put into the URL with their default culture-dependent
-            // ToString and no escaping. Spaces and colons in the time part go out raw.
+            // The DateTime values are put into the URL in the invariant culture format and are
+            // URL-escaped.
             if (start.HasValue || end.HasValue)
             {
                 if (start.HasValue && end.HasValue)
-                    url += $"?start={start}&end={end}";
+                    url += $"?start={Uri.EscapeDataString(start.Value.ToString(CultureInfo.InvariantCulture))}&end={Uri.EscapeDataString(end.Value.ToString(CultureInfo.InvariantCulture))}";
                 else if (start.HasValue)
-                    url += $"?start={start}";
+                    url += $"?start={Uri.EscapeDataString(start.Value.ToString(CultureInfo.InvariantCulture))}";
                 else if (end.HasValue)
-                    url += $"?end={end}";
+                    url += $"?end={Uri.EscapeDataString(end.Value.ToString(CultureInfo.InvariantCulture))}";
             }
 
             ApiResponse<RobotCleanedAreaList> response = await _webServiceHelper.MakeJsonGet<RobotCleanedAreaList>(
