@@ -65,6 +65,13 @@ namespace WellbeingMobile.Core.Services.Cloud
                     return;
                 }
 
+                // A ClientWebSocket can be connected only once, so a used one is replaced.
+                if (_client.State != WebSocketState.None)
+                {
+                    _client.Dispose();
+                    _client = new ClientWebSocket();
+                }
+
                 // The header is set before the first ConnectAsync, because a ClientWebSocket takes
                 // its options only at connect time.
                 _client?.Options?.SetRequestHeader("Authorization", $"{header.Scheme} {header.Parameter}");
@@ -74,7 +81,22 @@ namespace WellbeingMobile.Core.Services.Cloud
                 // isDisconnecting.
                 do
                 {
-                    await _client?.ConnectAsync(endpointUri, _cts.Token);
+                    try
+                    {
+                        if (_client.State != WebSocketState.None)
+                        {
+                            _client.Dispose();
+                            _client = new ClientWebSocket();
+                            _client.Options.SetRequestHeader("Authorization", $"{header.Scheme} {header.Parameter}");
+                        }
+
+                        await _client.ConnectAsync(endpointUri, _cts.Token);
+                    }
+                    catch (WebSocketException ex)
+                    {
+                        _loggerService?.LogException(ex, null);
+                    }
+
                     if (IsConnected)
                     {
                         ApplianceConnectedListener?.Invoke(new SocketConnectionResponse() { Id = ApplianceId, Endpoint = this });
@@ -169,6 +191,7 @@ namespace WellbeingMobile.Core.Services.Cloud
                     do
                     {
                         ArraySegment<byte> buffer = new ArraySegment<byte>(new byte[4096]);
+                        result = null;
                         try
                         {
                             result = await _client.ReceiveAsync(buffer, ct);
@@ -256,7 +279,7 @@ namespace WellbeingMobile.Core.Services.Cloud
                     }
                 });
             }
-            else
+            else if (!this.isDisconnecting)
             {
                 // Set so that a later Disconnect or reconnect check treats this endpoint as
                 // finished.
