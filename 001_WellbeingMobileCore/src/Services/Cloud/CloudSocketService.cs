@@ -108,11 +108,12 @@ namespace WellbeingMobile.Core.Services.Cloud
         {
             this._loggerService.LogTrace($"SocketService.DisconnectAll: Number of endpoints = {EndPoints?.Count}");
 
-            // Each Disconnect removes the first entry through the disconnected listener, so the
-            // count falls while i rises. With 4 endpoints only about 2 are closed.
-            for (int i = 0; i < EndPoints?.Count; i++)
+            // Each Disconnect removes its entry through the disconnected listener, so the entries
+            // are copied first and every copied endpoint is closed.
+            var endpoints = EndPoints?.ToArray();
+            for (int i = 0; i < endpoints?.Length; i++)
             {
-                var endpoint = EndPoints?.FirstOrDefault();
+                var endpoint = endpoints?[i];
 
                 try
                 {
