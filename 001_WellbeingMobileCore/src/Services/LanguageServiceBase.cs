@@ -50,8 +50,8 @@ namespace WellbeingMobile.Core.Services
                     varArgs.Add(GetResourceString(bodyVarArgs[i]));
                 }
 
-                // string.Format throws ArgumentNullException when the main text is missing.
-                return string.Format(GetResourceString(resourceKey), varArgs.ToArray());
+                // A missing main text is formatted as empty.
+                return string.Format(GetResourceString(resourceKey) ?? string.Empty, varArgs.ToArray());
             }
         }
 
@@ -65,7 +65,7 @@ namespace WellbeingMobile.Core.Services
                 return GetResourceString(resourceKey);
             }
             else
-                return string.Format(GetResourceString(resourceKey), bodyVarArgs);
+                return string.Format(GetResourceString(resourceKey) ?? string.Empty, bodyVarArgs);
         }
     }
 
