@@ -312,13 +312,13 @@ namespace WellbeingMobile.Core.Services
         public bool ShouldAgreeToTermsAndConditions(string countryCode)
         {
             // && binds tighter than ||, so Brazil is excluded from LAM only; the last checks
-            // compare case-sensitively and need lower-case codes.
+            // compare the lower-cased code.
             return IsCurrentCountryApac(countryCode)
                 || IsCountryLAM(countryCode) && countryCode?.ToLower() != "br"
-                || countryCode == "us"
-                || countryCode == "tr"
-                || countryCode == "jo"
-                || countryCode == "sa";
+                || countryCode?.ToLower() == "us"
+                || countryCode?.ToLower() == "tr"
+                || countryCode?.ToLower() == "jo"
+                || countryCode?.ToLower() == "sa";
 
         }
 
