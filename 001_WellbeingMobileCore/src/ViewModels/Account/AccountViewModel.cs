@@ -202,6 +202,10 @@ namespace WellbeingMobile.Core.ViewModels.Account
                 {
                     AcceptAdvertisingMail = obj;
                 }
+                else
+                {
+                    AcceptAdvertisingMail = acceptAdvertisingMail;
+                }
             }
         }
 
