@@ -92,7 +92,7 @@ namespace WellbeingMobile.Core.ViewModels.Account
         {
             // Reset before the call so a failed or rejected login leaves navigation disabled. Only
             // a successful response sets the flag, through the property so listeners are notified.
-            isCorrectPassword = false;
+            IsCorrectPassword = false;
             var loginResponse = await _cloudAuthorizationService.Login(_appDataService.UserEmail, CurrentPassword.Value).ConfigureAwait(true);
             if (loginResponse.Success)
             {
