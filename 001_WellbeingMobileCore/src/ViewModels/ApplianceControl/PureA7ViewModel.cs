@@ -408,7 +408,7 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
         /// </summary>
         protected override void ParseFilterData(PurifierReported reported)
         {
-            if (!(reported is PureA5Reported pureA5Reported))
+            if (!(reported is PureA7Reported pureA5Reported))
             {
                 return;
             }
