@@ -81,18 +81,17 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
 
         /// <summary>
         /// Controls that change mode are blocked while unavailable, powered off, or in error with
-        /// one of these four faults. Errors is compared as a whole value, so the check holds only
-        /// when that fault is the sole flag set. Other errors, PM2.5 too high among them, leave
-        /// control enabled.
+        /// one of these four faults. Each fault blocks whenever its flag is set, even alongside
+        /// other flags. Other errors, PM2.5 too high among them, leave control enabled.
         /// </summary>
         public override bool IsModeRemoteControlEnabled =>
                 State != PurifierState.Unavailable 
                 && WorkMode != PurifierWorkMode.PowerOff
                 && (State != PurifierState.Error
-                || (Errors != HimalayaErrors.RFID_label_invalid && 
-                Errors != HimalayaErrors.Fan_motor_lost_speed_or_stall && 
-                Errors != HimalayaErrors.Communication_error_between_Sensor_board_and_display_board && 
-                Errors != HimalayaErrors.Filter_Door_Open));
+                || (!Errors.HasFlag(HimalayaErrors.RFID_label_invalid) && 
+                !Errors.HasFlag(HimalayaErrors.Fan_motor_lost_speed_or_stall) && 
+                !Errors.HasFlag(HimalayaErrors.Communication_error_between_Sensor_board_and_display_board) && 
+                !Errors.HasFlag(HimalayaErrors.Filter_Door_Open)));
 
         /// <summary>
         /// Same rule as IsModeRemoteControlEnabled except power-off does not block options, so
@@ -101,9 +100,9 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
         public override bool IsOptionRemoteControlEnabled =>
                 State != PurifierState.Unavailable
                 && (State != PurifierState.Error
-                || (Errors != HimalayaErrors.RFID_label_invalid && 
-                Errors != HimalayaErrors.Fan_motor_lost_speed_or_stall 
-                && Errors != HimalayaErrors.Communication_error_between_Sensor_board_and_display_board && Errors != HimalayaErrors.Filter_Door_Open));
+                || (!Errors.HasFlag(HimalayaErrors.RFID_label_invalid) && 
+                !Errors.HasFlag(HimalayaErrors.Fan_motor_lost_speed_or_stall) 
+                && !Errors.HasFlag(HimalayaErrors.Communication_error_between_Sensor_board_and_display_board) && !Errors.HasFlag(HimalayaErrors.Filter_Door_Open)));
 
         public override string ExtendedViewHeader
         {
@@ -119,16 +118,21 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
 
                 if (State == PurifierState.Error)
                 {
-                    var error = HimalayaHelper.GetErrorMessage(Errors);
                     // Only the faults that disable remote control replace the header. Other errors
                     // still show fan speed.
-                    switch (Errors)
+                    foreach (var blockingError in new[]
                     {
-                        case HimalayaErrors.Fan_motor_lost_speed_or_stall:
-                        case HimalayaErrors.Communication_error_between_Sensor_board_and_display_board:
-                        case HimalayaErrors.Filter_Door_Open:
-                        case HimalayaErrors.RFID_label_invalid:
+                        HimalayaErrors.Fan_motor_lost_speed_or_stall,
+                        HimalayaErrors.Communication_error_between_Sensor_board_and_display_board,
+                        HimalayaErrors.Filter_Door_Open,
+                        HimalayaErrors.RFID_label_invalid
+                    })
+                    {
+                        if (Errors.HasFlag(blockingError))
+                        {
+                            var error = HimalayaHelper.GetErrorMessage(blockingError);
                             return _languageService.GetResourceString(error.Message, error.MessagePlaceholderValues);
+                        }
                     }
                 }
 
