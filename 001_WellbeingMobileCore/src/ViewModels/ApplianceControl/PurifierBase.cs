@@ -471,9 +471,9 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
             {
                 // A firmware update is assumed only for the A5 and A7 view models, and only while
                 // the appliance reports Disconnected and its versions pass ShouldFirmwareUpdate.
-                // The first time this holds, the start time is stamped so that the next branch can
-                // bound how long the state lasts.
-                if (_firmwareVersion != null && !string.IsNullOrWhiteSpace(FirmwareVersion) && (GetViewModelInterfaceType() == typeof(IPureA5ViewModel) || GetViewModelInterfaceType() == typeof(IPureA7ViewModel)) && ConnectionState == ConnectionState.Disconnected && ShouldFirmwareUpdate(FirmwareVersion, FirmwareVersionMcu) == true)
+                // The first time this holds, the start time is stamped so that this branch and the
+                // next can bound how long the state lasts.
+                if (_firmwareVersion != null && !string.IsNullOrWhiteSpace(FirmwareVersion) && (GetViewModelInterfaceType() == typeof(IPureA5ViewModel) || GetViewModelInterfaceType() == typeof(IPureA7ViewModel)) && ConnectionState == ConnectionState.Disconnected && ShouldFirmwareUpdate(FirmwareVersion, FirmwareVersionMcu) == true && (updatingFirmwareStartedTime == default || updatingFirmwareStartedTime > DateTime.UtcNow.AddMinutes(-10)))
                 {
                     _state = PurifierState.UpdatingFirmware;
                     if (updatingFirmwareStartedTime == default)
@@ -1428,9 +1428,12 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
                     break;
                 default:
                     CancelTimer(ref updatingFirmwareTimer, UpdatingFirmwareTimer_Elapsed, () => UpdatingFirmwareTimer_AfterCancel());
-                    // Leaving UpdatingFirmware clears the start stamp, so a later update gets its
-                    // own 10-minute window.
-                    updatingFirmwareStartedTime = default;
+                    // Leaving UpdatingFirmware while connected clears the start stamp, so a later
+                    // update gets its own 10-minute window.
+                    if (ConnectionState == ConnectionState.Connected)
+                    {
+                        updatingFirmwareStartedTime = default;
+                    }
                     break;
             }
         }
