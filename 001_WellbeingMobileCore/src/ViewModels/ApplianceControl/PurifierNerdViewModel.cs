@@ -35,8 +35,8 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
         private readonly IUnitConversionService _unitConversionService;
 
         /// <summary>
-        /// Per-grouping caches live for the whole view model. Writes happen under the matching
-        /// lock, while ContainsKey checks outside the lock may race with those writes.
+        /// Per-grouping caches live for the whole view model. Reads and writes happen under the
+        /// matching lock.
         /// </summary>
         private readonly Dictionary<PurifierValueGrouping, List<Entry>> _indoorCachedGraphEntries;
         private readonly Dictionary<PurifierValueGrouping, List<Entry>> _outdoorCachedGraphEntries;
@@ -400,14 +400,13 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
             // consistent even if ValueGrouping changes during the await.
             var valueGrouping = ValueGrouping;
 
-            if (_indoorCachedGraphEntries.ContainsKey(valueGrouping))
+            lock (indoorGraphEntriesLock)
             {
-                lock (indoorGraphEntriesLock)
+                if (_indoorCachedGraphEntries.ContainsKey(valueGrouping))
                 {
                     IndoorGraphEntries = _indoorCachedGraphEntries[valueGrouping];
+                    return;
                 }
-
-                return;
             }
 
             LoadingIndoorGraphData = true;
@@ -460,17 +459,17 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
                 OutdoorGraphEntries = new List<Entry>();
             }
 
-            // This method reads ValueGrouping live throughout, unlike the indoor loader. A
-            // grouping change during the await therefore caches and shows data under the newly
-            // selected grouping.
-            if (_outdoorCachedGraphEntries.ContainsKey(ValueGrouping))
-            {
-                lock (outdoorGraphEntriesLock)
-                {
-                    OutdoorGraphEntries = _outdoorCachedGraphEntries[ValueGrouping];
-                }
+            // The grouping is captured once, as in the indoor loader, so a grouping change during
+            // the await does not cache or show data under the newly selected grouping.
+            var valueGrouping = ValueGrouping;
 
-                return;
+            lock (outdoorGraphEntriesLock)
+            {
+                if (_outdoorCachedGraphEntries.ContainsKey(valueGrouping))
+                {
+                    OutdoorGraphEntries = _outdoorCachedGraphEntries[valueGrouping];
+                    return;
+                }
             }
 
             LoadingOutdoorGraphData = true;
@@ -479,7 +478,7 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
 
             var oaqValues = await GetOAQValuesAsync().ConfigureAwait(true);
 
-            if (oaqValues?.Any() != true)
+            if (oaqValues?.Any() != true || valueGrouping != ValueGrouping)
             {
                 LoadingOutdoorGraphData = false;
                 return;
@@ -538,16 +537,19 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
 
             lock (outdoorGraphEntriesLock)
             {
-                if (_outdoorCachedGraphEntries.ContainsKey(ValueGrouping))
+                if (_outdoorCachedGraphEntries.ContainsKey(valueGrouping))
                 {
-                    _outdoorCachedGraphEntries[ValueGrouping] = data;
+                    _outdoorCachedGraphEntries[valueGrouping] = data;
                 }
                 else
                 {
-                    _outdoorCachedGraphEntries.Add(ValueGrouping, data);
+                    _outdoorCachedGraphEntries.Add(valueGrouping, data);
                 }
 
-                OutdoorGraphEntries = data;
+                if (valueGrouping == ValueGrouping)
+                {
+                    OutdoorGraphEntries = data;
+                }
             }
 
             LoadingOutdoorGraphData = false;
