@@ -47,10 +47,9 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
             {
                 return new List<Entry>();
             }
-            // This sets the culture for the whole thread, not just this call. The "HH:00" and
-            // "dd/MM" labels below then match between cloud and local times, because the "/"
-            // separator no longer follows the user's culture.
-            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            // SetEntryLabel formats with the invariant culture. The "HH:00" and "dd/MM" labels
+            // below then match between cloud and local times, because the "/" separator does not
+            // follow the user's culture.
             // Goes back pastIndex - 1 units so that the current unit is the last of pastIndex
             // slots. For example, Hour with 7 at 14:35 gives 08:35.
             DateTime oldest = grouping switch
@@ -182,8 +181,8 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
         {
             return valueGrouping switch
             {
-                PurifierValueGrouping.Hour => time.ToString("HH:00"),
-                PurifierValueGrouping.Day => time.ToString("dd/MM"),
+                PurifierValueGrouping.Hour => time.ToString("HH:00", CultureInfo.InvariantCulture),
+                PurifierValueGrouping.Day => time.ToString("dd/MM", CultureInfo.InvariantCulture),
                 _ => _languageService.GetResourceString(StringKey.Parse("MonthShort_" + time.Month.ToString().PadLeft(2, '0')))
             };
         }
@@ -437,7 +436,7 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
 
         private bool ShouldReturnEmptyVal()
         {
-            if (Value == -1)
+            if (_value == -1)
             {
                 return true;
             }
