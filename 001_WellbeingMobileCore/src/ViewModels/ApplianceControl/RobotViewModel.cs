@@ -1465,7 +1465,7 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
                 // that are gone are removed, so a play command never names a deleted zone.
                 if (SelectedZoneClean?.OrderedZones?.Any() == true)
                 {
-                    var selectedZonesAvailable = maps?.SelectMany(x => x?.InteractiveMap?.Zones)?.Select(x => x?.Id)?.ToList();
+                    var selectedZonesAvailable = maps?.Where(x => x?.InteractiveMap?.Zones != null)?.SelectMany(x => x.InteractiveMap.Zones)?.Select(x => x?.Id)?.ToList();
 
                     // Remove zones that arent part of the interactive map any longer but is still selected
                     if (selectedZonesAvailable?.Any() == true)
@@ -1909,7 +1909,7 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
                         _lastEcoMode = robotReported.EcoMode.Value;
 
                         // Only update UI PowerModes from Cloud, if we have powermodes default selected and no zones selected
-                        if (PowerMode != WellbeingRobotPowerModes.NotSet)
+                        if (PowerMode != WellbeingRobotPowerModes.NotSet && !CleanZonesSelected)
                             PowerMode = RobotHelper.TransformPowerModeFromEco(robotReported.EcoMode.Value);
                     }
 
@@ -1923,7 +1923,7 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
                         _lastPowerMode = robotReported.PowerMode;
 
                         // Only update UI PowerModes from Cloud, if we have powermodes default selected and no zones selected
-                        if (PowerMode != WellbeingRobotPowerModes.NotSet)
+                        if (PowerMode != WellbeingRobotPowerModes.NotSet && !CleanZonesSelected)
                             PowerMode = RobotHelper.TransformPowerMode(robotReported.PowerMode);
                     }
 
