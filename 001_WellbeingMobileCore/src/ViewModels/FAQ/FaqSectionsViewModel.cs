@@ -21,6 +21,7 @@ namespace WellbeingMobile.Core.ViewModels.FAQ
         private readonly ICloudFaqService _cloudFaqService;
         private readonly IAppDataService _appDataService;
         private readonly IPlatformService _platformService;
+        private bool _loadFinished;
 
 		public FaqSectionsViewModel (IWellbeingNavigation navigation,
 			ICloudFaqService cloudFaqService,
@@ -55,11 +56,13 @@ namespace WellbeingMobile.Core.ViewModels.FAQ
 				// data.
 				Items = new List<FaqType> ();
 				ProgressIndication = ViewModelProgressIndication.Failed;
+				_loadFinished = true;
 				return;
 			}
 
 			Items = response.Data?.Types;
 			ProgressIndication = ViewModelProgressIndication.Hide;
+			_loadFinished = true;
 		}
 
 		/// <summary>
@@ -73,9 +76,9 @@ namespace WellbeingMobile.Core.ViewModels.FAQ
 				return null;
 			}
 
-			// Polls every 100 ms until OnLoaded has filled Items. A failed or empty load leaves
-			// Items empty, so this loop keeps waiting.
-			while (Items == null || Items.Count == 0)
+			// Polls every 100 ms until OnLoaded has finished loading. A failed or empty load leaves
+			// Items empty, so no section is found.
+			while (!_loadFinished)
 			{
 				await Task.Delay (100);
 			}
