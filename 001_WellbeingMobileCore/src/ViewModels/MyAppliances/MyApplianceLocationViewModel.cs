@@ -294,7 +294,7 @@ namespace WellbeingMobile.Core.ViewModels.MyAppliances
         private async Task UpdateMonitoringStationData()
         {
             // Only the first OAQ entry is used. A successful call with no entries shows the "no
-            // station" text and leaves the earlier distance and station flag as they were.
+            // station" text and clears the distance and station flag.
             var oaqResult = await cloudOutdoorAirQualityService.GetOutdoorAirQualityData(ApplianceID, null, -1).ConfigureAwait(true);
 
             if (oaqResult.Success)
@@ -317,6 +317,8 @@ namespace WellbeingMobile.Core.ViewModels.MyAppliances
                 }
                 else
                 {
+                    isAirMonitoringStationLocationKnown = false;
+                    AirMonitoringStationDistance = "";
                     AirMonitoringStationAddress = languageService.GetResourceString(StringKey.LocationAirNoStationBody);
                 }
             }
