@@ -171,9 +171,15 @@ namespace WellbeingMobile.Core.ViewModels.MyAppliances
             }
 
             // Fetches the current instance again, since the state service may have replaced it
-            // while another screen was shown. The new instance is not subscribed to
-            // Appliance_PropertyChanged, so live updates keep following the earlier one.
+            // while another screen was shown. The handler moves from the earlier instance to the
+            // current one, so live updates follow the instance the state service now holds.
+            Appliance.PropertyChanged -= Appliance_PropertyChanged;
             Appliance = _applianceStateService.GetAppliance<IRobotViewModel>(Appliance.ItemId);
+            if (Appliance != null)
+            {
+                Appliance.PropertyChanged -= Appliance_PropertyChanged;
+                Appliance.PropertyChanged += Appliance_PropertyChanged;
+            }
             // A null result, such as after the appliance was removed, hides the cherry.
             ShowCherry = Appliance?.ShowCherry ?? false;
         }
@@ -336,9 +342,12 @@ namespace WellbeingMobile.Core.ViewModels.MyAppliances
 
         private async Task ExecuteSetMuteCommand(bool shouldBeMute)
         {
-            // With a null Appliance or null command, this awaits a null task and throws
-            // NullReferenceException.
-            await Appliance?.SetMuteCommand?.Execute(shouldBeMute);
+            // With a null Appliance or null command, there is no task and nothing is done.
+            var task = Appliance?.SetMuteCommand?.Execute(shouldBeMute);
+            if (task != null)
+            {
+                await task;
+            }
         }
 
         private void UpdateCurrentLanguage()
