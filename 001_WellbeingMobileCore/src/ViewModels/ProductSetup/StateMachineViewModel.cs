@@ -236,9 +236,8 @@ namespace WellbeingMobile.Core.ViewModels.ProductSetup
                 _loggerService.LogTrace("StateMachineViewModel.ExecuteStateInternal: Exit");
                 IsRunning = false;
 
-                // stateViewModel is null when the exiting state has no view, so ExitStateMachine
-                // gets null and fails on its first access.
-                await ExitStateMachine(stateViewModel);
+                // The state itself is passed, so a state without a view exits the flow as well.
+                await ExitStateMachine(aCurrentStateInstance);
                 return;
             }
 
