@@ -124,7 +124,7 @@ namespace WellbeingMobile.Core.ViewModels.ProductSetup.States
                     OriginalRandomHash = _randomHash,
                     SignedRandomHash = _signedHash,
                     // Save the timezone name to the cloud for server-side reporting of events.
-                    TimeZoneStandardName = TimeZoneInfo.Local.ToString()
+                    TimeZoneStandardName = TimeZoneInfo.Local.StandardName
                 };
 
                 var response = await _cloudService.AddAppliance(requestData);
