@@ -69,8 +69,8 @@ namespace WellbeingMobile.Core.ViewModels.ProductSetup.States
             }
             else if (GoToNextState)
             {
-                // The loading indicator is turned on when moving forward and is never cleared in
-                // this state.
+                // The loading indicator is turned on when moving forward and is cleared when
+                // this state is activated again.
                 IsLoading = true;
                 status = StateStatus.NextState;
             }
@@ -107,6 +107,7 @@ namespace WellbeingMobile.Core.ViewModels.ProductSetup.States
         public override void OnActivated()
         {
             DeviceModel = _applianceModel;
+            IsLoading = false;
             base.OnActivated();
         }
         #endregion
