@@ -574,8 +574,17 @@ namespace WellbeingMobile.Core.ViewModels.Tasks
 
         private async Task<bool> UpdateTask()
         {
-            // Changes the loaded task in place, so after a failed update _task holds the new
-            // values and IsDirty compares against them.
+            // Changes the loaded task in place; after a failed update the loaded values are put
+            // back so IsDirty still compares against them.
+            var loadedEnabled = _task.Enabled;
+            var loadedName = _task.Name;
+            var loadedStartWeekDays = _task.Start.WeekDays;
+            var loadedStartTime = _task.Start.Time;
+            var loadedEndWeekDays = _task.End.WeekDays;
+            var loadedEndTime = _task.End.Time;
+            var loadedStartProperties = _task.Start.Properties;
+            var loadedEndProperties = _task.End.Properties;
+
             _task.Enabled = IsEnabled;
             _task.Name = Name.Value;
             _task.Start.WeekDays = Days.Select(d => d.ToString()).ToList();
@@ -599,6 +608,16 @@ namespace WellbeingMobile.Core.ViewModels.Tasks
             var response = await _cloudTaskService.UpdateTask(_applianceId, _task);
             if (!response.Success)
             {
+                _task.Enabled = loadedEnabled;
+                _task.Name = loadedName;
+                _task.Start.WeekDays = loadedStartWeekDays;
+                _task.Start.Time = loadedStartTime;
+                _task.End.WeekDays = loadedEndWeekDays;
+                _task.End.Time = loadedEndTime;
+                _task.Start.Properties = loadedStartProperties;
+                _task.End.Properties = loadedEndProperties;
+                NotifyPropertyChanged(nameof(IsDirty));
+                NotifyPropertyChanged(nameof(SaveCommandEnabled));
                 _loggerService.LogError($"UpdateTask for appliance '{_applianceId}' failed with message '{response.ErrorResponse.Message}'");
                 return false;
             }
