@@ -768,7 +768,7 @@ namespace WellbeingMobile.Core.ViewModels.Tasks
                         GoZonesId = z?.ZoneId,
                         PowerMode = z?.PowerMode
                             ?? _allZonesFirstOrDefaultByIdFunc.Invoke(z?.ZoneId)
-                                .PowerMode
+                                ?.PowerMode
                     };
                 }).ToList() : null;
         }
