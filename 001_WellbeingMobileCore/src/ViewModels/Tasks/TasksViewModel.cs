@@ -358,6 +358,7 @@ namespace WellbeingMobile.Core.ViewModels.Tasks
                 }
 
                 tryUpdateTasksCTS = new CancellationTokenSource();
+                var updateToken = tryUpdateTasksCTS.Token;
                 // Runs without awaiting so the UI returns at once; appliances are updated one
                 // after another.
                 Task.Run(async () =>
@@ -366,7 +367,7 @@ namespace WellbeingMobile.Core.ViewModels.Tasks
                     {
                         // Up to 30 tries per appliance with 500 ms pauses, stopped early by a
                         // newer request.
-                        await TryUpdateApplianceTasks(applianceTasks.Key, applianceTasks.ToList(), setEnabled, 30, 500, tryUpdateTasksCTS.Token).ConfigureAwait(true);
+                        await TryUpdateApplianceTasks(applianceTasks.Key, applianceTasks.ToList(), setEnabled, 30, 500, updateToken).ConfigureAwait(true);
                     }
                 });
 
@@ -416,6 +417,7 @@ namespace WellbeingMobile.Core.ViewModels.Tasks
                     if (!response.Success)
                     {
                         // A failed call costs a try and pauses before the next one.
+                        tasksToUpdate.ForEach(x => x.Enabled = !enabled);
                         await Task.Delay(pauseMs).ConfigureAwait(true);
                         continue;
                     }
