@@ -269,5 +269,8 @@ namespace Android.Content.PM
         public ApplicationInfo GetApplicationInfo(string packageName, PackageInfoFlags flags) =>
             packageName == OwnPackage ? new ApplicationInfo { PackageName = packageName } : throw new NameNotFoundException(packageName);
         public ApplicationInfo GetApplicationInfo(string packageName, int flags) => GetApplicationInfo(packageName, (PackageInfoFlags)flags);
+        /// <summary>Only this app is installed on the stand-in, so other packages have no launcher.</summary>
+        public Intent GetLaunchIntentForPackage(string packageName) =>
+            packageName == OwnPackage ? new Intent(Intent.ActionMain).AddCategory(Intent.CategoryLauncher).SetPackage(packageName) : null;
     }
 }

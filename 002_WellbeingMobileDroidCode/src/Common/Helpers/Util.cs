@@ -172,7 +172,8 @@ namespace WellbeingMobile.Droid.Code.Common.Helpers
         public static bool LaunchApp(Activity activity, string packageName)
         {
             if (activity == null) return false;
-            var launchIntent = new Intent(Intent.ActionView);
+            var launchIntent = activity.PackageManager?.GetLaunchIntentForPackage(packageName);
+            if (launchIntent == null) return false;
             launchIntent.SetPackage(packageName);
 
             try
