@@ -89,17 +89,16 @@ namespace WellbeingMobile.Droid.Code.Common.Helpers
             var layoutParam = view?.LayoutParameters;
             if (layoutParam != null)
             {
-                // The scale is the truncated pixel count of 1 dp, so at density 2.75, 10 dp
-                // becomes 20 px, not 27.
-                var dpmulti = dp ? Util.DpToPx(1) : 1;
+                // The scale is the display density, so at density 2.75, 10 dp becomes 27 px.
+                var dpmulti = dp ? view.Resources.DisplayMetrics.Density : 1f;
                 if (width.HasValue)
                 {
-                    layoutParam.Width = width.Value * dpmulti;
+                    layoutParam.Width = (int)(width.Value * dpmulti);
                 }
 
                 if (height.HasValue)
                 {
-                    layoutParam.Height = height.Value * dpmulti;
+                    layoutParam.Height = (int)(height.Value * dpmulti);
                 }
 
                 view.LayoutParameters = layoutParam;
