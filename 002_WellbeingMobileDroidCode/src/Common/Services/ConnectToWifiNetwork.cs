@@ -30,6 +30,7 @@ namespace WellbeingMobile.Droid.Code.Common.Services
 
 		private RequestWifiNetworkCallback? _wifiConnectionCallback;
 		private CustomNetworkAvailableCallBack? _foreceWifiCallback;
+		private Task? _pendingUnregistration;
 
 		private readonly Android.Net.Wifi.WifiManager wifiManager;
 		private readonly Android.Net.ConnectivityManager connectivityManager;
@@ -130,7 +131,13 @@ namespace WellbeingMobile.Droid.Code.Common.Services
 				{
 					// Not awaited, so the callback release and process unbinding finish after this
 					// method returns.
-					UnregisterNetworkCallback();
+					_pendingUnregistration = UnregisterNetworkCallback().ContinueWith(t =>
+					{
+						if (t.IsFaulted)
+						{
+							_loggerService.LogTrace($"{nameof(DisconnectFromUnprotectedWifiAndReleaseNetworkResources)}: Could not unregister network callback: {t.Exception}");
+						}
+					});
 				}
 			}
 			catch (Exception ex)
@@ -174,6 +181,10 @@ namespace WellbeingMobile.Droid.Code.Common.Services
 		{
 			var wifiNetwork = new NetworkRequest.Builder();
 			wifiNetwork.AddTransportType(TransportType.Wifi);
+			if (_foreceWifiCallback != null)
+			{
+				connectivityManager.UnregisterNetworkCallback(_foreceWifiCallback);
+			}
 			_foreceWifiCallback = new CustomNetworkAvailableCallBack();
 
 			// The callback binds the whole process to the first Wi-Fi network that becomes
@@ -234,6 +245,12 @@ namespace WellbeingMobile.Droid.Code.Common.Services
 		private async Task<(bool? hasNoValidInternetConnection, bool? connectionActive, bool isWifiDisabled)> TryConnectToWifiAsync(string ssid, string? passPhrase = null, CancellationToken ct = default)
 		{
 			(bool? hasNoValidInternetConnection, bool? connectionActive, bool isWifiDisabled) result = (null, null, false);
+
+			if (_pendingUnregistration != null)
+			{
+				await _pendingUnregistration.ConfigureAwait(true);
+				_pendingUnregistration = null;
+			}
 
 			// ConnectionInfo.SSID may report the name wrapped in quotes, so both forms are
 			// compared.
