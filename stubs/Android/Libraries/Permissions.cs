@@ -4,7 +4,7 @@ using Plugin.Permissions.Abstractions;
 
 namespace Plugin.Permissions.Abstractions
 {
-    public enum Permission { Unknown, Camera, Location }
+    public enum Permission { Unknown, Camera, Location, Storage }
 
     public enum PermissionStatus { Denied, Granted, Unknown }
 
@@ -35,6 +35,11 @@ namespace Plugin.Permissions
     public class LocationPermission : BasePermission
     {
         public LocationPermission() : base(Permission.Location) { }
+    }
+
+    public class StoragePermission : BasePermission
+    {
+        public StoragePermission() : base(Permission.Storage) { }
     }
 
     public class PermissionsImplementation : IPermissions

@@ -45,8 +45,8 @@ namespace WellbeingMobile.Droid.Code.Common.Services
 
         public async Task<bool> WriteExternalStoragePermissionGranted()
         {
-            // This checks the location permission, not a storage permission.
-            return await IsPermissionGranted<LocationPermission>().ConfigureAwait(true);
+            // This checks the storage permission.
+            return await IsPermissionGranted<StoragePermission>().ConfigureAwait(true);
         }
 
         #region Private Methods
