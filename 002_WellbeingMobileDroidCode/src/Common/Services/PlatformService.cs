@@ -328,7 +328,15 @@ namespace WellbeingMobile.Droid.Code.Common.Services
             intent.SetComponent(cn);
             if (activity != null)
             {
-                activity.StartActivity(intent);
+                try
+                {
+                    activity.StartActivity(intent);
+                }
+                catch (ActivityNotFoundException)
+                {
+                    intent.SetComponent(null);
+                    activity.StartActivity(intent);
+                }
             }
         }
 
