@@ -305,7 +305,7 @@ namespace WellbeingMobile.Droid.Code.Common.UI.Controls
 
         /// <summary>
         /// When animate is false, or there is nothing to animate, cleanup runs at once. With
-        /// animation, done is passed to every end action.
+        /// animation, done runs once, from the first end action that finishes.
         /// </summary>
         private void HideOptions(bool animate, Action done = null)
         {
@@ -316,16 +316,23 @@ namespace WellbeingMobile.Droid.Code.Common.UI.Controls
 
             if (animate)
             {
+                var pendingDone = done;
+                Action finish = () =>
+                                {
+                                    var callback = pendingDone;
+                                    pendingDone = null;
+                                    Cleanup(callback);
+                                };
+
                 _blockerView.Animate()
                             .Alpha(0f)
                             .SetDuration(AnimationDuration)
                             .WithEndAction(new Runnable(() =>
                                                         {
                                                             // Cleanup runs from every end action, but only the
-                                                            // first call clears the views. Later calls still
-                                                            // reset IsPressed and invoke done again, so an
-                                                            // option's action can run more than once.
-                                                            Cleanup(done);
+                                                            // first call clears the views and invokes done.
+                                                            // Later calls only reset IsPressed.
+                                                            finish();
                                                         }))
                             .Start();
 
@@ -334,7 +341,7 @@ namespace WellbeingMobile.Droid.Code.Common.UI.Controls
                           .SetDuration(AnimationDuration)
                           .WithEndAction(new Runnable(() =>
                                                       {
-                                                          Cleanup(done);
+                                                          finish();
                                                       }))
                           .Start();
 
@@ -345,7 +352,7 @@ namespace WellbeingMobile.Droid.Code.Common.UI.Controls
                                               .SetDuration(AnimationDuration)
                                               .WithEndAction(new Runnable(() =>
                                                                           {
-                                                                              Cleanup(done);
+                                                                              finish();
                                                                           }))
                                               .Start();
 
