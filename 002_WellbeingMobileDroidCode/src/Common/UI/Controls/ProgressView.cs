@@ -115,6 +115,7 @@ namespace WellbeingMobile.Droid.Code.Common.UI.Controls
             base.OnAttachedToWindow();
             _progressCounter = 0;
             IsInProgress = true;
+            _animation?.SetAnimation(_color == ProgressViewColor.Light ? "progress_light.json" : "progress_normal.json");
             _animation?.RemoveAllAnimatorListeners();
             // Old listeners are removed first; re-attaching would otherwise stack handlers and
             // fire each loop several times.
