@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using Android.Views;
 using AndroidX.RecyclerView.Widget;
@@ -17,6 +18,7 @@ namespace WellbeingMobile.Droid.Code.Common.UI.MvvmList
 	{
 		private readonly IMvvmListViewMapper _viewMapper;
 		private IMvvmList _mvvmList;
+		private readonly Dictionary<RecyclerView.ViewHolder, EventHandler> _clickHandlers = new Dictionary<RecyclerView.ViewHolder, EventHandler>();
 
 		public IMvvmList List
 		{
@@ -86,9 +88,15 @@ namespace WellbeingMobile.Droid.Code.Common.UI.MvvmList
 				viewHolder.ViewModel.InitWithPayload(currentItem.Guid);
 			}
 
-			// A new handler is added on every bind, so a recycled row view accumulates handlers
-			// and one click can select several earlier items.
-			holder.ItemView.Click += async (sender, e) => await ItemSelected(currentItem, viewHolder);
+			// The handler from the previous bind is replaced, so a recycled row view keeps one handler
+			// and a click selects only the current item.
+			if (_clickHandlers.TryGetValue(holder, out var previousHandler))
+			{
+				holder.ItemView.Click -= previousHandler;
+			}
+			EventHandler clickHandler = async (sender, e) => await ItemSelected(currentItem, viewHolder);
+			_clickHandlers[holder] = clickHandler;
+			holder.ItemView.Click += clickHandler;
 		}
 
 		private async Task ItemSelected(MvvmListItem currentItem, IMvvmListViewHolder viewHolder)
