@@ -32,6 +32,8 @@ namespace WellbeingMobile.Droid.Code.Common.UI.MvvmList
 
 		private readonly IMvvmListViewMapper _viewMapper;
 
+		private readonly Dictionary<RecyclerView.ViewHolder, EventHandler> _clickHandlers = new Dictionary<RecyclerView.ViewHolder, EventHandler>();
+
 		private List<ListItem> _allItems;
 
 		private List<ListItem> AllItems
@@ -149,9 +151,15 @@ namespace WellbeingMobile.Droid.Code.Common.UI.MvvmList
 			// model after the payload is set.
 			viewHolder.Initialize(viewHolder.ViewModel);
 
-			// A handler is added on every bind, so recycled views accumulate handlers for earlier
-			// items.
-			holder.ItemView.Click += async (sender, e) => await ItemSelected(currentItem.MvvmListItem, viewHolder);
+			// The handler from an earlier bind of this holder is removed before the new one is
+			// added.
+			if (_clickHandlers.TryGetValue(holder, out EventHandler oldHandler))
+			{
+				holder.ItemView.Click -= oldHandler;
+			}
+			EventHandler clickHandler = async (sender, e) => await ItemSelected(currentItem.MvvmListItem, viewHolder);
+			_clickHandlers[holder] = clickHandler;
+			holder.ItemView.Click += clickHandler;
 		}
 
 		private async Task ItemSelected(MvvmListItem currentItem, IMvvmListViewHolder viewHolder)
