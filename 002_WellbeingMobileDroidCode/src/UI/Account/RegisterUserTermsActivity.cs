@@ -227,8 +227,8 @@ namespace WellbeingMobile.Droid.Code.UI.Account
             else
             {
                 full = LanguageService.GetResourceString(StringKey.PrivacyAndTermsContinueUsingApp);
-                full += Environment.NewLine;
-                full += Environment.NewLine;
+                full += System.Environment.NewLine;
+                full += System.Environment.NewLine;
                 full += LanguageService
                         .GetResourceString(StringKey.PrivacyAndTermsEUBody)
                         .Replace("{PrivacyAndTerms_Body_Placeholder1}", placeholder1)
