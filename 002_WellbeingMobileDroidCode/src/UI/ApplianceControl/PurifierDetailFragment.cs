@@ -677,7 +677,12 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
 
             public async System.Threading.Tasks.Task RefreshItemIfValuesUpdated(PurifierValueType valueType)
             {
-                var newData = await _vm?.Appliance?.GetHistoricalValues(valueType);
+                if (_vm?.Appliance is null)
+                {
+                    return;
+                }
+
+                var newData = await _vm.Appliance.GetHistoricalValues(valueType);
                 if (newData is not null && newData.Any())
                 {
                     // The row is redrawn only when the view model reports that the newest hour of
