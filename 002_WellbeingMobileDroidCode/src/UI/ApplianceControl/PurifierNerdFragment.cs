@@ -121,9 +121,9 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
 
         void ChangeLoadingIndoorData(PurifierValueGrouping timeGrouping, bool loadingIndoorGraphData)
         {
-            // Unlike UpdateFragment above, this has no null check, so a LoadingIndoorGraphData
-            // change that comes before ValueType would throw here.
-            _chartAdapter.UpdateFragment(timeGrouping, loadingIndoorGraphData);
+            // Like UpdateFragment above, this is a no-op when a LoadingIndoorGraphData change
+            // comes before ValueType has created the adapter.
+            _chartAdapter?.UpdateFragment(timeGrouping, loadingIndoorGraphData);
         }
 
         protected override void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
