@@ -37,8 +37,8 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
         {
             var fragment = new PurifierRemoteControlFragment();
             fragment.ViewModel = himalayaRemoteViewModel;
-            // Subscribed before any view exists; handlers that arrive before OnViewCreated touch
-            // fields that are still null.
+            // Subscribed before any view exists; the handler skips changes that arrive before
+            // OnViewCreated has assigned the view fields.
             himalayaRemoteViewModel.PropertyChanged += fragment.ViewModel_PropertyChanged;
 
             return fragment;
@@ -176,6 +176,12 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
 
             activity.RunOnUiThread(() =>
             {
+                // Changes raised before the view fields exist are skipped; OnViewCreated reads
+                // the current values.
+                if (_lblWorkMode == null)
+                {
+                    return;
+                }
 
 
                 if (e.PropertyName == nameof(ViewModel.WorkMode))
