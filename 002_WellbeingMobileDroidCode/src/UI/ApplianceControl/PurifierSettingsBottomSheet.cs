@@ -124,11 +124,11 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
             {
                 // Only Ionizer and SafetyLock are mirrored here. Other changes, such as WorkMode,
                 // are not applied while the sheet is open.
-                if (e.PropertyName == nameof(ViewModel.Ionizer))
+                if (e.PropertyName == nameof(ViewModel.Ionizer) && _toggleIonizer != null)
                 {
                     _toggleIonizer.Checked = ViewModel.Ionizer;
                 }
-                else if (e.PropertyName == nameof(ViewModel.SafetyLock))
+                else if (e.PropertyName == nameof(ViewModel.SafetyLock) && _toggleChildLock != null)
                 {
                     _toggleChildLock.Checked = ViewModel.SafetyLock;
                 }
