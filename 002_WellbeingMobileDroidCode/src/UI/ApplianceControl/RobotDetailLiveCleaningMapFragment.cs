@@ -121,8 +121,8 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
 
         public void SetLiveMap(bool invalidate)
         {
-            // Appliance is dereferenced without a null check once the view model exists.
-            if (viewCreated && _vm?.Appliance.LiveMap != null)
+            // Appliance is null-checked along with the view model.
+            if (viewCreated && _vm?.Appliance?.LiveMap != null)
             {
                 // The first measured width is cached and reused as both minimum width and height,
                 // making the map square. If the canvas has not been laid out yet the width is 0
