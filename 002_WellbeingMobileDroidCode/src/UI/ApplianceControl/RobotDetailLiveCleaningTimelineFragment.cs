@@ -182,13 +182,14 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                                 _imgTimeline.Rotation = 180;
                                 _imgTimeline.SetImageResource(Resource.Drawable.robot_liveCleaning_timeline_iconmanual);
                             }
+                            _imgTimeline.ImageTintList = null;
                             _imgTimeline.Visibility = ViewStates.Visible;
 
                             break;
                         case RobotTimelineItem.States.Active:
                             // An active step with appliance errors shows the error animation and a
-                            // red tint on the in-between icon; the tint is not cleared in the
-                            // normal branch.
+                            // red tint on the in-between icon; the normal branch clears the
+                            // tint.
                             if (vm.Appliance?.HasErrors == true)
                             {
                                 _animTimelineBetween.SetAnimation("robot_liveCleaning_timeline_error.json");
@@ -199,6 +200,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                             else
                             {
                                 _animTimelineBetween.SetAnimation("robot_liveCleaning_timeline_normal.json");
+                                _imgTimelineBetween.ImageTintList = null;
                                 _animTimelineBetween.PlayAndShow();
                             }
 
@@ -240,6 +242,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
                             // The success icon is forced to 16 by 16 dp; other states do not reset
                             // this size.
                             _imgTimeline.SetLayoutSize(true, 16, 16);
+                            _imgTimeline.ImageTintList = null;
 
                             _imgTimeline.Visibility = ViewStates.Visible;
 
