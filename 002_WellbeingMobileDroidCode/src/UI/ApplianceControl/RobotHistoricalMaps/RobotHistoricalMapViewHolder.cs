@@ -67,6 +67,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl.RobotHistoricalMaps
             
             _map = map;
             _drawMapFunc = drawMapFunc;
+            _historyMapCanvas?.Invalidate();
 
             if (_root != null)
             {
