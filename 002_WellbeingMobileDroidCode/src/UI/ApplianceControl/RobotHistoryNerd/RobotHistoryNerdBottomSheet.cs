@@ -255,7 +255,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl.RobotHistoryNerd
                 SetupChartScale(scrollableChart);
 
                 var valueIndex = Activity.LoadPreference(ChartCurrentValueIndexStateName);
-                if (valueIndex >= 0)
+                if (valueIndex >= 0 && valueIndex < scrollableChart.PointsOne?.Length)
                 {
                     ScrollToIndex(valueIndex);
                 }
