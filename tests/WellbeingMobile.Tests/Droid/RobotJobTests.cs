@@ -107,6 +107,12 @@ namespace WellbeingMobile.Tests.Droid
             app.RunUntil(() => DetailText(Resource.Id.txtMode) == DroidApp.Text(StringKey.RemoteCleaningModesAdaptive), "the adaptive mode");
             TapZone("Kitchen");
             app.RunUntil(() => DetailText(Resource.Id.txtMode) == robotMode, "the robot's own mode again");
+            // Whole home takes the chosen zones away; choosing zones again shows none of them ticked.
+            TapZone("Living room");
+            app.Tap("radio_everywhere");
+            app.Tap("radio_zones");
+            app.RunUntil(() => ZoneRow("Living room") != null, "the map's clean zones again");
+            Assert.False(ZoneRow("Living room").FindViewById<CheckBox>(Resource.Id.zoneCheck).Checked, DroidApp.Screen());
 
             TapZone("Living room");
             TapZone("Kitchen");

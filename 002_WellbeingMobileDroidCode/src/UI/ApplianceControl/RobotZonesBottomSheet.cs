@@ -37,6 +37,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
         private RelativeLayout _layoutZones;
         private RecyclerView _recyclerZones;
         private ReorderableZonesAdapter _zoneAdapter;
+        private ItemTouchHelper _touchHelper;
         private Button _goToMapsButton;
 
         /// <summary>
@@ -120,8 +121,8 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
         }
         
         /// <summary>
-        /// Builds the zone list only once. An adapter that already has items is kept, so reopening
-        /// the zones option does not lose the user's order.
+        /// Builds the zone list. An adapter that already has items is rebuilt from the maps' current
+        /// zone order, so reopening the zones option does not lose the user's order.
         /// </summary>
         void CreateZoneChoices()
         {
@@ -131,6 +132,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
 
             if (_recyclerZones?.GetAdapter()?.ItemCount > 0)
             {
+                SetZoneRecyclerView(GetAllZones(null, false));
                 return;
             }
 
@@ -283,8 +285,9 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
             _recyclerZones?.SetAdapter(_zoneAdapter);
             // Attaches drag-to-reorder through the adapter's touch callback.
             ItemTouchHelper.Callback callback = new SimpleItemTouchHelperCallback(_zoneAdapter);
-            ItemTouchHelper touchHelper = new ItemTouchHelper(callback);
-            touchHelper.AttachToRecyclerView(_recyclerZones);
+            _touchHelper?.AttachToRecyclerView(null);
+            _touchHelper = new ItemTouchHelper(callback);
+            _touchHelper.AttachToRecyclerView(_recyclerZones);
         }
     }
 }
