@@ -61,7 +61,7 @@ namespace WellbeingMobile.Droid.Code.UI
             _newPasswordInvalidTimerInvoker = new TimerInvoker(
                 delegate
                 {
-                    Activity.RunOnUiThread(delegate
+                    Activity?.RunOnUiThread(delegate
                     {
                         _newPasswordLayout.HelperText = LanguageService.GetResourceString(StringKey.ErrorPasswordReq);
                     });
@@ -78,7 +78,7 @@ namespace WellbeingMobile.Droid.Code.UI
             _newPasswordConfirmedInvalidTimerInvoker = new TimerInvoker(
                 delegate
                 {
-                    Activity.RunOnUiThread(delegate
+                    Activity?.RunOnUiThread(delegate
                     {
                         _newPasswordConfirmedLayout.HelperText = LanguageService.GetResourceString(StringKey.AccountManagementChangePasswordWarning);
                     });
