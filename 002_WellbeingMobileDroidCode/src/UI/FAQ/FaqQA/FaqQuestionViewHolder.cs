@@ -123,14 +123,18 @@ namespace WellbeingMobile.Droid.Code.UI.FAQ.FaqQA
             if (item == null)
                 return;
                         
+            // A different question starts with an empty comment box.
+            if (Item != item && TxtComment.Length() > 0)
+                TxtComment.Text = string.Empty;
+
             Item = item;
             _likeCommand = likeCommand;
 
             _lblQuestion.TextFormatted = SetQuestionText(item.FaqQuestion.QuestionText, item.FaqQuestion.IsNew);
             _lblAnswer.Text = item.FaqQuestion.CurrentAnswerText;
 
-            // The comment box is not cleared on rebind, so the button state is worked out again
-            // from whatever text is still in it.
+            // The comment box is kept when the same question is bound again, so the button state is
+            // worked out again from whatever text is still in it.
             BtnComment.Enabled = !string.IsNullOrWhiteSpace(TxtComment.Text);
 
             // Set the filter before writing the counter, so any text longer than the new limit is
