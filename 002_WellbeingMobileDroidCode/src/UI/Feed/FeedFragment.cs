@@ -40,6 +40,10 @@ namespace WellbeingMobile.Droid.Code.UI.Feed
             // Property changes before this point are ignored, because the views they would touch
             // are not yet looked up.
             isViewCreated = true;
+            if (ViewModel?.Items.Count > 0)
+            {
+                SetupRecyclerView();
+            }
         }
 
         protected override void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
