@@ -53,8 +53,10 @@ namespace WellbeingMobile.Droid.Code.UI.Feed
         {
             base.ViewModel_PropertyChanged(sender, e);
 
-            // Unlike the other feed screens there is no view-created flag or null view model
-            // check, so a notification before SetupUI runs reaches null view fields.
+            // Notifications before SetupUI has run, or without a view model, are ignored.
+            if (ViewModel == null || _lblWebShop == null)
+                return;
+
             switch (e.PropertyName)
             {
                 case nameof(ViewModel.FilterImage):
