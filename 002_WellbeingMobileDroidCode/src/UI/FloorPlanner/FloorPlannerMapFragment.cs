@@ -186,7 +186,9 @@ namespace WellbeingMobile.Droid.Code.UI.FloorPlanner
 
                 var locationOnScreen = new int[2];
                 fragment.mapView.GetLocationOnScreen(locationOnScreen);
-                fragment.ViewModel.ScalingFocus = (detector.FocusX - locationOnScreen[0], detector.FocusY - locationOnScreen[1]);
+                var rootLocationOnScreen = new int[2];
+                fragment.View.GetLocationOnScreen(rootLocationOnScreen);
+                fragment.ViewModel.ScalingFocus = (detector.FocusX + rootLocationOnScreen[0] - locationOnScreen[0], detector.FocusY + rootLocationOnScreen[1] - locationOnScreen[1]);
 
                 fragment.mapView.Invalidate();
 
@@ -257,7 +259,9 @@ namespace WellbeingMobile.Droid.Code.UI.FloorPlanner
 
                 var locationOnScreen = new int[2];
                 fragment.mapView.GetLocationOnScreen(locationOnScreen);
-                fragment.ViewModel.RotationFocus = (detector.FocusX - locationOnScreen[0], detector.FocusY - locationOnScreen[1]);
+                var rootLocationOnScreen = new int[2];
+                fragment.View.GetLocationOnScreen(rootLocationOnScreen);
+                fragment.ViewModel.RotationFocus = (detector.FocusX + rootLocationOnScreen[0] - locationOnScreen[0], detector.FocusY + rootLocationOnScreen[1] - locationOnScreen[1]);
 
                 fragment.mapView.Invalidate();
             }
