@@ -54,25 +54,29 @@ namespace WellbeingMobile.Droid.Code.UI.Home
         private View _layoutErrorIconErrorState;
 
         private int _position;
+        private int? _defaultLeftMargin;
 
         public int ViewHolderPosition
         {
             get => _position;
             set
             {
-                // Only the first card gets a left margin of general_margin; other positions keep
-                // whatever margins the layout gives them.
+                // Only the first card gets a left margin of general_margin; other positions get back
+                // the left margin the layout gave them.
                 _position = value;
-                if (_position == 0)
+                var layoutParams = (ViewGroup.MarginLayoutParams) _cardView.LayoutParameters;
+                if (!_defaultLeftMargin.HasValue)
                 {
-                    int leftMargin = (int) ItemView.Context.Resources.GetDimension(Resource.Dimension.general_margin);
-                    var layoutParams = (ViewGroup.MarginLayoutParams) _cardView.LayoutParameters;
-                    layoutParams.SetMargins(
-                        leftMargin,
-                        layoutParams.TopMargin,
-                        layoutParams.RightMargin,
-                        layoutParams.BottomMargin);
+                    _defaultLeftMargin = layoutParams.LeftMargin;
                 }
+                int leftMargin = _position == 0
+                    ? (int) ItemView.Context.Resources.GetDimension(Resource.Dimension.general_margin)
+                    : _defaultLeftMargin.Value;
+                layoutParams.SetMargins(
+                    leftMargin,
+                    layoutParams.TopMargin,
+                    layoutParams.RightMargin,
+                    layoutParams.BottomMargin);
             }
         }
 
