@@ -31,6 +31,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
         private readonly TextView _lblDescriptionDetail;
         private readonly ImageView _imgUnknown;
         private readonly int _deviceWidth;
+        private readonly int _defaultCardLeftMargin;
 
         public HomeUnknownViewHolder(View itemView) : base(itemView)
         {
@@ -45,6 +46,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
             _imgUnknown.ViewTreeObserver.AddOnGlobalLayoutListener(this);
             _cardView = itemView.FindViewById<CardView>(Resource.Id.cardView);
             _cardView.ClipToOutline = false;
+            _defaultCardLeftMargin = ((ViewGroup.MarginLayoutParams)_cardView.LayoutParameters).LeftMargin;
             _lblApplianceName = itemView.FindViewById<TextView>(Resource.Id.lblApplianceName);
 
             _lblDescription = itemView.FindViewById<TextView>(Resource.Id.lblDescription);
@@ -81,12 +83,14 @@ namespace WellbeingMobile.Droid.Code.UI.Home
             set
             {
                 _position = value;
+                int leftMargin = _defaultCardLeftMargin;
                 if (_position == 0)
                 {
-                    int leftMargin = (int)ItemView.Context.Resources.GetDimension(Resource.Dimension.horizontalActivityMargin);
-                    ViewGroup.MarginLayoutParams marginLayoutParams = (ViewGroup.MarginLayoutParams)_cardView.LayoutParameters;
-                    marginLayoutParams.SetMargins(leftMargin, marginLayoutParams.TopMargin, marginLayoutParams.RightMargin, marginLayoutParams.BottomMargin);
+                    leftMargin = (int)ItemView.Context.Resources.GetDimension(Resource.Dimension.horizontalActivityMargin);
                 }
+                ViewGroup.MarginLayoutParams marginLayoutParams = (ViewGroup.MarginLayoutParams)_cardView.LayoutParameters;
+                marginLayoutParams.SetMargins(leftMargin, marginLayoutParams.TopMargin, marginLayoutParams.RightMargin, marginLayoutParams.BottomMargin);
+                _cardView.LayoutParameters = marginLayoutParams;
             }
         }
 
