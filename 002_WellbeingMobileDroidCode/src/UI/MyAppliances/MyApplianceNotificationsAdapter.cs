@@ -149,8 +149,8 @@ namespace WellbeingMobile.Droid.Code.UI.MyAppliances
         public MyApplianceNotificationItemViewHolder(View itemView) : base(itemView)
         {
             _toggleSelected = itemView.FindViewById<Switch>(Resource.Id.toggle);
-            // The handler is added once per holder. It also fires when Update sets Checked
-            // programmatically, and reports the new state unless Detach has cleared the listener.
+            // The handler is added once per holder. It also fires when Checked is set
+            // programmatically, and reports the new state unless the listener has been cleared.
             // A holder that has never been bound has no item and reports nothing.
             _toggleSelected.CheckedChange += (s, e) =>
             {
@@ -178,10 +178,11 @@ namespace WellbeingMobile.Droid.Code.UI.MyAppliances
             _lblBody.Text = item.Body;
             // A topic only shows as on when system notifications are also allowed; for example,
             // IsOn true with notifications blocked shows the switch off.
+            _checkedListener = null;
             _toggleSelected.Checked = item.IsNotificationsEnabled && item.IsOn;
             _toggleSelected.Enabled = item.IsNotificationsEnabled;
-            // The listener is assigned after Checked is set, so on a fresh holder that change is
-            // not reported. On a rebound holder whose listener is still set, it is reported.
+            // The listener is cleared before and assigned after Checked is set, so that change is
+            // never reported.
             _checkedListener = checkedListener;
         }
 
