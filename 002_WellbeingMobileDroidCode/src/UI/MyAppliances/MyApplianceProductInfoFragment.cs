@@ -44,6 +44,7 @@ namespace WellbeingMobile.Droid.Code.UI.MyAppliances
             // Fixed size lets the list skip re-measuring itself when items change. A new adapter
             // is still set on every Values change.
             _rclProductInfo.HasFixedSize = true;
+            _rclProductInfo.SetAdapter(_adapter);
         }
 
         protected override void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -51,8 +52,8 @@ namespace WellbeingMobile.Droid.Code.UI.MyAppliances
             if (e.PropertyName == nameof(ViewModel.Values))
             {
                 // A fresh adapter is built for each new Values list instead of updating the old
-                // one. If Values arrives before the view exists, the null check skips attaching
-                // it.
+                // one. If Values arrives before the view exists, it is attached once SetUpUI
+                // runs.
                 _adapter = new ProductInfoListAdapter(this.ViewModel.Values, LanguageService);
                 _rclProductInfo?.SetAdapter(_adapter);
             }
