@@ -63,13 +63,15 @@ namespace WellbeingMobile.Droid.Code.UI.MyAppliances
             viewholder.ImageSelected.Visibility = _languageKeys[position] == _viewModel.SelectedLanguageCode
                 ? ViewStates.Visible
                 : ViewStates.Gone;
-            // A handler is added on each bind and never removed, so a recycled row gathers several
-            // handlers and a tap can execute the command once per bind; the captured position is
-            // the one from that bind.
-            viewholder.Root.Click += (object sender, EventArgs e) =>
+            // The handler from the previous bind is removed before a new one is added, so a tap
+            // executes the command once, with the position captured by the latest bind.
+            if (viewholder.ClickHandler != null)
+                viewholder.Root.Click -= viewholder.ClickHandler;
+            viewholder.ClickHandler = (object sender, EventArgs e) =>
             {
                 _viewModel.SelectLanguageCommand.Execute(_languageKeys[position]);
             };
+            viewholder.Root.Click += viewholder.ClickHandler;
         }
     }
 
@@ -78,6 +80,7 @@ namespace WellbeingMobile.Droid.Code.UI.MyAppliances
         public View Root { get; set; }
         public TextView Language { get; set; }
         public ImageView ImageSelected { get; set; }
+        public EventHandler ClickHandler { get; set; }
 
         public LanguageViewHolder(View itemView) : base(itemView)
         {
