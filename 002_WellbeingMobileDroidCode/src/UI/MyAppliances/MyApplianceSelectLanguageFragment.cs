@@ -66,6 +66,8 @@ namespace WellbeingMobile.Droid.Code.UI.MyAppliances
             // Safe only while row height never depends on content; the list is replaced wholesale
             // rather than resized.
             _wifiRecyclerView.HasFixedSize = true;
+            if (_adapter != null)
+                _wifiRecyclerView.SetAdapter(_adapter);
         }
 
         protected override void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -86,7 +88,7 @@ namespace WellbeingMobile.Droid.Code.UI.MyAppliances
                 {
                     _adapter = new LanguageListAdapter(ViewModel.Values, ViewModel);
                     // Null-conditional because Values may be raised before SetUpUI has found the
-                    // RecyclerView; the adapter is still kept and simply not attached.
+                    // RecyclerView; the adapter is still kept and attached once SetUpUI runs.
                     _wifiRecyclerView?.SetAdapter(_adapter);
                 }
 
