@@ -89,7 +89,11 @@ namespace WellbeingMobile.Droid.Code.UI.MyAppliances
 
             if (e.PropertyName == nameof(IRobotMeatBallMenuViewModel.ShowCherry))
             {
-                // There is no null guard here, so a ShowCherry change before SetUpUI would throw.
+                if (_unsavedMapCherry == null)
+                {
+                    return;
+                }
+
                 _unsavedMapCherry.Visibility = ViewModel.ShowCherry ? ViewStates.Visible : ViewStates.Gone;
             }
         }
@@ -131,6 +135,7 @@ namespace WellbeingMobile.Droid.Code.UI.MyAppliances
             maps.WhenClicked(ShowMapsClick);
 
             _unsavedMapCherry = View.FindViewById<View>(Resource.Id.cherry);
+            _unsavedMapCherry.Visibility = ViewModel.ShowCherry ? ViewStates.Visible : ViewStates.Gone;
 
             var productInfo = View.FindViewById<TextView>(Resource.Id.tvProductInformation);
             productInfo.Text = LanguageService.GetResourceString(StringKey.ApplianceInformationTitle);
@@ -230,9 +235,9 @@ namespace WellbeingMobile.Droid.Code.UI.MyAppliances
 
         private void DisplayData()
         {
-            // Nothing is shown until an appliance is present; the name, language and mute state
-            // are all written together.
-            if (ViewModel.Appliance != null)
+            // Nothing is shown until an appliance is present and the views exist; the name,
+            // language and mute state are all written together.
+            if (ViewModel.Appliance != null && _txtApplianceName != null && _txtRobotLanguage != null && _toggleMute != null)
             {
                 _txtApplianceName.Text = ViewModel?.Appliance?.ApplianceName;
                 _txtRobotLanguage.Text = ViewModel?.CurrentRobotLanguage;
