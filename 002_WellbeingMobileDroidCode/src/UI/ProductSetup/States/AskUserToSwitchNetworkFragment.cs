@@ -134,9 +134,12 @@ namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
         {
             base.OnStop();
 
-            // Runs on every stop, including when leaving the wizard; it assumes SetupUI already
-            // ran, otherwise _btnTryAgain is still null here.
-            _btnTryAgain.Enabled = true;
+            // Runs on every stop, including when leaving the wizard; _btnTryAgain is still null
+            // here if SetupUI has not run yet.
+            if (_btnTryAgain != null)
+            {
+                _btnTryAgain.Enabled = true;
+            }
         }
     }
 }
