@@ -154,6 +154,10 @@ namespace WellbeingMobile.Tests.Droid
             DroidApp.Resolve<IWellbeingNavigation>().NavigateToSubView(typeof(IGenerateAndSendCloudPasswordToApplianceErrorState), null, null, true);
             app.RunUntil(() => DroidApp.Shown<GenerateAndSendCloudPasswordToApplianceErrorFragment>() != null && AndroidHost.FindView<TextView>("lblHeader")?.Text == Text(StringKey.ErrorSomethingWentWrongTitle), "the error screen");
             Assert.True(AndroidHost.FindView("btnNext").IsShown && AndroidHost.FindView("btnContactUs").IsShown, DroidApp.Screen());
+
+            // Contact Us opens support and stays on this screen, so its buttons take taps again.
+            app.Tap("btnContactUs");
+            app.RunUntil(() => AndroidHost.FindView("btnNext")?.Enabled == true && AndroidHost.FindView("btnContactUs")?.Enabled == true, "the error screen's buttons enabled again");
         }
 
         // ---- helpers ----

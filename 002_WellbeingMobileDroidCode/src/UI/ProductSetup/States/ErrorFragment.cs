@@ -104,9 +104,10 @@ namespace WellbeingMobile.Droid.Code.UI.ProductSetup.States
             _btnContactUs.Click += (o, arg) =>
             {
                 ChangeButtonsState(false);
-                // Contact Us does not navigate, so the buttons stay disabled after the support
-                // command runs.
+                // Contact Us does not navigate, so the buttons are enabled again once the support
+                // command has run.
                 SharedServices.SupportCommand.Execute();
+                ChangeButtonsState(true);
             };
 
 
