@@ -185,6 +185,7 @@ namespace WellbeingMobile.Droid.Code.UI
             // looked at when one of the two handled properties changes.
             if (ViewModel.WebShopLinkEnabled)
             {
+                profileShop.Visibility = ViewStates.Visible;
                 profileShopTitle.Text = LanguageService.GetResourceString(StringKey.MenuItemWebshop);
                 profileShopIcon.SetImageResource(Resource.Drawable.ic_shopping);
                 profileShopIcon.SetColorFilter(tintColor, PorterDuff.Mode.SrcAtop);
