@@ -68,6 +68,10 @@ namespace WellbeingMobile.Droid.Code.UI.Settings.UnitSettings
             InitCommonUIElements(LanguageService.GetResourceString(StringKey.ProfileUnits));
             _rclUnits = View.FindViewById<RecyclerView>(Resource.Id.rclUnits);
             _rclUnits.SetLayoutManager(new LinearLayoutManager(Activity));
+            if (ViewModel?.Units != null)
+            {
+                _rclUnits.SetAdapter(new UnitSettingsAdapter(ViewModel.Units));
+            }
         }
     }
 }
