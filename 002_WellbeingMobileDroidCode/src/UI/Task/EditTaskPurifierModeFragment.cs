@@ -24,6 +24,7 @@ namespace WellbeingMobile.Droid.Code.UI.Task
         SeekBar _seekBarFanSpeed;
         TextView _lblFanSpeed;
         Switch _toggleLight;
+        EventHandler<SeekBar.ProgressChangedEventArgs> _fanSpeedHandler;
 
         public override void OnCreate(Bundle savedInstanceState)
         {
@@ -115,9 +116,13 @@ namespace WellbeingMobile.Droid.Code.UI.Task
             _seekBarFanSpeed.Max = ViewModel.MaxFanSpeed;
             _seekBarFanSpeed.Progress = ViewModel.FanSpeed;
 
-            // A new ProgressChanged handler is attached each time FanSpeed changes, since
+            // The previous ProgressChanged handler is removed before a new one is attached, since
             // SetupFanSpeed runs from the property change handler.
-            _seekBarFanSpeed.ProgressChanged += (object sender, SeekBar.ProgressChangedEventArgs eChanged) =>
+            if (_fanSpeedHandler != null)
+            {
+                _seekBarFanSpeed.ProgressChanged -= _fanSpeedHandler;
+            }
+            _fanSpeedHandler = (object sender, SeekBar.ProgressChangedEventArgs eChanged) =>
             {
                 // Equal progress means the change came from the view model, so it is not written
                 // back.
@@ -137,6 +142,7 @@ namespace WellbeingMobile.Droid.Code.UI.Task
                     SetFanSpeedText();
                 }
             };
+            _seekBarFanSpeed.ProgressChanged += _fanSpeedHandler;
         }
 
         void SetFanSpeedText()
