@@ -52,12 +52,13 @@ namespace WellbeingMobile.Droid.Code.UI.Task
                 Orientation = LinearLayoutManager.Vertical
             };
 
-            // The adapter is created empty; it is filled by Refresh when Items changes or a mode
+            // The adapter is filled by Refresh on setup, when Items changes or when a mode
             // is picked.
             _adapter = new EditTaskRobotModeAdapter(EditTaskRobotModeAdapter.Screen.Tasks, ModeSelected);
 
             listMode?.SetLayoutManager(layoutManager);
             listMode?.SetAdapter(_adapter);
+            Refresh();
         }
 
         void ModeSelected(RobotModeItem item)
