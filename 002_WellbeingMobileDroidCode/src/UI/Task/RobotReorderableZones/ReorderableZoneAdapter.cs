@@ -163,8 +163,8 @@ namespace WellbeingMobile.Droid.Code.UI.Task.RobotReorderableZones
         }
 
         /// <summary>
-        /// Headers cannot be dragged, and a zone may only move within its own map; dropping onto
-        /// that map's header is allowed.
+        /// Headers cannot be dragged, and a zone may only move within its own map; a header has no
+        /// map id, so dropping onto a header is not allowed.
         /// </summary>
         private bool IsValidDragDrop(ReorderableZone draggedItem, ReorderableZone targetItem)
         {
@@ -231,7 +231,7 @@ namespace WellbeingMobile.Droid.Code.UI.Task.RobotReorderableZones
         }
 
         /// <summary>
-        /// Moves the dragged zone in the map's own Zones list to the target's standard-zone index,
+        /// Moves the dragged zone in the map's own Zones list to the target zone's place,
         /// keeping the model in the order shown on screen.
         /// </summary>
         private void ReorderZones(ReorderableZone targetItem, ReorderableZone draggedItem)
@@ -241,8 +241,7 @@ namespace WellbeingMobile.Droid.Code.UI.Task.RobotReorderableZones
             int indexOfDraggedInArray = GetZoneIndex(draggedItem);
             var map                  = GetMap(interactiveMapId);
 
-            // The target index is checked against the full Zones count because it is used as an
-            // Insert position there.
+            // The target index is checked against the full Zones count as a bound on the lists.
             if (indexOfTargetInArray < 0 || 
                 indexOfDraggedInArray < 0 ||
                 (indexOfTargetInArray >= map.InteractiveMap?.Zones?.Count))
@@ -251,9 +250,15 @@ namespace WellbeingMobile.Droid.Code.UI.Task.RobotReorderableZones
             }
 
             // Looked up before Remove, because removing shifts the indices.
-            var zone = GetCleanZones(interactiveMapId)?[indexOfDraggedInArray];
+            var cleanZones = GetCleanZones(interactiveMapId);
+            var zone = cleanZones?[indexOfDraggedInArray];
+            var targetZone = cleanZones?[indexOfTargetInArray];
             map.InteractiveMap?.Zones?.Remove(zone);
-            map.InteractiveMap?.Zones?.Insert(indexOfTargetInArray, zone);
+            int? targetIndexInZones = map.InteractiveMap?.Zones?.IndexOf(targetZone);
+            if (targetIndexInZones.HasValue && targetIndexInZones.Value >= 0)
+            {
+                map.InteractiveMap.Zones.Insert(targetIndexInZones.Value + (indexOfDraggedInArray < indexOfTargetInArray ? 1 : 0), zone);
+            }
         }
 
         private void NotifyZoneMoved(ReorderableZone targetItem)
