@@ -64,18 +64,18 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
 
         /// <summary>
         /// Mode controls need the appliance reachable and powered on; in the Error state they stay
-        /// enabled only when none of these blocking errors is the whole value of Errors. Errors is
-        /// a flag set, so a combination of two blocking errors compares unequal to each single one.
+        /// enabled only when none of these blocking errors is set in Errors, alone or with other
+        /// flags.
         /// </summary>
         public override bool IsModeRemoteControlEnabled =>
             State != PurifierState.Unavailable && WorkMode != PurifierWorkMode.PowerOff &&
             (State != PurifierState.Error ||
-             Errors != AspenErrors.Err_NfcTransceiver_1 &&
-             Errors != AspenErrors.Err_ImpellerStuck &&
-             Errors != AspenErrors.Err_CommSensorUIBrd &&
-             Errors != AspenErrors.Err_NfcTagNotPres_1 &&
-             Errors != AspenErrors.Err_NfcTagPresNotValid_1 &&
-             Errors != AspenErrors.Err_NfcTagNotPres_2);
+             !Errors.HasFlag(AspenErrors.Err_NfcTransceiver_1) &&
+             !Errors.HasFlag(AspenErrors.Err_ImpellerStuck) &&
+             !Errors.HasFlag(AspenErrors.Err_CommSensorUIBrd) &&
+             !Errors.HasFlag(AspenErrors.Err_NfcTagNotPres_1) &&
+             !Errors.HasFlag(AspenErrors.Err_NfcTagPresNotValid_1) &&
+             !Errors.HasFlag(AspenErrors.Err_NfcTagNotPres_2));
 
         /// <summary>
         /// Same rule as the mode controls but without the power check, so options stay usable while
@@ -84,12 +84,12 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
         public override bool IsOptionRemoteControlEnabled =>
             State != PurifierState.Unavailable &&
             (State != PurifierState.Error ||
-             Errors != AspenErrors.Err_NfcTransceiver_1 &&
-             Errors != AspenErrors.Err_ImpellerStuck &&
-             Errors != AspenErrors.Err_CommSensorUIBrd &&
-             Errors != AspenErrors.Err_NfcTagNotPres_1 &&
-             Errors != AspenErrors.Err_NfcTagPresNotValid_1 &&
-             Errors != AspenErrors.Err_NfcTagNotPres_2);
+             !Errors.HasFlag(AspenErrors.Err_NfcTransceiver_1) &&
+             !Errors.HasFlag(AspenErrors.Err_ImpellerStuck) &&
+             !Errors.HasFlag(AspenErrors.Err_CommSensorUIBrd) &&
+             !Errors.HasFlag(AspenErrors.Err_NfcTagNotPres_1) &&
+             !Errors.HasFlag(AspenErrors.Err_NfcTagPresNotValid_1) &&
+             !Errors.HasFlag(AspenErrors.Err_NfcTagNotPres_2));
 
         /// <summary>
         /// Header priority is unavailable, then powered off, then a listed error, then fan speed.
@@ -108,17 +108,22 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
 
                 if (State == PurifierState.Error)
                 {
-                    var error = AspenHelper.GetErrorMessage(Errors);
-                    switch (Errors)
+                    foreach (var blockingError in new[]
                     {
-                        case AspenErrors.Err_NfcTagNotPres_1:
-                        case AspenErrors.Err_NfcTagPresNotValid_1:
-                        case AspenErrors.Err_NfcTransceiver_1:
-                        case AspenErrors.Err_NfcTagNotPres_2:
-                        case AspenErrors.Err_NfcTransceiver_2:
-                        case AspenErrors.Err_ImpellerStuck:
-                        case AspenErrors.Err_CommSensorUIBrd:
+                        AspenErrors.Err_NfcTagNotPres_1,
+                        AspenErrors.Err_NfcTagPresNotValid_1,
+                        AspenErrors.Err_NfcTransceiver_1,
+                        AspenErrors.Err_NfcTagNotPres_2,
+                        AspenErrors.Err_NfcTransceiver_2,
+                        AspenErrors.Err_ImpellerStuck,
+                        AspenErrors.Err_CommSensorUIBrd
+                    })
+                    {
+                        if (Errors.HasFlag(blockingError))
+                        {
+                            var error = AspenHelper.GetErrorMessage(blockingError);
                             return _languageService.GetResourceString(error.Message, error.MessagePlaceholderValues);
+                        }
                     }
                 }
 

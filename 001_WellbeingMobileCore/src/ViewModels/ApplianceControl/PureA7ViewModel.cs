@@ -63,21 +63,21 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
         /// <summary>
         /// Mode control needs the appliance to be reachable and powered on. An error state blocks
         /// control only for the listed NFC, impeller and sensor-board errors. Other errors, such as
-        /// a non-responding sensor or high PM2.5, still allow control. Errors is compared by
-        /// equality, so a combination of flags does not match any single entry here.
+        /// a non-responding sensor or high PM2.5, still allow control. Each listed error blocks
+        /// whenever its flag is set, even alongside other flags.
         /// </summary>
         public override bool IsModeRemoteControlEnabled => 
             State != PurifierState.Unavailable &&
             WorkMode != PurifierWorkMode.PowerOff &&
             (State != PurifierState.Error ||
-            (Errors != AspenErrors.Err_NfcTransceiver_1 &&
-             Errors != AspenErrors.Err_ImpellerStuck &&
-             Errors != AspenErrors.Err_CommSensorUIBrd &&
-             Errors != AspenErrors.Err_NfcTagNotPres_1 &&
-             Errors != AspenErrors.Err_NfcTagPresNotValid_1 &&
-             Errors != AspenErrors.Err_NfcTransceiver_2 &&
-             Errors != AspenErrors.Err_NfcTagNotPres_2 &&
-             Errors != AspenErrors.Err_NfcTagPresNotValid_2));
+            (!Errors.HasFlag(AspenErrors.Err_NfcTransceiver_1) &&
+             !Errors.HasFlag(AspenErrors.Err_ImpellerStuck) &&
+             !Errors.HasFlag(AspenErrors.Err_CommSensorUIBrd) &&
+             !Errors.HasFlag(AspenErrors.Err_NfcTagNotPres_1) &&
+             !Errors.HasFlag(AspenErrors.Err_NfcTagPresNotValid_1) &&
+             !Errors.HasFlag(AspenErrors.Err_NfcTransceiver_2) &&
+             !Errors.HasFlag(AspenErrors.Err_NfcTagNotPres_2) &&
+             !Errors.HasFlag(AspenErrors.Err_NfcTagPresNotValid_2)));
 
         /// <summary>
         /// This uses the same rules as mode control, but options stay available while the appliance
@@ -86,14 +86,14 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
         public override bool IsOptionRemoteControlEnabled => 
             State != PurifierState.Unavailable &&
             (State != PurifierState.Error ||
-            (Errors != AspenErrors.Err_NfcTransceiver_1 &&
-             Errors != AspenErrors.Err_ImpellerStuck &&
-             Errors != AspenErrors.Err_CommSensorUIBrd &&
-             Errors != AspenErrors.Err_NfcTagNotPres_1 &&
-             Errors != AspenErrors.Err_NfcTagPresNotValid_1 &&
-             Errors != AspenErrors.Err_NfcTransceiver_2 &&
-             Errors != AspenErrors.Err_NfcTagNotPres_2 &&
-             Errors != AspenErrors.Err_NfcTagPresNotValid_2));
+            (!Errors.HasFlag(AspenErrors.Err_NfcTransceiver_1) &&
+             !Errors.HasFlag(AspenErrors.Err_ImpellerStuck) &&
+             !Errors.HasFlag(AspenErrors.Err_CommSensorUIBrd) &&
+             !Errors.HasFlag(AspenErrors.Err_NfcTagNotPres_1) &&
+             !Errors.HasFlag(AspenErrors.Err_NfcTagPresNotValid_1) &&
+             !Errors.HasFlag(AspenErrors.Err_NfcTransceiver_2) &&
+             !Errors.HasFlag(AspenErrors.Err_NfcTagNotPres_2) &&
+             !Errors.HasFlag(AspenErrors.Err_NfcTagPresNotValid_2)));
 
         /// <summary>
         /// The precedence is: unavailable, then powered off, then the listed blocking errors, and
@@ -116,21 +116,23 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
                 {
                     case PurifierState.Error:
                     {
-                        var errorMessage = AspenHelper.GetErrorMessage(Errors);
-
                         // These are the same errors that block remote control, so the header
                         // explains why the controls are disabled.
-                        switch (Errors)
+                        foreach (var blockingError in new[]
                         {
-                            case AspenErrors.Err_NfcTagNotPres_1:
-                            case AspenErrors.Err_NfcTagPresNotValid_1:
-                            case AspenErrors.Err_NfcTransceiver_1:
-                            case AspenErrors.Err_NfcTagNotPres_2:
-                            case AspenErrors.Err_NfcTagPresNotValid_2:
-                            case AspenErrors.Err_NfcTransceiver_2:
-                            case AspenErrors.Err_ImpellerStuck:
-                            case AspenErrors.Err_CommSensorUIBrd:
+                            AspenErrors.Err_NfcTagNotPres_1,
+                            AspenErrors.Err_NfcTagPresNotValid_1,
+                            AspenErrors.Err_NfcTransceiver_1,
+                            AspenErrors.Err_NfcTagNotPres_2,
+                            AspenErrors.Err_NfcTagPresNotValid_2,
+                            AspenErrors.Err_NfcTransceiver_2,
+                            AspenErrors.Err_ImpellerStuck,
+                            AspenErrors.Err_CommSensorUIBrd
+                        })
+                        {
+                            if (Errors.HasFlag(blockingError))
                             {
+                                var errorMessage = AspenHelper.GetErrorMessage(blockingError);
                                 return _languageService.GetResourceString(errorMessage.Message, errorMessage.MessagePlaceholderValues);
                             }
                         }
