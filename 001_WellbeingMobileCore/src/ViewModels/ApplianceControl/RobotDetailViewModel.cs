@@ -1223,10 +1223,6 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
             // sees a load in progress during the first network call.
             LoadingSumAreaCleanedDaily = LoadingSumAreaCleanedMonthly = LoadingNumCleaningSessionsMonthly = true;
 
-            // Sets the culture of the current thread to invariant, so date handling and number
-            // text built after this point do not depend on the device locale.
-            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-
             // The windows reach back PastHistoryPeriodInCharts units from now. With 6 the daily
             // chart starts six days ago, so it covers seven days including today, and the monthly
             // charts start six months back.
@@ -1301,8 +1297,6 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
             {
                 sessions = response.Data;
             }
-
-            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 
             var prevDates = new List<DateTime>();
             // Builds PastHistoryPeriodInCharts + 1 dates, oldest first and ending today or this
