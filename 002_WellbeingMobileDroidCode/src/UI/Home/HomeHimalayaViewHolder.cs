@@ -60,6 +60,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
         private ImageView _imgWifiStrength;
 
         private int _position;
+        private int _defaultCardLeftMargin;
 
         public IBaseViewModel ViewModel
         {
@@ -114,13 +115,14 @@ namespace WellbeingMobile.Droid.Code.UI.Home
                 _position = value;
 
                 // The first card gets a smaller start margin so it lines up with the screen edge;
-                // other positions keep the margin from the layout.
+                // other positions get back the margin from the layout.
+                var startSpacing = _defaultCardLeftMargin;
                 if (_position == 0)
                 {
-                    var startSpacing = (int)ItemView.Context.Resources.GetDimension(Resource.Dimension.space_layout_s);
-                    var layoutParams = (ViewGroup.MarginLayoutParams)_cardView.LayoutParameters;
-                    layoutParams.SetMargins(startSpacing, layoutParams.TopMargin, layoutParams.RightMargin, layoutParams.BottomMargin);
+                    startSpacing = (int)ItemView.Context.Resources.GetDimension(Resource.Dimension.space_layout_s);
                 }
+                var layoutParams = (ViewGroup.MarginLayoutParams)_cardView.LayoutParameters;
+                layoutParams.SetMargins(startSpacing, layoutParams.TopMargin, layoutParams.RightMargin, layoutParams.BottomMargin);
             }
         }
 
@@ -142,6 +144,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
             _cardView = itemView.FindViewById<CardView>(Resource.Id.cardview);
             // Lets content such as the purifier picture draw outside the card's rounded outline.
             _cardView.ClipToOutline = false;
+            _defaultCardLeftMargin = ((ViewGroup.MarginLayoutParams)_cardView.LayoutParameters).LeftMargin;
 
             _lblApplianceName = itemView.FindViewById<TextView>(Resource.Id.lblApplianceName);
 

@@ -34,6 +34,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
         private View _layoutErrorIcon;
         private LottieAnimationView _progress;
         private int _deviceWidth;
+        private int _defaultCardLeftMargin;
         private View _layoutNormalState, _layoutOffState, _layoutErrorState;
         private TextView _lblApplianceNameOffState, _lblDescriptionOffState;
         private Button _btnStartRemote;
@@ -90,14 +91,15 @@ namespace WellbeingMobile.Droid.Code.UI.Home
             set
             {
                 _position = value;
-                // Only the first card gets the extra left margin. Positions other than 0 keep
-                // whatever margins the layout parameters already hold.
+                // Only the first card gets the extra left margin. Positions other than 0 get back
+                // the left margin the layout gave them.
+                int leftMargin = _defaultCardLeftMargin;
                 if (_position == 0)
                 {
-                    int leftMargin = (int)ItemView.Context.Resources.GetDimension(Resource.Dimension.purifiers_list_card_top_bottom_margin);
-                    var layoutParams = (ViewGroup.MarginLayoutParams)_cardView.LayoutParameters;
-                    layoutParams.SetMargins(leftMargin, layoutParams.TopMargin, layoutParams.RightMargin, layoutParams.BottomMargin);
+                    leftMargin = (int)ItemView.Context.Resources.GetDimension(Resource.Dimension.purifiers_list_card_top_bottom_margin);
                 }
+                var layoutParams = (ViewGroup.MarginLayoutParams)_cardView.LayoutParameters;
+                layoutParams.SetMargins(leftMargin, layoutParams.TopMargin, layoutParams.RightMargin, layoutParams.BottomMargin);
             }
         }
 
@@ -123,6 +125,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
             // Outline clipping is turned off, so child views are not clipped to the card's rounded
             // outline.
             _cardView.ClipToOutline = false;
+            _defaultCardLeftMargin = ((ViewGroup.MarginLayoutParams)_cardView.LayoutParameters).LeftMargin;
 
             _lblApplianceName = itemView.FindViewById<TextView>(Resource.Id.lblApplianceName);
             _lblPM25 = itemView.FindViewById<TextView>(Resource.Id.lblPM25);

@@ -40,6 +40,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
         private readonly View _layoutErrorIcon;
         private readonly LottieAnimationView _progress;
         private readonly int _deviceWidth;
+        private readonly int _defaultCardLeftMargin;
 
         // Normal State Layout
         private readonly View _layoutNormalState;
@@ -108,13 +109,14 @@ namespace WellbeingMobile.Droid.Code.UI.Home
             {
                 _position = value;
                 // Only the first card in the list gets the activity margin on its left side; other
-                // positions keep whatever left margin the layout gave them.
+                // positions get back the left margin the layout gave them.
+                int leftMargin = _defaultCardLeftMargin;
                 if (_position == 0)
                 {
-                    int leftMargin = (int)ItemView.Context.Resources.GetDimension(Resource.Dimension.horizontalActivityMargin);
-                    ViewGroup.MarginLayoutParams marginLayoutParams = (ViewGroup.MarginLayoutParams)_cardView.LayoutParameters;
-                    marginLayoutParams.SetMargins(leftMargin, marginLayoutParams.TopMargin, marginLayoutParams.RightMargin, marginLayoutParams.BottomMargin);
+                    leftMargin = (int)ItemView.Context.Resources.GetDimension(Resource.Dimension.horizontalActivityMargin);
                 }
+                ViewGroup.MarginLayoutParams marginLayoutParams = (ViewGroup.MarginLayoutParams)_cardView.LayoutParameters;
+                marginLayoutParams.SetMargins(leftMargin, marginLayoutParams.TopMargin, marginLayoutParams.RightMargin, marginLayoutParams.BottomMargin);
             }
         }
 
@@ -135,6 +137,7 @@ namespace WellbeingMobile.Droid.Code.UI.Home
             _imgHimalaya.LayoutParameters.Height = (int)(itemView.LayoutParameters.Width / 2.4);
             _cardView = itemView.FindViewById<CardView>(Resource.Id.cardView);
             _cardView.ClipToOutline = false;
+            _defaultCardLeftMargin = ((ViewGroup.MarginLayoutParams)_cardView.LayoutParameters).LeftMargin;
 
             _lblApplianceName = itemView.FindViewById<TextView>(Resource.Id.lblApplianceName);
             _lblPM25 = itemView.FindViewById<TextView>(Resource.Id.lblPM25);

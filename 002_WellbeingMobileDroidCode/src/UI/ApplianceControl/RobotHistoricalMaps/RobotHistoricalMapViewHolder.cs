@@ -32,6 +32,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl.RobotHistoricalMaps
         private TextView _lastCleaningTimeLabel;
         private SKCanvasView _historyMapCanvas;
         private EventHandler _rootClickHandler;
+        private readonly int _layoutLeftMargin;
 
         
         public RobotHistoricalMapViewHolder(View itemView):base(itemView)
@@ -45,6 +46,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl.RobotHistoricalMaps
             var languageService = Resolver.Resolve<ILanguageService>();
             
             _root = itemView!.FindViewById<View>(Resource.Id.cellRoot);
+            _layoutLeftMargin = ((ViewGroup.MarginLayoutParams)_root.LayoutParameters).LeftMargin;
             _lblMapName = itemView!.FindViewById<TextView>(Resource.Id.lblMapName);
             _lastCleaningAreaLabel = itemView!.FindViewById<TextView>(Resource.Id.lblLastCleaningArea);
             _lastCleaningTimeLabel = itemView!.FindViewById<TextView>(Resource.Id.lblLastCleaningTime);
@@ -56,13 +58,18 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl.RobotHistoricalMaps
 
         public void Update(int position, IMarchingSquareMapsHolder map, RobotCleanedArea cleanedArea, Func<IMarchingSquareMapsHolder, SKPaintSurfaceEventArgs, bool> drawMapFunc, Action<RobotCleanedArea> _rowSelectedListener)
         {
-            // Only the first row gets the half margin on its left side. Other rows keep the
-            // margins from the layout.
+            // Only the first row gets the half margin on its left side. Other rows get back the
+            // left margin from the layout.
             if (position == 0)
             {
                 var margin = (int)ItemView.Context.Resources.GetDimension(Resource.Dimension.activity_horizontal_margin_half);
                 var layoutParams = (ViewGroup.MarginLayoutParams)_root.LayoutParameters;
                 layoutParams.SetMargins(margin, layoutParams.TopMargin, layoutParams.RightMargin, layoutParams.BottomMargin);
+            }
+            else
+            {
+                var layoutParams = (ViewGroup.MarginLayoutParams)_root.LayoutParameters;
+                layoutParams.SetMargins(_layoutLeftMargin, layoutParams.TopMargin, layoutParams.RightMargin, layoutParams.BottomMargin);
             }
             
             _map = map;
