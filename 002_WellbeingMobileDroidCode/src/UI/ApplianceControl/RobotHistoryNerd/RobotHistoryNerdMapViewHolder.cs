@@ -17,6 +17,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl.RobotHistoryNerd
         private View _root;
         private TextView _lblDate;
         private TextView _lblArea;
+        private EventHandler _rootClickHandler;
 
         public RobotHistoryNerdMapViewHolder(View itemView) : base(itemView)
         {
@@ -32,12 +33,14 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl.RobotHistoryNerd
             bool enabled = cleanedArea.CleaningSession != null;
             SetEnabled(enabled);
 
-            // The handler is attached once per holder. It captures the area from the first bind,
-            // so later binds of the same holder keep reporting that first area.
-            if (!_root.HasOnClickListeners)
+            // The handler from the previous bind is removed before a new one is attached, so a
+            // tap reports the area of the latest bind.
+            if (_rootClickHandler != null)
             {
-                _root.Click += (sender, e) => tapListener?.Invoke(cleanedArea);
+                _root.Click -= _rootClickHandler;
             }
+            _rootClickHandler = (sender, e) => tapListener?.Invoke(cleanedArea);
+            _root.Click += _rootClickHandler;
 
             _lblDate.Text = date;
             _lblArea.Text = areaCleaned;

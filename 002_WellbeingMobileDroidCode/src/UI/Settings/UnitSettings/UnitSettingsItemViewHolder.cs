@@ -14,6 +14,7 @@ namespace WellbeingMobile.Droid.Code.UI.Settings.UnitSettings
         private View _root;
         private readonly TextView _lblUnit;
         private readonly ImageView _imgSelected;
+        private System.EventHandler _clickHandler;
 
         public UnitSettingsItemViewHolder(View itemView) : base(itemView)
         {
@@ -27,11 +28,17 @@ namespace WellbeingMobile.Droid.Code.UI.Settings.UnitSettings
             _lblUnit.Text = item.UnitText;
             // Gone rather than Invisible, so an unselected row takes no space for the mark.
             _imgSelected.Visibility = item.IsSelected ? ViewStates.Visible : ViewStates.Gone;
-            // Each call adds one more handler to the same root view.
-            _root.Click += delegate
+            // The handler from the previous call is removed before a new one is added, so a tap
+            // reports only the latest item.
+            if (_clickHandler != null)
+            {
+                _root.Click -= _clickHandler;
+            }
+            _clickHandler = delegate
             {
                 item.SelectedUnitListener(item.UnitMeasurement, item.UnitGrouping);
             };
+            _root.Click += _clickHandler;
         }
     }
 }
