@@ -68,6 +68,7 @@ namespace WellbeingMobile.Droid.Code.UI.Task
             // Fixed size lets the RecyclerView skip relayout of itself when the adapter contents
             // change.
             _wifiRecyclerView.HasFixedSize = true;
+            _wifiRecyclerView.SetAdapter(_adapter);
         }
 
         /// <summary>
