@@ -2046,7 +2046,7 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
             _lastEcoMode = status.EcoMode ?? default;
 
             // Only update UI PowerModes from Cloud, if we have powermodes default selected and no zones selected
-            if (PowerMode != WellbeingRobotPowerModes.NotSet)
+            if (PowerMode != WellbeingRobotPowerModes.NotSet && !CleanZonesSelected)
             {
                 if (HasPowerLevels)
                 {
