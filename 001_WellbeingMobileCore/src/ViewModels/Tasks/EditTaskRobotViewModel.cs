@@ -717,6 +717,15 @@ namespace WellbeingMobile.Core.ViewModels.Tasks
         private async Task<bool> UpdateTask()
         {
             bool hasCleanZonesSelected = CleanZonesSelected;
+            var loadedEnabled = _task.Enabled;
+            var loadedName = _task.Name;
+            var loadedWeekDays = _task.Start.WeekDays;
+            var loadedTime = _task.Start.Time;
+            var loadedIsAdaptive = _task.Start.Properties.IsAdaptive;
+            var loadedPersistentMapId = _task.Start.Properties.PersistentMapId;
+            var loadedZones = _task.Start.Properties.Zones;
+            var loadedPowerMode = _task.Start.Properties.PowerMode;
+
             _task.Enabled = IsEnabled;
             _task.Name = Name.Value;
             _task.Start.WeekDays = Days.Select(d => d.ToString()).ToList();
@@ -724,7 +733,7 @@ namespace WellbeingMobile.Core.ViewModels.Tasks
             _task.Start.Properties.IsAdaptive = PowerMode == WellbeingRobotPowerModes.Adaptive;
             _task.Start.Properties.PersistentMapId = hasCleanZonesSelected ? SelectedZoneClean.MapId : null;
             // The same mapping rules as for a new task apply. The loaded task object is changed in
-            // place before sending, so its fields reflect the edits even if the update call fails.
+            // place before sending; a failed update puts the loaded values back.
             _task.Start.Properties.Zones = PowerMode == default(WellbeingRobotPowerModes)
                                            ? MapZonesAdaptive()
                                            : MapZones();
@@ -739,6 +748,14 @@ namespace WellbeingMobile.Core.ViewModels.Tasks
             var response = await _cloudTaskService.UpdateTask(_applianceId, _task);
             if (!response.Success)
             {
+                _task.Enabled = loadedEnabled;
+                _task.Name = loadedName;
+                _task.Start.WeekDays = loadedWeekDays;
+                _task.Start.Time = loadedTime;
+                _task.Start.Properties.IsAdaptive = loadedIsAdaptive;
+                _task.Start.Properties.PersistentMapId = loadedPersistentMapId;
+                _task.Start.Properties.Zones = loadedZones;
+                _task.Start.Properties.PowerMode = loadedPowerMode;
                 _loggerService.LogError($"UpdateTask for appliance '{_applianceId}' failed with message '{response.ErrorResponse?.Message}'", null);
                 return false;
             }
