@@ -67,7 +67,7 @@ namespace WellbeingMobile.Core.ViewModels.ProductSetup.States
             else if (GoToNextState)
             {
                 // Raised only on Next so the view shows progress while the following step runs;
-                // nothing in this class clears it again.
+                // it is cleared when this state is entered again.
                 IsLoading = true;
                 thisState = StateStatus.NextState;
             }
@@ -86,6 +86,7 @@ namespace WellbeingMobile.Core.ViewModels.ProductSetup.States
 
         public override void SetStateData(StateDataKey key, object data)
         {
+            _isLoading = false;
             switch (key)
             {
                 case StateDataKey.ApplianceModel:
