@@ -81,7 +81,7 @@ namespace WellbeingMobile.Core.Services
         {
             get { return _userCountryCode; }
             // Stored upper-cased, so "se" is kept as "SE"; null stays null.
-            set { _userCountryCode = value?.ToUpper(); }
+            set { _userCountryCode = value?.ToUpperInvariant(); }
         }
 
         public bool IsFirstRun

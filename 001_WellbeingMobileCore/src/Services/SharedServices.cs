@@ -89,7 +89,7 @@ namespace WellbeingMobile.Core.Services
 
                 // Matched in lower case; a null country code takes the default branch and opens
                 // the Others link.
-                var code = _appDataService.UserCountryCode?.ToLower();
+                var code = _appDataService.UserCountryCode?.ToLowerInvariant();
                 string supportUrl;
                 switch (code)
                 {
@@ -314,11 +314,11 @@ namespace WellbeingMobile.Core.Services
             // && binds tighter than ||, so Brazil is excluded from LAM only; the last checks
             // compare the lower-cased code.
             return IsCurrentCountryApac(countryCode)
-                || IsCountryLAM(countryCode) && countryCode?.ToLower() != "br"
-                || countryCode?.ToLower() == "us"
-                || countryCode?.ToLower() == "tr"
-                || countryCode?.ToLower() == "jo"
-                || countryCode?.ToLower() == "sa";
+                || IsCountryLAM(countryCode) && countryCode?.ToLowerInvariant() != "br"
+                || countryCode?.ToLowerInvariant() == "us"
+                || countryCode?.ToLowerInvariant() == "tr"
+                || countryCode?.ToLowerInvariant() == "jo"
+                || countryCode?.ToLowerInvariant() == "sa";
 
         }
 
@@ -328,7 +328,7 @@ namespace WellbeingMobile.Core.Services
         /// <returns>TRUE if current Country is a member of EU, otherwise FALSE.</returns>
         public bool IsCountryEu(string countryCode)
         {
-            return countryCode?.ToLower() switch
+            return countryCode?.ToLowerInvariant() switch
             {
                 "at" => true,
                 "be" => true,
@@ -370,13 +370,13 @@ namespace WellbeingMobile.Core.Services
                 return CountryRegion.EU;
 
             // US, BR and TR are tested before LAM and APAC, so Brazil maps to BR rather than LAM.
-            if (countryCode.ToLower() == "us")
+            if (countryCode.ToLowerInvariant() == "us")
                 return CountryRegion.US;
 
-            if (countryCode.ToLower() == "br")
+            if (countryCode.ToLowerInvariant() == "br")
                 return CountryRegion.BR;
 
-            if (countryCode.ToLower() == "tr")
+            if (countryCode.ToLowerInvariant() == "tr")
                 return CountryRegion.TR;
 
             if (IsCountryLAM(countryCode))
@@ -394,7 +394,7 @@ namespace WellbeingMobile.Core.Services
             // fails.
             if (string.IsNullOrWhiteSpace(countryCode)) return "";
 
-            var response = await _cloudAuthorizationService.GetLegalDocuments(countryCode.ToLower(), _platformService?.GetDeviceLanguageSetting());
+            var response = await _cloudAuthorizationService.GetLegalDocuments(countryCode.ToLowerInvariant(), _platformService?.GetDeviceLanguageSetting());
 
             // A document type outside these two cases falls through and also returns an empty
             // string.
@@ -587,7 +587,7 @@ namespace WellbeingMobile.Core.Services
         {
             // Several Gulf codes are also listed here, so they count as APAC for terms and for
             // region selection.
-            return countryCode?.ToLower() switch
+            return countryCode?.ToLowerInvariant() switch
             {
                 "au" => true,
                 "cn" => true,
@@ -613,7 +613,7 @@ namespace WellbeingMobile.Core.Services
         }
         bool IsCountryLAM(string countryCode)
         {
-            return countryCode?.ToLower() switch
+            return countryCode?.ToLowerInvariant() switch
             {
                 "br" => true,
                 "cl" => true,

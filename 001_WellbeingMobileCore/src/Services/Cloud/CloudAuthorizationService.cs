@@ -471,7 +471,7 @@ namespace WellbeingMobile.Core.Services.Cloud
             }
 
             // The cloud expects upper-case country codes, e.g. "se" becomes "SE".
-            accountPreferences.CountryCode = accountPreferences.CountryCode?.ToUpper();
+            accountPreferences.CountryCode = accountPreferences.CountryCode?.ToUpperInvariant();
             ApiResponse<Empty> response = await _webServiceHelper.MakeJsonPatch<AccountPreferences>(BaseAddress + "api/v2/Preferences", accountPreferences, authHeader);
 
             if (!response.Success)
@@ -524,7 +524,7 @@ namespace WellbeingMobile.Core.Services.Cloud
             }
 
             ApiResponse<LegalDocumentModel> response = await _webServiceHelper.MakeJsonGet<LegalDocumentModel>(BaseAddress
-                + "api/legalDocument/" + countryCode.ToUpper() + "/" + languageCode.ToLower(), authHeader);
+                + "api/legalDocument/" + countryCode.ToUpperInvariant() + "/" + languageCode.ToLowerInvariant(), authHeader);
 
             if (!response.Success)
             {

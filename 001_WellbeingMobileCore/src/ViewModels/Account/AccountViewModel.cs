@@ -241,7 +241,7 @@ namespace WellbeingMobile.Core.ViewModels.Account
                 return string.Empty;
             }
 
-            var countryNameStr = $"CountryName_{_appDataService.UserCountryCode.ToUpper()}";
+            var countryNameStr = $"CountryName_{_appDataService.UserCountryCode.ToUpperInvariant()}";
 
             return _languageService?.GetResourceString(StringKey.Parse(countryNameStr));
         }

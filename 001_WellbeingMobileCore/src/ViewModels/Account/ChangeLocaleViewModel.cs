@@ -166,7 +166,7 @@ namespace WellbeingMobile.Core.ViewModels.Account
 
             Countries = response.Data?.RemoveNulls()?.ToList();
             // Codes are compared case-insensitively, e.g. "se" matches "SE".
-            Country currentCountry = Countries?.FirstOrDefault(c => c?.Code?.ToLower() == _payload?.SelectedCountryCode?.ToLower());
+            Country currentCountry = Countries?.FirstOrDefault(c => c?.Code?.ToLowerInvariant() == _payload?.SelectedCountryCode?.ToLowerInvariant());
             if (currentCountry is null)
             {
                 _originalCountryRegion = null;

@@ -138,7 +138,7 @@ namespace WellbeingMobile.Core.ViewModels.Account
 
             // Codes are matched case-insensitively, so "se" matches a listed "SE", but the
             // unchanged user-side code is what gets stored.
-            if (string.IsNullOrWhiteSpace(code) || response?.Data?.Any(c => c.Code?.ToLower() == code?.ToLower()) == false)
+            if (string.IsNullOrWhiteSpace(code) || response?.Data?.Any(c => c.Code?.ToLowerInvariant() == code?.ToLowerInvariant()) == false)
             {
                 SelectedCountry = default;
                 return;

@@ -47,7 +47,7 @@ namespace WellbeingMobile.Core.ViewModels.Account
         {
             get
             {
-                var selectedCountry = _payload?.SelectedCountryCode?.ToLower();
+                var selectedCountry = _payload?.SelectedCountryCode?.ToLowerInvariant();
                 return _sharedServices.ShouldAgreeToTermsAndConditions(selectedCountry);
             }
         }
@@ -70,7 +70,7 @@ namespace WellbeingMobile.Core.ViewModels.Account
         /// Resource key built from the upper-cased country code, e.g. "us" gives
         /// "PrivacyAndTerms_LocalCorp_US".
         /// </summary>
-        public StringKey LocalCompanyName => StringKey.Parse("PrivacyAndTerms_LocalCorp_" + _payload.SelectedCountryCode?.ToUpper());
+        public StringKey LocalCompanyName => StringKey.Parse("PrivacyAndTerms_LocalCorp_" + _payload.SelectedCountryCode?.ToUpperInvariant());
 
         /// <summary>
         /// When agreement is not required the button is on whatever the checkboxes show.
@@ -78,8 +78,8 @@ namespace WellbeingMobile.Core.ViewModels.Account
         public bool AgreeButtonEnabled =>
                 (AcceptApacTCFlag.IsValid && AcceptApacPrivacyPolicyFlag.IsValid) ||
                 !HasTCFlag;
-        private bool IsUsa => _payload?.SelectedCountryCode?.ToLower() == "us";
-        public bool IsBrazil => _payload?.SelectedCountryCode?.ToLower() == "br";
+        private bool IsUsa => _payload?.SelectedCountryCode?.ToLowerInvariant() == "us";
+        public bool IsBrazil => _payload?.SelectedCountryCode?.ToLowerInvariant() == "br";
 
         #endregion
 

@@ -51,11 +51,11 @@ namespace WellbeingMobile.Droid.Code.Common.Services
         public string GetLocale()
         {
             var languageCode = GetDeviceLanguageSetting();
-            languageCode = string.IsNullOrWhiteSpace(languageCode) ? "en" : languageCode.ToLower();
+            languageCode = string.IsNullOrWhiteSpace(languageCode) ? "en" : languageCode.ToLowerInvariant();
             // The user's stored country code wins over the device country; the device value is
             // used only when the stored one is null.
             var countryCode = _appDataService?.UserCountryCode ?? GetDeviceCountrySetting();
-            countryCode = string.IsNullOrWhiteSpace(countryCode) ? "US" : countryCode.ToUpper();
+            countryCode = string.IsNullOrWhiteSpace(countryCode) ? "US" : countryCode.ToUpperInvariant();
 
             return $"{languageCode}-{countryCode}";
         }
@@ -518,7 +518,7 @@ namespace WellbeingMobile.Droid.Code.Common.Services
                 locale = GetDeviceLocaleLegacy();
             }
 
-            return locale?.Country?.ToLower();
+            return locale?.Country?.ToLowerInvariant();
         }
 
         public string GetDeviceLanguageSetting()
@@ -535,7 +535,7 @@ namespace WellbeingMobile.Droid.Code.Common.Services
                 locale = GetDeviceLocaleLegacy();
             }
 
-            return locale?.Language?.ToLower();
+            return locale?.Language?.ToLowerInvariant();
         }
 
         public void OpenEmailApp(string toEmail, string subject, string body)
