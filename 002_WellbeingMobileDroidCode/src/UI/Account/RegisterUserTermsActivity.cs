@@ -162,7 +162,7 @@ namespace WellbeingMobile.Droid.Code.UI.Account
             // The last occurrence is used; if the link words also appear earlier in the sentence,
             // the later one gets the link. If the template lacks the token the index is -1 and
             // SetSpan throws.
-            int startIndexOfLegalLink = full.LastIndexOf(legalText, StringComparison.CurrentCulture);
+            int startIndexOfLegalLink = full.LastIndexOf(legalText, StringComparison.Ordinal);
             int lengthLegalLinkText = legalText.Length;
             int endIndexLegalText = startIndexOfLegalLink + lengthLegalLinkText;
 
@@ -190,7 +190,7 @@ namespace WellbeingMobile.Droid.Code.UI.Account
                 .GetResourceString(StringKey.PrivacyAndTermsAgreePrivacyCheckbox)
                 .Replace("{PrivacyAndTerms_Body_Placeholder2}", linkText);
 
-            int startIndex = full.LastIndexOf(linkText, StringComparison.CurrentCulture);
+            int startIndex = full.LastIndexOf(linkText, StringComparison.Ordinal);
             int length = linkText.Length;
             int endIndex = startIndex + length;
 
@@ -238,11 +238,11 @@ namespace WellbeingMobile.Droid.Code.UI.Account
             // Placeholders are searched in the final text, so the offsets include the prepended
             // notice, for example a 40 character notice plus two newlines moves each link start by
             // 42 or more.
-            int startIndexOfLegalLink = full.LastIndexOf(placeholder1, StringComparison.CurrentCulture);
+            int startIndexOfLegalLink = full.LastIndexOf(placeholder1, StringComparison.Ordinal);
             int lengthLegalLinkText = placeholder1.Length;
             int endIndexLegalText = startIndexOfLegalLink + lengthLegalLinkText;
 
-            int startIndexPrivacyLink = full.LastIndexOf(placeholder2, StringComparison.CurrentCulture);
+            int startIndexPrivacyLink = full.LastIndexOf(placeholder2, StringComparison.Ordinal);
             int lengthPrivacyLinkText = placeholder2.Length;
             int endIndexPrivacyText = startIndexPrivacyLink + lengthPrivacyLinkText;
 

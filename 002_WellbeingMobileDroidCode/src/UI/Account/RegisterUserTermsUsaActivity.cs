@@ -54,7 +54,7 @@ namespace WellbeingMobile.Droid.Code.UI.Account
             string full = LanguageService.GetResourceString(StringKey.PrivacyAndTermsCaliforniaBody).Replace("{PrivacyAndTerms_Body_Placeholder_US}", text);
 
             // If the Californian body lacks the US token, the index is -1 and SetSpan throws.
-            int startIndex = full.LastIndexOf(text, StringComparison.CurrentCulture);
+            int startIndex = full.LastIndexOf(text, StringComparison.Ordinal);
             int length = text.Length;
             int endIndex = startIndex + length;
 
