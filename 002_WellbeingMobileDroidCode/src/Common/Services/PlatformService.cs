@@ -403,7 +403,7 @@ namespace WellbeingMobile.Droid.Code.Common.Services
                     var navigationBarHeight = app.Resources.GetDimensionPixelSize(app.Resources.GetIdentifier("navigation_bar_height", "dimen", "android"));
                     // A given bottomMargin is in dp; for example 16 dp at density 2 gives 32 px,
                     // plus the navigation bar height so the snackbar sits above it.
-                    bottomMargin = (bottomMargin >= 0 ? bottomMargin * Util.DpToPx(1) : app.Resources.GetDimension(Resource.Dimension.spacing_lg)) + navigationBarHeight;
+                    bottomMargin = (bottomMargin >= 0 ? bottomMargin * app.Resources.DisplayMetrics.Density : app.Resources.GetDimension(Resource.Dimension.spacing_lg)) + navigationBarHeight;
                     layoutParams.SetMargins((int)margin, 0, (int)margin, (int)bottomMargin);
                     snackbar.View.LayoutParameters = layoutParams;
 

@@ -47,7 +47,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
     public class RobotDetailFragment : WellbeingFragmentBase<IWellbeingBaseViewModel, IRobotDetailViewModel>
     {
         private const int AnimationDuration = 500;
-        private readonly float pxPerDp = Util.DpToPx(1);
+        private readonly float pxPerDp = Android.App.Application.Context.Resources.DisplayMetrics.Density;
         private static readonly int RemoteButtonSpacing = Util.DpToPx(16);
 
         private int _wideButtonWidth;

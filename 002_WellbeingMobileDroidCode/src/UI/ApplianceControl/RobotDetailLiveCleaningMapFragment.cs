@@ -23,7 +23,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
         /// Pixel size of one dp, handed to the map drawing so line widths scale with screen
         /// density.
         /// </summary>
-        private readonly float pxPerDp = Util.DpToPx(1); 
+        private readonly float pxPerDp = Android.App.Application.Context.Resources.DisplayMetrics.Density; 
 
         private SKCanvasView _liveMapCanvas;
         private View _layoutNoLiveMap;

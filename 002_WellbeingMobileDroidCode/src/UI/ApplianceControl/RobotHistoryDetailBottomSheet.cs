@@ -232,7 +232,7 @@ namespace WellbeingMobile.Droid.Code.UI.ApplianceControl
 
             // The line width is one density-independent pixel converted to pixels for this screen.
             // For example, at a density of 3.0 this gives 3 px.
-            _robotDetailViewModel?.Appliance?.DrawHistoricalMap(ViewModel.Map, e.Surface.Canvas, e.Info.Width, e.Info.Height, (float)Util.DpToPx(1), colors.SmallPanelBackground.ColorString);
+            _robotDetailViewModel?.Appliance?.DrawHistoricalMap(ViewModel.Map, e.Surface.Canvas, e.Info.Width, e.Info.Height, Application.Context.Resources.DisplayMetrics.Density, colors.SmallPanelBackground.ColorString);
             // The loading animation is hidden only after the first map is painted.
             _progressMap.Visibility = ViewStates.Gone;
         }

@@ -35,7 +35,7 @@ namespace WellbeingMobile.Droid.Code.UI.FloorPlanner
         /// Pixels per dp, passed to the drawing code and used to turn the layout height in
         /// OnGlobalLayout back into dp.
         /// </summary>
-        private float pxPerDp = Util.DpToPx(1);
+        private float pxPerDp = Android.App.Application.Context.Resources.DisplayMetrics.Density;
         private SKTypeface typeFace;
         private IMenuItem rightMenuItem;
         private TextView title;

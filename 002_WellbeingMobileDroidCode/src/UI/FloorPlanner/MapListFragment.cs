@@ -30,7 +30,7 @@ namespace WellbeingMobile.Droid.Code.UI.FloorPlanner
         /// <summary>
         /// Pixels per dp, passed to the drawing code.
         /// </summary>
-        private float pxPerDp = Util.DpToPx(1);
+        private float pxPerDp = Android.App.Application.Context.Resources.DisplayMetrics.Density;
         private RecyclerView _rclMaps;
         private MapListAdapter _adapter;
         private View _layoutNoMaps;

@@ -23,7 +23,7 @@ namespace WellbeingMobile.Droid.Code.UI.FloorPlanner
         /// <summary>
         /// Pixels per dp, passed to the drawing code.
         /// </summary>
-        private float pxPerDp = Util.DpToPx(1);
+        private float pxPerDp = Android.App.Application.Context.Resources.DisplayMetrics.Density;
         private TextView title;
         private TextView descriptionTitle;
         private TextView description;
