@@ -134,8 +134,8 @@ namespace WellbeingMobile.Core.Common
         /// </summary>
         private void AddMarchinSquaresForPoint(float[] xy)
         {
-            var masterX = (float)(xy[0] * 10f);
-            var masterY = (float)(xy[1] * 10f);
+            var masterX = xy[0] * 10f;
+            var masterY = xy[1] * 10f;
 
             //pixel window to panel marching squares around known positions
 

@@ -395,7 +395,7 @@ namespace WellbeingMobile.Droid.Code.Common.Services
 
                     // Set toast min height
                     var minHeight = (int)app.Resources.GetDimension(Resource.Dimension.standard_height);
-                    snackbar.View.SetMinimumHeight((int)minHeight);
+                    snackbar.View.SetMinimumHeight(minHeight);
 
                     // Set the margins
                     var layoutParams = (Android.Widget.FrameLayout.LayoutParams)snackbar.View.LayoutParameters;
@@ -428,7 +428,7 @@ namespace WellbeingMobile.Droid.Code.Common.Services
                     snackBarLabel.Measure(0, 0);
                     // Bottom padding is half the spare height; for example a 56 px minimum and a
                     // 20 px label give 18 px.
-                    var paddingBottom = (int)(minHeight - snackBarLabel.MeasuredHeight) / 2;
+                    var paddingBottom = (minHeight - snackBarLabel.MeasuredHeight) / 2;
                     snackbar.View.SetPadding(snackbar.View.PaddingLeft, snackbar.View.PaddingTop, snackbar.View.PaddingRight, paddingBottom);
 
                     // Show the snackbar
