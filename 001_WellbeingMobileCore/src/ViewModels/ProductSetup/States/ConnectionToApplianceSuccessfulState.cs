@@ -86,7 +86,6 @@ namespace WellbeingMobile.Core.ViewModels.ProductSetup.States
 
         public override void SetStateData(StateDataKey key, object data)
         {
-            _isLoading = false;
             switch (key)
             {
                 case StateDataKey.ApplianceModel:
@@ -109,6 +108,7 @@ namespace WellbeingMobile.Core.ViewModels.ProductSetup.States
         {
             // Copied on activation, so the model must already have been set through SetStateData.
             DeviceModel = _applianceModel;
+            IsLoading = false;
             base.OnActivated();
         }
     }
