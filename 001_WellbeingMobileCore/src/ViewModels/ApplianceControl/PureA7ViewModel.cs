@@ -410,15 +410,15 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
         /// </summary>
         protected override void ParseFilterData(PurifierReported reported)
         {
-            if (!(reported is PureA7Reported pureA5Reported))
+            if (!(reported is PureA7Reported pureA7Reported))
             {
                 return;
             }
 
-            if (pureA5Reported.FilterType_1 == int.MinValue &&
-                pureA5Reported.FilterLife_1 == int.MinValue &&
-                pureA5Reported.FilterType_2 == int.MinValue &&
-                pureA5Reported.FilterLife_2 == int.MinValue)
+            if (pureA7Reported.FilterType_1 == int.MinValue &&
+                pureA7Reported.FilterLife_1 == int.MinValue &&
+                pureA7Reported.FilterType_2 == int.MinValue &&
+                pureA7Reported.FilterLife_2 == int.MinValue)
             {
                 return;
             }
@@ -427,19 +427,19 @@ namespace WellbeingMobile.Core.ViewModels.ApplianceControl
             {
                 new PurifierFilter
                 {
-                    FilterType = pureA5Reported.FilterType_1,
-                    FilterLife = pureA5Reported.FilterLife_1,
-                    FilterName = Helper.MapPureA7ParticleFilterTypeToName(pureA5Reported.FilterType_1),
+                    FilterType = pureA7Reported.FilterType_1,
+                    FilterLife = pureA7Reported.FilterLife_1,
+                    FilterName = Helper.MapPureA7ParticleFilterTypeToName(pureA7Reported.FilterType_1),
                     FilterTitle = StringKey.DeviceInformationParticleFilterHeader,
-                    FilterTypeClass = Helper.MapPureA7ParticleFilterType(pureA5Reported.FilterType_1)
+                    FilterTypeClass = Helper.MapPureA7ParticleFilterType(pureA7Reported.FilterType_1)
                 }, 
                 new PurifierFilter
                 {
-                    FilterType = pureA5Reported.FilterType_2,
-                    FilterLife = pureA5Reported.FilterLife_2,
-                    FilterName = Helper.MapPureA7CarbonFilterTypeToName(pureA5Reported.FilterType_2),
+                    FilterType = pureA7Reported.FilterType_2,
+                    FilterLife = pureA7Reported.FilterLife_2,
+                    FilterName = Helper.MapPureA7CarbonFilterTypeToName(pureA7Reported.FilterType_2),
                     FilterTitle = StringKey.DeviceInformationVOCFilterHeader,
-                    FilterTypeClass = Helper.MapPureA7CarbonFilterType(pureA5Reported.FilterType_2)
+                    FilterTypeClass = Helper.MapPureA7CarbonFilterType(pureA7Reported.FilterType_2)
                 }
             };
         }
