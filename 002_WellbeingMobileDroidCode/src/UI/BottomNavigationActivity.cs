@@ -205,39 +205,38 @@ namespace WellbeingMobile.Droid.Code.UI
         public void SetActiveMenuIcon(MenuItem activeMenuItem)
         {
             _bottomNavigationView.Visibility = ViewStates.Visible;
-            // Each case resets all four icons so exactly one shows as active; index 2 and 3 icons
-            // here do not follow the Feed and Profile order of MenuItem.
+            // Each case resets all four icons so exactly one shows as active.
             switch (activeMenuItem)
             {
                 case MenuItem.Home:
                     _bottomNavigationView?.Menu?.GetItem(0)?.SetIcon(Resource.Drawable.Ic_home_active);
                     _bottomNavigationView?.Menu?.GetItem(1)?.SetIcon(Resource.Drawable.Ic_list_tasks_inactive);
-                    _bottomNavigationView?.Menu?.GetItem(2)?.SetIcon(Resource.Drawable.Ic_account);
-                    _bottomNavigationView?.Menu?.GetItem(3)?.SetIcon(Resource.Drawable.Ic_feed_inactive);
+                    _bottomNavigationView?.Menu?.GetItem(2)?.SetIcon(Resource.Drawable.Ic_feed_inactive);
+                    _bottomNavigationView?.Menu?.GetItem(3)?.SetIcon(Resource.Drawable.Ic_account);
                     _bottomNavigationView?.Menu?.GetItem(0)?.SetChecked(true);
                     SetMenuItemTitles(MenuItem.Home);
                     break;
                 case MenuItem.Tasks:
                     _bottomNavigationView?.Menu?.GetItem(0)?.SetIcon(Resource.Drawable.Ic_home_inactive);
                     _bottomNavigationView?.Menu?.GetItem(1)?.SetIcon(Resource.Drawable.Ic_list_tasks_active);
-                    _bottomNavigationView?.Menu?.GetItem(2)?.SetIcon(Resource.Drawable.Ic_account);
-                    _bottomNavigationView?.Menu?.GetItem(3)?.SetIcon(Resource.Drawable.Ic_feed_inactive);
+                    _bottomNavigationView?.Menu?.GetItem(2)?.SetIcon(Resource.Drawable.Ic_feed_inactive);
+                    _bottomNavigationView?.Menu?.GetItem(3)?.SetIcon(Resource.Drawable.Ic_account);
                     _bottomNavigationView?.Menu?.GetItem(1)?.SetChecked(true);
                     SetMenuItemTitles(MenuItem.Tasks);
                     break;
                 case MenuItem.Feed:
                     _bottomNavigationView?.Menu?.GetItem(0)?.SetIcon(Resource.Drawable.Ic_home_inactive);
                     _bottomNavigationView?.Menu?.GetItem(1)?.SetIcon(Resource.Drawable.Ic_list_tasks_inactive);
-                    _bottomNavigationView?.Menu?.GetItem(2)?.SetIcon(Resource.Drawable.Ic_home_account);
-                    _bottomNavigationView?.Menu?.GetItem(3)?.SetIcon(Resource.Drawable.Ic_feed_inactive);
+                    _bottomNavigationView?.Menu?.GetItem(2)?.SetIcon(Resource.Drawable.Ic_feed_active);
+                    _bottomNavigationView?.Menu?.GetItem(3)?.SetIcon(Resource.Drawable.Ic_account);
                     _bottomNavigationView?.Menu?.GetItem(2)?.SetChecked(true);
                     SetMenuItemTitles(MenuItem.Feed);
                     break;
                 case MenuItem.Profile:
                     _bottomNavigationView?.Menu?.GetItem(0)?.SetIcon(Resource.Drawable.Ic_home_inactive);
                     _bottomNavigationView?.Menu?.GetItem(1)?.SetIcon(Resource.Drawable.Ic_list_tasks_inactive);
-                    _bottomNavigationView?.Menu?.GetItem(2)?.SetIcon(Resource.Drawable.Ic_account);
-                    _bottomNavigationView?.Menu?.GetItem(3)?.SetIcon(Resource.Drawable.Ic_feed_active);
+                    _bottomNavigationView?.Menu?.GetItem(2)?.SetIcon(Resource.Drawable.Ic_feed_inactive);
+                    _bottomNavigationView?.Menu?.GetItem(3)?.SetIcon(Resource.Drawable.Ic_home_account);
                     _bottomNavigationView?.Menu?.GetItem(3)?.SetChecked(true);
                     SetMenuItemTitles(MenuItem.Profile);
                     break;

@@ -5,6 +5,7 @@ using Android.App;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
+using Google.Android.Material.BottomNavigation;
 using Newtonsoft.Json.Linq;
 using WellbeingMobile.Core.Common.Helpers;
 using WellbeingMobile.Core.Models;
@@ -174,6 +175,10 @@ namespace WellbeingMobile.Tests.Droid
             using var app = SignedIn();
             app.Tap("navigation_feed");
             app.RunUntil(() => DroidApp.Shown<FeedFragment>() != null && ListRows("rv_feed").Length > 2, "the feed");
+            // The feed tab, the third, shows the active feed icon; the profile tab keeps its own icon.
+            var tabs = AndroidHost.FindView<BottomNavigationView>("navigation").Menu;
+            Assert.Equal(new[] { Resource.Drawable.Ic_home_inactive, Resource.Drawable.Ic_list_tasks_inactive, Resource.Drawable.Ic_feed_active, Resource.Drawable.Ic_account },
+                Enumerable.Range(0, 4).Select(i => ((StandInMenuItem)tabs.GetItem(i)).IconResource));
 
             // A header row for each section, recent items first.
             var texts = ListRows("rv_feed").Select(r => Texts(r)).ToList();
