@@ -177,13 +177,14 @@ namespace WellbeingMobile.Core.ViewModels.ProductSetup
 
         /// <summary>
         /// The latest fix is stored under StateDataKey.Location, which
-        /// AppRegistersApplianceInCloudState requires before it will run.
+        /// AppRegistersApplianceInCloudState requires before it will run; a lookup without a fix
+        /// stores an empty Location, as the flows seed it.
         /// </summary>
         void LocationService_OnLocationUpdated(object sender, Location e)
         {
             locationCts?.Dispose();
             locationCts = null;
-            _config.SetData(StateDataKey.Location, e);
+            _config.SetData(StateDataKey.Location, e ?? new Location());
 
         }
 
